@@ -1,0 +1,10 @@
+public class BGSCreateResult
+{
+	public string status;
+
+	public BGSCreateEntity entities;
+
+	public int code;
+
+	public string message;
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UserInput;
+
+/// <summary>
+/// Empty class with only a no-argument constructor.
+/// </summary>
+public class DebugGUIExt {
+
+    public DebugGUIExt()
+	{
+	}
+}

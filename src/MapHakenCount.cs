@@ -1,0 +1,67 @@
+using UnityEngine;
+
+public class MapHakenCount
+{
+	/// <summary>
+	/// The table is one map row by ten destinations. The getter returns -1 outside it, and the
+	/// setter does nothing.
+	/// </summary>
+	private int[,] mapHakenCount = new int [1, 10];
+
+	public int GetMapHakenCountSaveData(int i, int j)
+	{
+		if (i >= (int)1 || i < 0) { return -1; }
+
+		if (j >= (int)10 || j < 0) { return -1; }
+
+		return mapHakenCount[i, j];
+	}
+
+	public void SetMapHakenCountSaveData(int i, int j, int count)
+	{
+		if (i >= (int)1 || i < 0) { return; }
+
+		if (j >= (int)10 || j < 0) { return; }
+
+		mapHakenCount[i, j] = count;
+	}
+
+	public void AddMapHakenCount(MapScene.MapId mapId, int mokutekichiId )
+	{
+		int i = (int)mapId;
+		int j = mokutekichiId;
+
+		// Only the upper bounds are checked here.
+		if (i >= (int)1) { return; }
+
+		if (j >= (int)10) { return; }
+
+		// The count stops at Int32.MaxValue instead of wrapping.
+		if (this.mapHakenCount[i, j] < System.Int32.MaxValue)
+		{
+			this.mapHakenCount[i, j]++;
+		}
+	}
+
+	public bool GetIsMapTouha(MapScene.MapId mapId, HakensakiDataList tmdl)
+	{
+		// The row used here is mapId minus one, unlike AddMapHakenCount. The result is true only
+		// when every destination listed in tmdl has at least one dispatch, and also when the list
+		// is empty.
+		int i = (int)mapId - 1;
+		if (i >= (int)1) { return false; }
+
+		bool bTouha = true;
+		for (int j = 0; j < tmdl.Data.Count; j++)
+		{
+			if (this.mapHakenCount[i, j] <= 0)
+			{
+				bTouha = false;
+				break;
+			}
+		}
+
+		return bTouha;
+	}
+
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class NamekoScene : LocalMono
+{
+	protected override void onAwake()
+	{
+		base.onAwake();
+		// Request a fade-in on wake; the empty delegate leaves nothing to run afterwards.
+		SystemScene.Instance.PrepareFadeInState(delegate
+		{
+		});
+	}
+
+	protected override void onUpdate()
+	{
+		base.onUpdate();
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members yet.
+/// </summary>
+public class SocialUtility {
+}
