@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using UserInput;
+using static UserInput;
 using LocalExt;
 
 [ExecuteInEditMode]

@@ -1,5 +1,5 @@
 using UnityEngine;
-using UserInput;
+using static UserInput;
 
 /// <summary>
 /// Empty class with only a no-argument constructor.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using LocalExt;
 
 /// <summary>
 /// Test scene: two plates load ext icons at once to exercise canceling loads.

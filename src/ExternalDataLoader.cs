@@ -141,7 +141,7 @@ public class ExternalDataLoader{
 	}
 
 	//１週目
-	public void LoadExternaiData(MonoBehaviour forCoroutine, bool updateOldDataFlg)
+	public void LoadExternaiData(MonoBehaviour forCoroutine, bool updateOldDataFlg = false)
 	{
 		Init();
 		isUpdateOldData = updateOldDataFlg;

@@ -647,7 +647,7 @@ public class MapScene : LocalMono
 				break;
 			case LocalState.MokutekichiDialog:
 				
-				if(MokutekichiDialogComponent.StateType.NONE==mokutekichiDialogComponent.StateProp) break;
+				if(MokutekichiDialogComponent.State.None==mokutekichiDialogComponent.StateProp) break;
 			
 				backButton.TextureSourceTop = 0;
 				backButton.DirtyFlag = true;

@@ -165,7 +165,7 @@ public class MesWin07Component : LocalMono2
     /// read when the window is built. Pages at pageMax or above are dropped. Each call fills the
     /// first free text slot; once all textMeshMax slots are used the text is silently dropped.
     /// </summary>
-    public static void AddText(string str, int startLine, int lineNum, int page, int questNo, bool isChallenge)
+    public static void AddText(string str, int startLine, int lineNum, int page, int questNo = -1, bool isChallenge = false)
     {
         // Only the upper bound is checked; a negative page would throw on the array access below.
         if (pageMax <= page)     return;
@@ -211,7 +211,7 @@ public class MesWin07Component : LocalMono2
     /// This behaves like AddText but for animations, up to animMax per page; further entries are
     /// dropped.
     /// </summary>
-    public static void AddAnim(string path, int startLine, int lineNum, int page, int questNo)
+    public static void AddAnim(string path, int startLine, int lineNum, int page, int questNo = -1)
     {
         if (pageMax <= page) return;
 
@@ -249,7 +249,7 @@ public class MesWin07Component : LocalMono2
     /// loads.
     /// </summary>
     public static void AddImg(string path, int startLine, int lineNum, int left, int top, int width, int height,
-        int page, int questNo, bool isKamishibai = false)
+        int page, int questNo = -1, bool isKamishibai = false)
     {
         if (pageMax <= page)     return;
 
@@ -562,7 +562,7 @@ public class MesWin07Component : LocalMono2
     /// and cleared on destroy. A second call made while the prefab is still loading is not blocked,
     /// because dialog is set only inside the callback.
     /// </summary>
-    public static void OpenPageDialog(MonoBehaviour mono, System.Action onFinish, DialogType type, int startPage, bool isAnchorCenterFlg = true)
+    public static void OpenPageDialog(MonoBehaviour mono, System.Action onFinish, DialogType type, int startPage = 0, bool isAnchorCenterFlg = true)
     {
 
         if (dialog != null) return;
@@ -660,7 +660,7 @@ public class MesWin07Component : LocalMono2
     /// This works like OpenPageDialog but always starts at the first page with content, and reports
     /// Yes or No through onClicked.
     /// </summary>
-    public static void OpenYesNoDialog(MonoBehaviour mono, System.Action<MesWin07Result> onClicked, DialogType type, bool isAnchorCenterFlg = true)
+    public static void OpenYesNoDialog(MonoBehaviour mono, System.Action<MesWin07Result> onClicked, DialogType type = DialogType.None, bool isAnchorCenterFlg = true)
     {
         if (dialog != null) return;
 
@@ -798,7 +798,7 @@ public class MesWin07Component : LocalMono2
     /// isDispClear shows the clear mark, and shareFlg shows the share buttons. These buttons are
     /// wired only in OK mode.
     /// </summary>
-    public static void OpenOkDialog(MonoBehaviour mono, System.Action onFinish, bool isDispClear, DialogType type, bool isAnchorCenterFlg, bool shareFlg)
+    public static void OpenOkDialog(MonoBehaviour mono, System.Action onFinish, bool isDispClear = false, DialogType type = DialogType.None, bool isAnchorCenterFlg = false, bool shareFlg = false)
     {
         if(IsUsingDialog()) return;
 

@@ -1,4 +1,3 @@
-using UnityEngineEx;
 
 using UnityEngine;
 

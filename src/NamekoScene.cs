@@ -6,7 +6,7 @@ public class NamekoScene : LocalMono
 	{
 		base.onAwake();
 		// Request a fade-in on wake; the empty delegate leaves nothing to run afterwards.
-		SystemScene.Instance.PrepareFadeInState(delegate
+		SystemScene.fpp.PrepareFadeInState(delegate
 		{
 		});
 	}

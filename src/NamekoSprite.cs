@@ -1,4 +1,5 @@
 using UnityEngine;
+using LocalExt;
 
 /// <summary>
 /// Sprite for one team member: loads a face material and an animation, then swaps them in once both

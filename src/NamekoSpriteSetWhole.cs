@@ -1,4 +1,5 @@
 using UnityEngine;
+using LocalExt;
 
 /// <summary>
 /// Holds the 50 child sprites named NamekoSpriteSet01 to NamekoSpriteSet50, one per first-team

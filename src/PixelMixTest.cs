@@ -1,4 +1,5 @@
 using UnityEngine;
+using LocalExt;
 
 public class PixelMixTest : LocalMono {
 

@@ -1,9 +1,7 @@
 using UnityEngine;
+using LocalExt;
 
-using Ss;
 
-using CResourceDataList;
-using MessageCode.Dialog;
 
 /// <summary>
 /// Screen controller for the quest list; it waits for the plates and the localized material before

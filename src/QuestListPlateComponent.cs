@@ -1,6 +1,6 @@
 using UnityEngine;
+using LocalExt;
 
-using CResourceDataList;
 
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using CResourceDataList;
 
 using System.Collections.Generic;
 

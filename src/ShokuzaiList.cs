@@ -1,4 +1,5 @@
 using UnityEngine;
+using LocalExt;
 using System;
 
 /// <summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using LocalExt;
 
 /// <summary>
 /// One list row, showing an ingredient icon, its name and the amount owned.

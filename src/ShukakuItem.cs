@@ -1,4 +1,5 @@
 using UnityEngine;
+using LocalExt;
 
 /// <summary>
 /// 出荷ページに表示するアイテム

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using LocalExt;
 
 /// <summary>
 /// Menu screen listing help topics; loads its material, waits for the plate list, then handles

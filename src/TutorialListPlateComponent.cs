@@ -1,4 +1,5 @@
 using UnityEngine;
+using LocalExt;
 
 /// <summary>
 /// One list row: background (also its collider), name text, loading icon and clear mark.

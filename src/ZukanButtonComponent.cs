@@ -1,5 +1,5 @@
 using System;
-using UserInput;
+using static UserInput;
 using LocalExt;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using LocalExt;
-using UserInput;
+using static UserInput;
 
 /// <summary>
 /// Menu button that shifts its texture by TextureOffsetForMouseDown while pushed and submits on

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Xml.Schema;
-using Assets.Scripts.Child;
-using Dalvevel;
 using UnityEngine;
 
 namespace LocalExt

@@ -1,0 +1,257 @@
+// Stand-in for Unity's API (UnityEngine): Application, Debug, Resources, PlayerPrefs, Screen, Input, Physics.
+// Settings come from environment variables: UNITY_PERSISTENT_DATA_PATH, UNITY_TEMPORARY_CACHE_PATH,
+// UNITY_RESOURCES_PATH, UNITY_SYSTEM_LANGUAGE, UNITY_DEBUG_BUILD.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4,
+		WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
+	}
+
+	public enum SystemLanguage
+	{
+		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
+		Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian,
+		Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
+		Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified,
+		ChineseTraditional, Unknown, Hungarian = 18
+	}
+
+	public static class Application
+	{
+		static string Setting(string name, string fallback)
+		{
+			var v = Environment.GetEnvironmentVariable(name);
+			return string.IsNullOrEmpty(v) ? fallback : v;
+		}
+		static string Folder(string name, string fallback)
+		{
+			var path = Path.GetFullPath(Setting(name, fallback));
+			Directory.CreateDirectory(path);
+			return path;
+		}
+
+		/// <summary>The stand-in plays Unity's Android player.</summary>
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+		public static string persistentDataPath { get { return Folder("UNITY_PERSISTENT_DATA_PATH", "unity-data/persistent"); } }
+		public static string temporaryCachePath { get { return Folder("UNITY_TEMPORARY_CACHE_PATH", "unity-data/cache"); } }
+		public static string dataPath { get { return Path.GetFullPath("."); } }
+		public static SystemLanguage systemLanguage
+		{
+			get { return Enum.TryParse(Setting("UNITY_SYSTEM_LANGUAGE", "Japanese"), out SystemLanguage l) ? l : SystemLanguage.Japanese; }
+		}
+		public static bool isPlaying { get { return true; } }
+		public static bool isEditor { get { return false; } }
+		public static int targetFrameRate { get; set; } = -1;
+		public static string loadedLevelName { get; private set; } = "";
+
+		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+		public static void Quit()
+		{
+			Debug.Log("Application.Quit");
+			Player.QuitRequested = true;
+		}
+		/// <summary>Scenes are engine content and not here: loading one keeps only the objects marked DontDestroyOnLoad.</summary>
+		[Obsolete] public static void LoadLevel(string name)
+		{
+			loadedLevelName = name;
+			foreach (var go in GameObject.live.ToList())
+				if (go.transform.parent == null && !go.dontDestroy) Object.Destroy(go);
+		}
+	}
+
+	public static class Debug
+	{
+		public static bool isDebugBuild
+		{
+			get { var v = Environment.GetEnvironmentVariable("UNITY_DEBUG_BUILD"); return v == "1" || string.Equals(v, "true", StringComparison.OrdinalIgnoreCase); }
+		}
+		public static void Log(object message) { Console.WriteLine(message); }
+		public static void Log(object message, Object context) { Log(message); }
+		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+		public static void LogWarning(object message, Object context) { LogWarning(message); }
+		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
+		public static void LogError(object message, Object context) { LogError(message); }
+		public static void LogException(Exception ex) { Console.WriteLine("Exception: " + ex); }
+		public static void Break() { }
+		public static void DrawLine(Vector3 a, Vector3 b) { }
+		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
+	}
+
+	/// <summary>Assets from the folder UNITY_RESOURCES_PATH; what is not there is a blank placeholder where the type is known.</summary>
+	public static class Resources
+	{
+		static string Root { get { var v = Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH"); return string.IsNullOrEmpty(v) ? "Resources" : v; } }
+
+		static Object FromFile(string path, Type type)
+		{
+			var dir = Path.Combine(Root, Path.GetDirectoryName(path) ?? "");
+			if (!Directory.Exists(dir)) return null;
+			var file = Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault();
+			if (file == null) return null;
+			if (type == null || type.IsAssignableFrom(typeof(TextAsset)))
+				return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+			return null;
+		}
+
+		public static Object Load(string path)
+		{
+			return FromFile(path, null) ?? GameObject.NewAsset(path);
+		}
+		public static Object Load(string path, Type type)
+		{
+			var found = FromFile(path, type);
+			if (found != null) return found;
+			var name = Path.GetFileName(path);
+			if (typeof(Component).IsAssignableFrom(type)) return GameObject.NewAsset(name).AddComponent(type);
+			if (type == typeof(GameObject) || type == typeof(Object)) return GameObject.NewAsset(path);
+			if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
+			var blank = (Object)Activator.CreateInstance(type, true);
+			blank.name = name;
+			return blank;
+		}
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { asset = Load(path) }; }
+		public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { asset = Load(path, type) }; }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+		public static void UnloadAsset(Object o) { }
+	}
+
+	public class ResourceRequest : AsyncOperation
+	{
+		public Object asset { get; internal set; }
+	}
+
+	/// <summary>Kept in a file under persistentDataPath.</summary>
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, string> values;
+		static string loadedFrom;
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.txt"); } }
+
+		static Dictionary<string, string> Values
+		{
+			get
+			{
+				var file = FilePath;
+				if (values == null || loadedFrom != file)
+				{
+					values = new Dictionary<string, string>();
+					loadedFrom = file;
+					if (File.Exists(file))
+						foreach (var line in File.ReadAllLines(file))
+						{
+							int i = line.IndexOf('\t');
+							if (i > 0) values[Uri.UnescapeDataString(line.Substring(0, i))] = Uri.UnescapeDataString(line.Substring(i + 1));
+						}
+				}
+				return values;
+			}
+		}
+
+		public static void SetString(string key, string value) { Values[key] = value; Save(); }
+		public static string GetString(string key) { return GetString(key, ""); }
+		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out var v) ? v : defaultValue; }
+		public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
+		public static int GetInt(string key) { return GetInt(key, 0); }
+		public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue; }
+		public static void SetFloat(string key, float value) { SetString(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
+		public static float GetFloat(string key) { return GetFloat(key, 0f); }
+		public static float GetFloat(string key, float defaultValue)
+		{
+			return Values.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? f : defaultValue;
+		}
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
+		public static void DeleteAll() { Values.Clear(); Save(); }
+		public static void Save()
+		{
+			File.WriteAllLines(FilePath, Values.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value ?? "")));
+		}
+	}
+
+	public static class Screen
+	{
+		public static int width { get; set; } = 640;
+		public static int height { get; set; } = 960;
+		public static float dpi { get { return 320f; } }
+		public static bool sleepTimeout { get; set; }
+	}
+
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+
+	public struct Touch
+	{
+		public int fingerId;
+		public Vector2 position;
+		public Vector2 deltaPosition;
+		public float deltaTime;
+		public int tapCount;
+		public TouchPhase phase;
+	}
+
+	public class Gyroscope
+	{
+		public bool enabled { get; set; }
+		public Vector3 rotationRate { get; set; }
+		public Vector3 userAcceleration { get; set; }
+		public Vector3 gravity { get; set; }
+		public Quaternion attitude { get; set; } = Quaternion.identity;
+	}
+
+	/// <summary>No touches and no keys unless a test sets them.</summary>
+	public static class Input
+	{
+		public static Touch[] touches { get; set; } = new Touch[0];
+		public static int touchCount { get { return touches.Length; } }
+		public static Touch GetTouch(int i) { return touches[i]; }
+		public static Vector3 mousePosition { get; set; }
+		public static Gyroscope gyro { get; } = new Gyroscope();
+		public static Vector3 acceleration { get; set; }
+		public static bool multiTouchEnabled { get; set; }
+		public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return false; }
+		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return false; }
+	}
+
+	/// <summary>No physics here: rays hit nothing.</summary>
+	public static class Physics
+	{
+		public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
+		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return new RaycastHit[0]; }
+		public static bool Raycast(Ray ray, out RaycastHit hit) { hit = default(RaycastHit); return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { hit = default(RaycastHit); return false; }
+	}
+
+	public struct RaycastHit
+	{
+		public Collider collider { get; internal set; }
+		public Transform transform { get { return collider == null ? null : collider.transform; } }
+		public Vector3 point { get; internal set; }
+		public float distance { get; internal set; }
+	}
+
+	public struct Ray
+	{
+		public Vector3 origin;
+		public Vector3 direction;
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
+	}
+
+	public static class Caching
+	{
+		public static bool CleanCache() { return true; }
+	}
+}

@@ -1,0 +1,111 @@
+// Stand-in for Unity's API (UnityEngine): audio, immediate-mode GUI and the Android Java bridge.
+// Audio only holds its values (nothing is played); GUI draws nothing and no button is pressed;
+// AndroidJavaClass/AndroidJavaObject calls do nothing and return defaults.
+using System;
+
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		public float length { get; set; }
+		public int samples { get; set; }
+		public int channels { get; set; } = 1;
+		public int frequency { get; set; } = 44100;
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public float pitch = 1f;
+		public bool loop;
+		public bool mute;
+		public bool playOnAwake = true;
+		public int priority = 128;
+		public float time;
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = clip != null; time = 0; }
+		public void Play(ulong delay) { Play(); }
+		public void PlayOneShot(AudioClip c) { }
+		public void PlayOneShot(AudioClip c, float volumeScale) { }
+		public void Stop() { isPlaying = false; }
+		public void Pause() { isPlaying = false; }
+	}
+
+	public class AudioListener : Behaviour
+	{
+		public static float volume { get; set; } = 1f;
+		public static bool pause { get; set; }
+	}
+
+	public class GUIStyle
+	{
+		public int fontSize;
+		public TextAnchor alignment;
+		public FontStyle fontStyle;
+		public bool wordWrap;
+		public GUIStyle() { }
+		public GUIStyle(GUIStyle other) { if (other != null) { fontSize = other.fontSize; alignment = other.alignment; fontStyle = other.fontStyle; wordWrap = other.wordWrap; } }
+	}
+
+	public class GUISkin : ScriptableObject
+	{
+		public GUIStyle label = new GUIStyle();
+		public GUIStyle button = new GUIStyle();
+		public GUIStyle textField = new GUIStyle();
+		public GUIStyle box = new GUIStyle();
+		public GUIStyle horizontalSlider = new GUIStyle();
+		public GUIStyle horizontalSliderThumb = new GUIStyle();
+		public Font font;
+	}
+
+	public class GUIContent
+	{
+		public string text;
+		public GUIContent(string text) { this.text = text; }
+	}
+
+	/// <summary>Immediate-mode GUI: nothing is drawn and no button is pressed.</summary>
+	public static class GUI
+	{
+		public static GUISkin skin { get; set; } = new GUISkin();
+		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+		public static Color color { get; set; } = Color.white;
+		public static bool enabled { get; set; } = true;
+		public static int depth { get; set; }
+		public static bool Button(Rect position, string text) { return false; }
+		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
+		public static bool Button(Rect position, Texture image) { return false; }
+		public static void Label(Rect position, string text) { }
+		public static void Label(Rect position, string text, GUIStyle style) { }
+		public static void Box(Rect position, string text) { }
+		public static string TextField(Rect position, string text) { return text; }
+		public static string TextField(Rect position, string text, int maxLength) { return text; }
+		public static string TextField(Rect position, string text, GUIStyle style) { return text; }
+		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
+		public static bool Toggle(Rect position, bool value, string text) { return value; }
+		public static void DrawTexture(Rect position, Texture image) { }
+	}
+
+	public class AndroidJavaObject : IDisposable
+	{
+		public AndroidJavaObject(string className, params object[] args) { }
+		public void Call(string methodName, params object[] args) { }
+		public T Call<T>(string methodName, params object[] args) { return default(T); }
+		public void CallStatic(string methodName, params object[] args) { }
+		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+		public T Get<T>(string fieldName) { return default(T); }
+		public T GetStatic<T>(string fieldName) { return default(T); }
+		public void Set<T>(string fieldName, T value) { }
+		public void SetStatic<T>(string fieldName, T value) { }
+		public void Dispose() { }
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+
+	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+}

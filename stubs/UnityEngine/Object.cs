@@ -1,0 +1,502 @@
+// Stand-in for Unity's API (UnityEngine): the object model. Unity is a host and is not rebuilt here;
+// this keeps live objects, components and their life cycle so the game's scripts run.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class Object
+	{
+		static int nextId = 1;
+		int instanceId = nextId++;
+		internal bool destroyed;
+
+		public string name { get; set; } = "";
+		public HideFlags hideFlags { get; set; }
+
+		public int GetInstanceID() { return instanceId; }
+		public override string ToString() { return name + " (" + GetType().Name + ")"; }
+		public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && destroyed); }
+		public override int GetHashCode() { return instanceId; }
+
+		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+		public static bool operator ==(Object a, Object b)
+		{
+			if (IsNull(a) || IsNull(b)) return IsNull(a) && IsNull(b);
+			return ReferenceEquals(a, b);
+		}
+		public static bool operator !=(Object a, Object b) { return !(a == b); }
+		public static implicit operator bool(Object o) { return !IsNull(o); }
+
+		/// <summary>Destroy runs at the end of the frame, as in Unity.</summary>
+		public static void Destroy(Object obj) { Destroy(obj, 0f); }
+		public static void Destroy(Object obj, float t)
+		{
+			if (IsNull(obj)) return;
+			Player.pendingDestroy.Add(obj);
+		}
+		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
+		public static void DontDestroyOnLoad(Object obj)
+		{
+			var go = obj as GameObject ?? (obj as Component)?.gameObject;
+			if (go != null) go.transform.root.gameObject.dontDestroy = true;
+		}
+
+		internal virtual void DestroyNow() { destroyed = true; }
+
+		public static Object Instantiate(Object original) { return Clone(original, null); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		{
+			var o = Clone(original, null);
+			var go = o as GameObject ?? (o as Component)?.gameObject;
+			if (go != null) { go.transform.position = position; go.transform.rotation = rotation; }
+			return o;
+		}
+		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
+
+		static Object Clone(Object original, Transform parent)
+		{
+			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+			var srcGo = original as GameObject ?? (original as Component)?.gameObject;
+			if (srcGo == null)
+			{
+				var copy = (Object)original.MemberwiseClone();
+				copy.instanceId = nextId++;
+				copy.name = original.name + "(Clone)";
+				return copy;
+			}
+			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
+			var newGo = GameObject.CopyTree(srcGo, map);
+			newGo.name = srcGo.name + "(Clone)";
+			foreach (var pair in map) if (pair.Value is Component c && !(c is Transform)) RemapFields(c, map);
+			newGo.ActivateTree();
+			return original is GameObject ? newGo : map[original];
+		}
+
+		internal Object ShallowCopy()
+		{
+			var copy = (Object)MemberwiseClone();
+			copy.instanceId = nextId++;
+			return copy;
+		}
+
+		static void RemapFields(object target, Dictionary<Object, Object> map)
+		{
+			for (var t = target.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+			{
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					var v = f.GetValue(target);
+					if (v is Object o && map.TryGetValue(o, out var n)) f.SetValue(target, n);
+					else if (v is Object[] arr && arr.Any(e => e is Object && map.ContainsKey(e)))
+					{
+						var copy = (Object[])arr.Clone();
+						for (int i = 0; i < copy.Length; i++) if (copy[i] is Object e && map.TryGetValue(e, out var m)) copy[i] = m;
+						f.SetValue(target, copy);
+					}
+				}
+			}
+		}
+
+		public static T FindObjectOfType<T>() where T : Object
+		{
+			return GameObject.live.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+		}
+	}
+
+	public enum HideFlags { None = 0, HideAndDontSave = 61 }
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum Space { World, Self }
+	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1;
+		public RequireComponent(Type t) { m_Type0 = t; }
+		public RequireComponent(Type t, Type t2) { m_Type0 = t; m_Type1 = t2; }
+	}
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string s) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class Multiline : Attribute { public Multiline() { } public Multiline(int n) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class Range : Attribute { public Range(float a, float b) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class Tooltip : Attribute { public Tooltip(string s) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class Header : Attribute { public Header(string s) { } }
+
+	public class GameObject : Object
+	{
+		internal static readonly List<GameObject> live = new List<GameObject>();
+		internal readonly List<Component> components = new List<Component>();
+		internal bool dontDestroy, isAsset;
+		bool activeSelfValue = true;
+
+		public string tag = "Untagged";
+		public int layer;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, true) { }
+		public GameObject(string name, params Type[] types) : this(name, true)
+		{
+			foreach (var t in types) AddComponent(t);
+		}
+		GameObject(string name, bool withTransform)
+		{
+			this.name = name;
+			live.Add(this);
+			if (withTransform) AttachComponent(new Transform());
+		}
+
+		public Transform transform { get { return (Transform)components[0]; } }
+		public GameObject gameObject { get { return this; } }
+		public bool activeSelf { get { return activeSelfValue; } }
+		public bool activeInHierarchy
+		{
+			get { return activeSelfValue && !destroyed && !isAsset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+		}
+		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+
+		public void SetActive(bool value)
+		{
+			if (activeSelfValue == value) return;
+			bool was = activeInHierarchy;
+			activeSelfValue = value;
+			if (!was && activeInHierarchy) ActivateTree();
+			else if (was && !activeInHierarchy) DeactivateTree();
+		}
+		[Obsolete] public void SetActiveRecursively(bool state)
+		{
+			foreach (var t in transform.SelfAndDescendants().ToList()) t.gameObject.activeSelfValue = state;
+			if (state && activeInHierarchy) ActivateTree(); else if (!state) DeactivateTree();
+		}
+
+		/// <summary>Wakes and enables what became active in this subtree.</summary>
+		internal void ActivateTree()
+		{
+			if (!activeInHierarchy) return;
+			foreach (var t in transform.SelfAndDescendants().ToList())
+			{
+				if (!t.gameObject.activeInHierarchy) continue;
+				foreach (var c in t.gameObject.components.ToList()) (c as Behaviour)?.OnBecameActive();
+			}
+		}
+		void DeactivateTree()
+		{
+			foreach (var t in transform.SelfAndDescendants().ToList())
+				foreach (var c in t.gameObject.components.ToList()) (c as Behaviour)?.OnBecameInactive();
+		}
+
+		public Component AddComponent(Type type)
+		{
+			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (var rt in new[] { req.m_Type0, req.m_Type1 })
+					if (rt != null && GetComponent(rt) == null) AddComponent(rt);
+			if (type == typeof(Transform)) return transform;
+			var c = (Component)Activator.CreateInstance(type, true);
+			AttachComponent(c);
+			if (activeInHierarchy) (c as Behaviour)?.OnBecameActive();
+			return c;
+		}
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		[Obsolete] public Component AddComponent(string className)
+		{
+			var t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(x => x != null);
+			return t == null ? null : AddComponent(t);
+		}
+		void AttachComponent(Component c)
+		{
+			c.gameObjectValue = this;
+			c.name = name;
+			components.Add(c);
+		}
+
+		public Component GetComponent(Type type)
+		{
+			foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+			return null;
+		}
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
+		public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
+		public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
+		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
+		public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			return transform.SelfAndDescendants().Where(t => includeInactive || t.gameObject.activeInHierarchy)
+				.SelectMany(t => t.gameObject.components).Where(c => !c.destroyed).OfType<T>().ToArray();
+		}
+		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+		{
+			return GetComponentsInChildren<Component>(includeInactive).Where(type.IsInstanceOfType).ToArray();
+		}
+
+		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			bool found = false;
+			foreach (var c in components.OfType<MonoBehaviour>().ToList())
+			{
+				var m = LifeCycle.Find(c.GetType(), methodName, true);
+				if (m == null) continue;
+				found = true;
+				m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
+			}
+			if (!found && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+
+		/// <summary>Finds an active object by name, or by a path of names separated by '/'.</summary>
+		public static GameObject Find(string name)
+		{
+			if (name.Contains("/"))
+			{
+				var parts = name.Trim('/').Split('/');
+				foreach (var root in live.Where(g => g.activeInHierarchy && g.transform.parent == null && g.name == parts[0]).ToList())
+				{
+					var t = root.transform.Find(string.Join("/", parts.Skip(1)));
+					if (parts.Length == 1) return root;
+					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+				}
+				return null;
+			}
+			return live.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		}
+		public static GameObject[] FindGameObjectsWithTag(string tag) { return live.Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
+		public static GameObject CreatePrimitive(PrimitiveType type)
+		{
+			var go = new GameObject(type.ToString());
+			go.AddComponent<MeshFilter>().mesh = new Mesh();
+			go.AddComponent<MeshRenderer>();
+			return go;
+		}
+
+		/// <summary>A blank prefab asset: outside the scene, so nothing on it wakes until it is instantiated.</summary>
+		internal static GameObject NewAsset(string name)
+		{
+			var go = new GameObject(name);
+			go.isAsset = true;
+			live.Remove(go);
+			return go;
+		}
+
+		internal static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
+		{
+			var go = new GameObject(src.name, false);
+			go.activeSelfValue = src.activeSelfValue;
+			go.tag = src.tag;
+			go.layer = src.layer;
+			map[src] = go;
+			foreach (var c in src.components)
+			{
+				var copy = (Component)c.ShallowCopy();
+				copy.ResetForCopy();
+				go.AttachComponent(copy);
+				copy.name = c.name;
+				map[c] = copy;
+			}
+			var t = go.transform;
+			t.children = new List<Transform>();
+			t.parentValue = null;
+			foreach (var child in src.transform.children.ToList())
+			{
+				var cgo = CopyTree(child.gameObject, map);
+				cgo.transform.parentValue = t;
+				t.children.Add(cgo.transform);
+			}
+			return go;
+		}
+
+		internal override void DestroyNow()
+		{
+			if (destroyed) return;
+			foreach (var child in transform.children.ToList()) child.gameObject.DestroyNow();
+			foreach (var c in components.ToList()) c.DestroyNow();
+			transform.parentValue?.children.Remove(transform);
+			base.DestroyNow();
+			live.Remove(this);
+		}
+	}
+
+	public class Component : Object
+	{
+		internal GameObject gameObjectValue;
+		public GameObject gameObject { get { return gameObjectValue; } }
+		public Transform transform { get { return gameObjectValue?.transform; } }
+		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+
+		internal virtual void ResetForCopy() { }
+
+		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
+		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
+		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
+		public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
+		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
+		public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
+		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
+		public Component[] GetComponentsInChildren(Type type) { return gameObject.GetComponentsInChildren(type); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return gameObject.GetComponentsInChildren(type, includeInactive); }
+		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
+
+		internal override void DestroyNow()
+		{
+			if (destroyed) return;
+			if (this is Transform) { gameObject.DestroyNow(); return; }
+			(this as Behaviour)?.OnDestroyed();
+			base.DestroyNow();
+			gameObject?.components.Remove(this);
+		}
+	}
+
+	public class Behaviour : Component
+	{
+		bool enabledValue = true;
+		internal bool awoken, started, isEnabledNow;
+
+		public bool enabled
+		{
+			get { return enabledValue; }
+			set
+			{
+				if (enabledValue == value) return;
+				enabledValue = value;
+				if (gameObject == null || !gameObject.activeInHierarchy) return;
+				if (value) OnBecameActive(); else OnBecameInactive();
+			}
+		}
+		public bool isActiveAndEnabled { get { return enabledValue && gameObject != null && gameObject.activeInHierarchy; } }
+
+		internal override void ResetForCopy() { awoken = started = isEnabledNow = false; }
+
+		internal void OnBecameActive()
+		{
+			if (destroyed) return;
+			if (!awoken)
+			{
+				awoken = true;
+				LifeCycle.Call(this, "Awake");
+				if (destroyed) return;
+			}
+			if (enabledValue && !isEnabledNow && gameObject.activeInHierarchy)
+			{
+				isEnabledNow = true;
+				LifeCycle.Call(this, "OnEnable");
+			}
+		}
+		internal void OnBecameInactive()
+		{
+			if (isEnabledNow)
+			{
+				isEnabledNow = false;
+				LifeCycle.Call(this, "OnDisable");
+			}
+			if (this is MonoBehaviour mb && !gameObject.activeInHierarchy) mb.StopAllCoroutines();
+		}
+		internal void OnDestroyed()
+		{
+			OnBecameInactive();
+			(this as MonoBehaviour)?.StopAllCoroutines();
+			if (awoken) LifeCycle.Call(this, "OnDestroy");
+		}
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+
+		public bool useGUILayout { get; set; } = true;
+
+		public Coroutine StartCoroutine(System.Collections.IEnumerator routine)
+		{
+			var co = new Coroutine(this, routine);
+			coroutines.Add(co);
+			co.Step();
+			return co;
+		}
+		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			var m = LifeCycle.Find(GetType(), methodName, true);
+			var args = m.GetParameters().Length == 0 ? null : new[] { value };
+			return StartCoroutine((System.Collections.IEnumerator)m.Invoke(this, args));
+		}
+		public void StopCoroutine(System.Collections.IEnumerator routine)
+		{
+			foreach (var co in coroutines.ToList()) if (co.Runs(routine)) co.Stop();
+		}
+		public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
+		public void StopCoroutine(string methodName)
+		{
+			foreach (var co in coroutines.ToList()) if (co.MethodName == methodName) co.Stop();
+		}
+		public void StopAllCoroutines() { foreach (var co in coroutines.ToList()) co.Stop(); }
+
+		public void Invoke(string methodName, float time)
+		{
+			StartCoroutine(InvokeLater(methodName, time));
+		}
+		System.Collections.IEnumerator InvokeLater(string methodName, float time)
+		{
+			yield return new WaitForSeconds(time);
+			LifeCycle.Call(this, methodName);
+		}
+		public void CancelInvoke() { StopAllCoroutines(); }
+
+		public static void print(object message) { Debug.Log(message); }
+
+		internal override void ResetForCopy()
+		{
+			base.ResetForCopy();
+			typeof(MonoBehaviour).GetField(nameof(coroutines), BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, new List<Coroutine>());
+		}
+	}
+
+	/// <summary>Finds the life-cycle methods by name, as Unity does: any visibility, most derived declaration first.</summary>
+	internal static class LifeCycle
+	{
+		static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
+
+		internal static MethodInfo Find(Type type, string name, bool withArgs)
+		{
+			lock (cache)
+			{
+				if (cache.TryGetValue((type, name + withArgs), out var hit)) return hit;
+				MethodInfo found = null;
+				for (var t = type; t != null && found == null && t != typeof(MonoBehaviour); t = t.BaseType)
+				{
+					found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+						.Where(m => m.Name == name && (withArgs ? m.GetParameters().Length <= 1 : m.GetParameters().Length == 0))
+						.OrderBy(m => m.GetParameters().Length).FirstOrDefault();
+				}
+				cache[(type, name + withArgs)] = found;
+				return found;
+			}
+		}
+
+		/// <summary>Calls a message; an exception is logged and the frame goes on, as in Unity.</summary>
+		internal static void Call(Behaviour b, string name)
+		{
+			var m = Find(b.GetType(), name, false);
+			if (m == null) return;
+			try
+			{
+				var r = m.Invoke(b, null);
+				if (r is System.Collections.IEnumerator e && b is MonoBehaviour mb) mb.StartCoroutine(e);
+			}
+			catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
+		}
+
+		internal static bool Has(Behaviour b, string name) { return Find(b.GetType(), name, false) != null; }
+	}
+}

@@ -1,0 +1,176 @@
+// Stand-in for Unity's player loop (UnityEngine): frames, time and coroutines. Unity is a host and is
+// not rebuilt; Player.RunFrames is the driver that the start (example/Player) and the tests call.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class Player
+	{
+		internal static readonly List<Object> pendingDestroy = new List<Object>();
+
+		public static bool QuitRequested { get; internal set; }
+
+		/// <summary>Runs one frame: Start for new behaviours, Update, coroutines, LateUpdate, then the frame's Destroy calls.</summary>
+		public static void RunFrame()
+		{
+			float step = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
+			Time.unscaledDeltaTime = step;
+			Time.deltaTime = step * Time.timeScale;
+			Time.time += Time.deltaTime;
+			Time.realtimeSinceStartup += step;
+			Time.frameCount++;
+
+			var behaviours = Live();
+			foreach (var b in behaviours)
+			{
+				if (b.started || !b.isActiveAndEnabled || b.destroyed) continue;
+				b.started = true;
+				LifeCycle.Call(b, "Start");
+			}
+			foreach (var b in behaviours) if (b.started && b.isActiveAndEnabled && !b.destroyed) LifeCycle.Call(b, "Update");
+			foreach (var mb in behaviours.OfType<MonoBehaviour>())
+				foreach (var co in mb.coroutines.ToList()) if (!mb.destroyed && co.lastStepFrame != Time.frameCount) co.Step();
+			foreach (var b in behaviours) if (b.started && b.isActiveAndEnabled && !b.destroyed) LifeCycle.Call(b, "LateUpdate");
+			FlushDestroy();
+		}
+
+		public static void RunFrames(int count)
+		{
+			for (int i = 0; i < count && !QuitRequested; i++) RunFrame();
+		}
+
+		/// <summary>Runs frames until the condition holds or the count runs out; true when it held.</summary>
+		public static bool RunUntil(Func<bool> condition, int maxFrames)
+		{
+			for (int i = 0; i < maxFrames; i++)
+			{
+				if (condition()) return true;
+				RunFrame();
+			}
+			return condition();
+		}
+
+		static List<Behaviour> Live()
+		{
+			return GameObject.live.ToList().Where(g => g.activeInHierarchy).SelectMany(g => g.components.ToList()).OfType<Behaviour>().ToList();
+		}
+
+		internal static void FlushDestroy()
+		{
+			var list = pendingDestroy.ToList();
+			pendingDestroy.Clear();
+			foreach (var o in list) o.DestroyNow();
+		}
+
+		/// <summary>Destroys every live object and resets time: a clean scene for the next start or test.</summary>
+		public static void Reset()
+		{
+			foreach (var go in GameObject.live.ToList()) if (go.transform.parent == null) go.DestroyNow();
+			GameObject.live.Clear();
+			pendingDestroy.Clear();
+			Time.time = Time.realtimeSinceStartup = Time.deltaTime = 0;
+			Time.timeScale = 1;
+			Time.frameCount = 0;
+			QuitRequested = false;
+			Input.touches = new Touch[0];
+			Application.targetFrameRate = -1;
+		}
+	}
+
+	public sealed class Coroutine : YieldInstruction
+	{
+		readonly MonoBehaviour owner;
+		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		object waitingOn;
+		float waitUntil;
+		internal bool finished;
+		internal string MethodName;
+		internal int lastStepFrame;
+
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+		{
+			this.owner = owner;
+			stack.Push(routine);
+			MethodName = routine?.GetType().Name.Split('>')[0].TrimStart('<');
+		}
+
+		internal bool Runs(IEnumerator routine) { return stack.Contains(routine); }
+
+		internal void Stop()
+		{
+			finished = true;
+			stack.Clear();
+			owner.coroutines.Remove(this);
+		}
+
+		bool Waiting()
+		{
+			switch (waitingOn)
+			{
+				case WaitForSeconds _: return Time.time < waitUntil;
+				case Coroutine c: return !c.finished;
+				case WWW w: return !w.isDone;
+				case AsyncOperation a: return !a.isDone;
+				default: return false;
+			}
+		}
+
+		/// <summary>Resumes the routine once, unless what it waits on is not done.</summary>
+		internal void Step()
+		{
+			lastStepFrame = Time.frameCount;
+			if (finished || Waiting()) return;
+			waitingOn = null;
+			while (stack.Count > 0)
+			{
+				var top = stack.Peek();
+				bool more;
+				try { more = top.MoveNext(); }
+				catch (Exception ex)
+				{
+					Debug.LogException(ex);
+					Stop();
+					return;
+				}
+				if (finished) return;
+				if (!more) { stack.Pop(); continue; }
+				var y = top.Current;
+				if (y is IEnumerator nested) { stack.Push(nested); continue; }
+				if (y is WaitForSeconds w) waitUntil = Time.time + w.seconds;
+				if (y is Coroutine || y is WaitForSeconds || y is WWW || y is AsyncOperation) waitingOn = y;
+				return;
+			}
+			finished = true;
+			owner.coroutines.Remove(this);
+		}
+	}
+
+	public class YieldInstruction { }
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal float seconds;
+		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+	}
+	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get; internal set; } = true;
+		public float progress { get { return isDone ? 1f : 0f; } }
+		public int priority { get; set; }
+		public bool allowSceneActivation { get; set; } = true;
+	}
+
+	public static class Time
+	{
+		public static float time { get; internal set; }
+		public static float deltaTime { get; internal set; }
+		public static float unscaledDeltaTime { get; internal set; }
+		public static float realtimeSinceStartup { get; internal set; }
+		public static float timeSinceLevelLoad { get { return time; } }
+		public static float timeScale { get; set; } = 1f;
+		public static int frameCount { get; internal set; }
+	}
+}
