@@ -176,7 +176,7 @@ namespace UnityEngine
 		/// <summary>Wakes and enables what became active in this subtree.</summary>
 		internal void ActivateTree()
 		{
-			if (!activeInHierarchy) return;
+			if (!activeInHierarchy || Player.loadingScene) return;
 			foreach (var t in transform.SelfAndDescendants().ToList())
 			{
 				if (!t.gameObject.activeInHierarchy) continue;
@@ -197,7 +197,7 @@ namespace UnityEngine
 			if (type == typeof(Transform)) return transform;
 			var c = (Component)Activator.CreateInstance(type, true);
 			AttachComponent(c);
-			if (activeInHierarchy) (c as Behaviour)?.OnBecameActive();
+			if (activeInHierarchy && !Player.loadingScene) (c as Behaviour)?.OnBecameActive();
 			return c;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -317,8 +317,9 @@ namespace UnityEngine
 		{
 			if (destroyed) return;
 			foreach (var child in transform.children.ToList()) child.gameObject.DestroyNow();
-			foreach (var c in components.ToList()) c.DestroyNow();
+			foreach (var c in components.Skip(1).ToList()) c.DestroyNow();
 			transform.parentValue?.children.Remove(transform);
+			transform.destroyed = true;
 			base.DestroyNow();
 			live.Remove(this);
 		}

@@ -37,6 +37,21 @@ namespace UnityEngine
 			FlushDestroy();
 		}
 
+		internal static bool loadingScene;
+
+		/// <summary>
+		/// Loads a scene as Unity does: every object that build creates exists before any of them wakes;
+		/// then the root objects wake in the order they were made.
+		/// </summary>
+		public static void LoadScene(Action build)
+		{
+			int first = GameObject.live.Count;
+			loadingScene = true;
+			try { build(); }
+			finally { loadingScene = false; }
+			foreach (var go in GameObject.live.Skip(first).Where(g => g.transform.parent == null).ToList()) go.ActivateTree();
+		}
+
 		public static void RunFrames(int count)
 		{
 			for (int i = 0; i < count && !QuitRequested; i++) RunFrame();
