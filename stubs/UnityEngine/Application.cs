@@ -100,12 +100,20 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// <summary>Assets that the host hands over in memory (Player.AddResource): the prefabs a test builds.</summary>
+		internal static readonly Dictionary<string, Object> added = new Dictionary<string, Object>();
+
 		public static Object Load(string path)
 		{
-			return FromFile(path, null) ?? GameObject.NewAsset(path);
+			return (added.TryGetValue(path, out var a) ? a : null) ?? FromFile(path, null) ?? GameObject.NewAsset(path);
 		}
 		public static Object Load(string path, Type type)
 		{
+			if (added.TryGetValue(path, out var a))
+			{
+				if (a is GameObject g && typeof(Component).IsAssignableFrom(type)) return g.GetComponent(type);
+				if (type.IsInstanceOfType(a)) return a;
+			}
 			var found = FromFile(path, type);
 			if (found != null) return found;
 			var name = Path.GetFileName(path);

@@ -52,6 +52,12 @@ namespace UnityEngine
 			foreach (var go in GameObject.live.Skip(first).Where(g => g.transform.parent == null).ToList()) go.ActivateTree();
 		}
 
+		/// <summary>A prefab asset (outside the scene; nothing on it wakes until it is instantiated).</summary>
+		public static GameObject NewPrefab(string name) { return GameObject.NewAsset(name); }
+
+		/// <summary>Hands an asset to Resources.Load under a path, as a build's Resources folder would hold it.</summary>
+		public static void AddResource(string path, Object asset) { Resources.added[path] = asset; }
+
 		public static void RunFrames(int count)
 		{
 			for (int i = 0; i < count && !QuitRequested; i++) RunFrame();
@@ -86,6 +92,7 @@ namespace UnityEngine
 			foreach (var go in GameObject.live.ToList()) if (go.transform.parent == null) go.DestroyNow();
 			GameObject.live.Clear();
 			pendingDestroy.Clear();
+			Resources.added.Clear();
 			Time.time = Time.realtimeSinceStartup = Time.deltaTime = 0;
 			Time.timeScale = 1;
 			Time.frameCount = 0;

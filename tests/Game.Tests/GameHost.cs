@@ -20,6 +20,10 @@ public static class GameHost
 		dataPath = dataPath ?? NewDataPath();
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
 		Player.Reset();
+		// A boot is a new launch: the external-data paths that the loader fixes once per process start over.
+		foreach (var name in new[] { "externalDataPath", "persistentDataPath" })
+			typeof(ExternalDataLoader).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, string.Empty);
+		SystemScene.ExtDataLoader = new ExternalDataLoader();
 		MainScene.Load();
 		Player.RunFrames(frames);
 		return dataPath;
@@ -29,6 +33,35 @@ public static class GameHost
 	public static SystemScene Sys { get { return SystemScene.sys; } }
 
 	public static void Save() { GameDataInstance.TryLoad().SaveInstanceData(); }
+
+	/// <summary>
+	/// A prefab that a job loads by path (prefabs are engine content and not written): the root's components
+	/// and the named children that the code looks up, with theirs. Children are parented before their
+	/// components are added, so nothing wakes until the game instantiates the prefab.
+	/// </summary>
+	public static GameObject Prefab(string path, Type[] root, params (string name, Type[] components)[] children)
+	{
+		var prefab = Player.NewPrefab(Path.GetFileName(path));
+		foreach (var child in children)
+		{
+			var go = new GameObject(child.name);
+			go.transform.parent = prefab.transform;
+			foreach (var t in child.components) go.AddComponent(t);
+		}
+		foreach (var t in root) prefab.AddComponent(t);
+		Player.AddResource(path, prefab);
+		return prefab;
+	}
+
+	/// <summary>The OK / yes-no message window (MesWin05) and the progress window (MesWin06).</summary>
+	public static void MessageWindowPrefabs()
+	{
+		Type[] button = { typeof(SimplePolygon3), typeof(ZukanMogumonSwitchButtonComponent) };
+		Prefab("common/Prefabs/MesWin05", new[] { typeof(MesWin05Component) },
+			("MesWin05MainWindow", new[] { typeof(SimplePolygon3) }), ("MesWin05OKButton", button),
+			("MesWin05YesButton", button), ("MesWin05NoButton", button), ("MesWin05Message", new[] { typeof(TextMesh) }));
+		Prefab("common/Prefabs/MesWin06", new[] { typeof(MesWin06Component) });
+	}
 
 	/// <summary>Two kinds of character and their container levels, as the loaders would hand them over.</summary>
 	public static void GiveNamekoData(int kotai = 2, int all = 1)
