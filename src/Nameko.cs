@@ -361,16 +361,7 @@ public class Nameko
 	/// </summary>
 	public void LoadData_0x0000008( ByteStorage bs, UserData userData, bool isParamSet )
 	{
-		No			= bs.LoadInt();
-		LocalNo		= bs.LoadInt();
-		TeamNo		= (TeamManager.EnumTeamNo)bs.LoadInt();
-		Level		= bs.LoadInt();
-		Exp			= bs.LoadInt();
-		IsOkiniiri	= bs.LoadBool();
-		kotaiYouki	= bs.LoadIntArray( youkiNumMax );
-		ekitaiYouki	= bs.LoadIntArray( youkiNumMax );
-		konaYouki	= bs.LoadIntArray( youkiNumMax );
-		allYouki	= bs.LoadIntArray( youkiNumMax );
+		LoadData( bs, userData, isParamSet );
 	}
 
 	/// <summary>
@@ -398,15 +389,6 @@ public class Nameko
 	/// </summary>
 	public void LoadData_0x0000004( ByteStorage bs, UserData userData, bool isParamSet )
 	{
-		No			= bs.LoadInt();
-		LocalNo		= bs.LoadInt();
-		TeamNo		= TeamManager.EnumTeamNo.None;
-		Level		= bs.LoadInt();
-		Exp			= bs.LoadInt();
-		IsOkiniiri	= bs.LoadBool();
-		kotaiYouki	= bs.LoadIntArray( youkiNumMax );
-		ekitaiYouki	= bs.LoadIntArray( youkiNumMax );
-		konaYouki	= bs.LoadIntArray( youkiNumMax );
-		allYouki	= bs.LoadIntArray( youkiNumMax );
+		LoadData_0x0000006( bs, userData, isParamSet );
 	}
 }
