@@ -983,7 +983,7 @@ public class IkuseiScene : LocalMono
                     var str = qid.Val1;
                     if (str.IndexOf("{num1}") >= 0)
                     {
-                        int num1 = userData.QuestSaveDataProp[int.Parse(dataTemp[0])].Phase[i].Value;
+                        int num1 = userData.QuestSaveDataProp[int.Parse(dataTemp[0])].Phase[int.Parse(dataTemp[1])].Value;
                         // A negative stored progress value is shown as 0 rather than as a minus
                         // number.
                         if (num1 < 0)

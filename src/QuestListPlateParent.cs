@@ -254,9 +254,9 @@ public class QuestListPlateParent : ScrollList
 			
 			QuestDataList	questData	= questDataParentList.Data[i];
 			
-			// Save data is indexed by list position i, while the display data keeps questData.No;
-			// the two are assumed to match.
-			if( !userData.QuestSaveDataProp[i].IsOpened() )
+			// Save data is indexed by the quest's No, as in adjustCell; the list keeps the order
+			// in which the quest files were added.
+			if( !userData.QuestSaveDataProp[questData.No].IsOpened() )
 			{
 				continue;
 			}

@@ -204,9 +204,9 @@ public class ShokuzaiListPlateParent : ScrollList {
         for (int i = 0; i < shokuzaiData.Data.Count; i++)
         {
             ShokuzaiData data = shokuzaiData.Data[i];
-            // Ingredients with a count of 0 are skipped. ShokuzaiItem is read with the same index
-            // as the master data, so it needs at least as many entries.
-            if (userData.ShokuzaiItem[i] == 0)
+            // Ingredients with a count of 0 are skipped. ShokuzaiItem is indexed by the
+            // ingredient's No, as UserData.AddItem stores it.
+            if (userData.ShokuzaiItem[data.No] == 0)
             {
                 continue;
             }
@@ -214,7 +214,7 @@ public class ShokuzaiListPlateParent : ScrollList {
             tmpShokuzaiData.name = data.Name;
             tmpShokuzaiData.No = data.No;
             tmpShokuzaiData.id = data.Id;
-            tmpShokuzaiData.num = userData.ShokuzaiItem[i];
+            tmpShokuzaiData.num = userData.ShokuzaiItem[data.No];
             shokuzaiDataList.Add(tmpShokuzaiData);
         }
 
