@@ -30,7 +30,7 @@ public class DispatchJobsTests
 
 	static Nameko Outing(UserData u)
 	{
-		u.AppearNameko("nmk_000", TeamManager.EnumTeamNo.First);
+		u.AppearNameko("nmk_00000", TeamManager.EnumTeamNo.First);
 		return u.GetNameko(u.NamekoNum - 1);
 	}
 

@@ -27,12 +27,12 @@ public class FoodJobsTests
 		return GameHost.User;
 	}
 
-	/// <summary>A dish that draws "nmk_000" with weight 0 and "nmk_001" with weight 100.</summary>
+	/// <summary>A dish that draws "nmk_00000" with weight 0 and "nmk_00001" with weight 100.</summary>
 	static UserData BootWithLure()
 	{
 		var fd = Food(0, 1, 10);
-		fd.NamekoId[0] = "nmk_000"; fd.NamekoKakuritsu[0] = 0;
-		fd.NamekoId[1] = "nmk_001"; fd.NamekoKakuritsu[1] = 100;
+		fd.NamekoId[0] = "nmk_00000"; fd.NamekoKakuritsu[0] = 0;
+		fd.NamekoId[1] = "nmk_00001"; fd.NamekoKakuritsu[1] = 100;
 		return BootWithFood(fd);
 	}
 
@@ -84,7 +84,7 @@ public class FoodJobsTests
 		var u = BootWithFood(Food(0, 1, 2 * (Nameko.GetExpMax(1) + 10)));
 		// The main screen puts the owned characters on the outing team (IkuseiScene).
 		GameHost.Sys.TeamManagerProp.ForceSetTeam(GameHost.Sys.NamekoDataListProp);
-		u.AppearNameko("nmk_001", TeamManager.EnumTeamNo.Hoketu);
+		u.AppearNameko("nmk_00001", TeamManager.EnumTeamNo.Hoketu);
 		u.GetNameko(2).FeedFood(new FoodData { Exp = 1000000 }, u, 1);
 		Assert.Equal(LevelDataList.MaxLevel, u.GetNameko(2).Level);
 		int portions = u.Ryouri[0], fed = u.RyouriAgetaCount;
@@ -110,7 +110,7 @@ public class FoodJobsTests
 		var ids = u.Obikiyose(GameHost.Sys.FoodDataListProp, "food_00000");
 
 		Assert.InRange(ids.Count, 1, 2);
-		Assert.All(ids, id => Assert.Equal("nmk_001", id));
+		Assert.All(ids, id => Assert.Equal("nmk_00001", id));
 		Assert.Equal(UserData.ObikiyoseStockMax - 1, u.ObikiyoseStockNum);
 		Assert.InRange(u.NextObikiyoseStockFullDate, DateTime.UtcNow.AddHours(6).AddMinutes(-1), DateTime.UtcNow.AddHours(6));
 		Assert.Equal(ids.Count, u.TempNamekoNum);
@@ -175,10 +175,10 @@ public class FoodJobsTests
 		}
 		Assert.Equal(UserData.tempNamekoMax, u.TempNamekoNum);
 
-		while (u.NamekoNum < 95) u.AppearNameko("nmk_000", TeamManager.EnumTeamNo.Hoketu);
+		while (u.NamekoNum < 95) u.AppearNameko("nmk_00000", TeamManager.EnumTeamNo.Hoketu);
 		u.AddObikiyoseNameko(GameHost.Sys.NamekoDataListProp);
 		Assert.Equal((UserData.NamekoMaxDef, 0), (u.NamekoNum, u.TempNamekoNum));
-		u.AppearNameko("nmk_000", TeamManager.EnumTeamNo.Hoketu);
+		u.AppearNameko("nmk_00000", TeamManager.EnumTeamNo.Hoketu);
 		Assert.Equal(UserData.NamekoMaxDef, u.NamekoNum);
 	}
 

@@ -67,11 +67,11 @@ public static class GameHost
 	public static void GiveNamekoData(int kotai = 2, int all = 1)
 	{
 		var ndl = ScriptableObject.CreateInstance<NamekoDataList>();
-		ndl.Data.Add(new NamekoData { No = 0, LocalNo = 0, Id = "nmk_000", Name = "a" });
-		ndl.Data.Add(new NamekoData { No = 1, LocalNo = 1, Id = "nmk_001", Name = "b" });
+		ndl.Data.Add(new NamekoData { No = 0, LocalNo = 0, Id = "nmk_00000", Name = "a" });
+		ndl.Data.Add(new NamekoData { No = 1, LocalNo = 1, Id = "nmk_00001", Name = "b" });
 		Sys.NamekoDataListProp = ndl;
 		var ldl = ScriptableObject.CreateInstance<LevelDataList>();
-		foreach (var id in new[] { "nmk_000", "nmk_001" })
+		foreach (var id in new[] { "nmk_00000", "nmk_00001" })
 		{
 			var ld = new LevelData { Id = id };
 			for (int i = 0; i < LevelDataList.MaxLevel; i++) ld.Youki[i] = new YoukiData { Kotai = kotai, Ekitai = 0, Kona = 0, All = all };

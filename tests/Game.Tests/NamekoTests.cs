@@ -7,7 +7,7 @@ public class NamekoTests
 	{
 		GameHost.Boot();
 		GameHost.GiveNamekoData(kotai: 2, all: 1);
-		GameHost.User.AppearNameko("nmk_000", TeamManager.EnumTeamNo.First);
+		GameHost.User.AppearNameko("nmk_00000", TeamManager.EnumTeamNo.First);
 		return GameHost.User.GetNameko(GameHost.User.NamekoNum - 1);
 	}
 

@@ -33,8 +33,8 @@ public class SaveTests
 		GameHost.GiveNamekoData();
 		var user = GameHost.User;
 		int start = user.NamekoNum;
-		user.AppearNameko("nmk_000", TeamManager.EnumTeamNo.First);
-		user.AppearNameko("nmk_001", TeamManager.EnumTeamNo.Hoketu);
+		user.AppearNameko("nmk_00000", TeamManager.EnumTeamNo.First);
+		user.AppearNameko("nmk_00001", TeamManager.EnumTeamNo.Hoketu);
 		user.GetNameko(start + 1).IsOkiniiri = true;
 		Assert.True(user.GetNameko(start + 1).TryPickUp("sozai_000"));
 
