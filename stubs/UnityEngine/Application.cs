@@ -51,7 +51,9 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = -1;
 		public static string loadedLevelName { get; private set; } = "";
 
-		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+		/// <summary>The last URL handed to OpenURL (there is no browser here).</summary>
+		public static string LastOpenedURL { get; private set; }
+		public static void OpenURL(string url) { LastOpenedURL = url; Debug.Log("Application.OpenURL: " + url); }
 		public static void Quit()
 		{
 			Debug.Log("Application.Quit");
@@ -100,12 +102,26 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// <summary>
+		/// Engine content that no file here holds (a prefab, a data asset), put in place by the host or a test
+		/// under its Resources path; a GameObject becomes a prefab asset (outside the scene, nothing on it wakes).
+		/// Player.Reset clears them.
+		/// </summary>
+		public static void PlaceAsset(string path, Object asset)
+		{
+			if (asset is GameObject go) { go.isAsset = true; GameObject.live.Remove(go); }
+			placed[path] = asset;
+		}
+		internal static readonly Dictionary<string, Object> placed = new Dictionary<string, Object>();
+
 		public static Object Load(string path)
 		{
+			if (placed.TryGetValue(path, out var asset)) return asset;
 			return FromFile(path, null) ?? GameObject.NewAsset(path);
 		}
 		public static Object Load(string path, Type type)
 		{
+			if (placed.TryGetValue(path, out var asset) && type.IsInstanceOfType(asset)) return asset;
 			var found = FromFile(path, type);
 			if (found != null) return found;
 			var name = Path.GetFileName(path);

@@ -1,6 +1,7 @@
 // Stand-in for Unity's API (UnityEngine): audio, immediate-mode GUI and the Android Java bridge.
 // Audio only holds its values (nothing is played); GUI draws nothing and no button is pressed;
-// AndroidJavaClass/AndroidJavaObject calls do nothing and return defaults.
+// AndroidJavaClass/AndroidJavaObject calls do nothing on a Java side and return defaults (a Java object
+// field gives a stand-in object); the last static call is recorded.
 using System;
 
 namespace UnityEngine
@@ -89,13 +90,18 @@ namespace UnityEngine
 
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
+		/// <summary>The last static call made on the Java side: class name, method and arguments (nothing runs there).</summary>
+		public static string LastStaticCall { get; private set; }
+		readonly string className;
+		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) { return default(T); }
-		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+		public void CallStatic(string methodName, params object[] args) { Record(methodName, args); }
+		public T CallStatic<T>(string methodName, params object[] args) { Record(methodName, args); return default(T); }
+		void Record(string methodName, object[] args) { LastStaticCall = className + "." + methodName + "(" + string.Join(", ", args) + ")"; }
 		public T Get<T>(string fieldName) { return default(T); }
-		public T GetStatic<T>(string fieldName) { return default(T); }
+		/// <summary>A Java object field (e.g. UnityPlayer.currentActivity) is there on the device: a stand-in object.</summary>
+		public T GetStatic<T>(string fieldName) { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + fieldName) : default(T); }
 		public void Set<T>(string fieldName, T value) { }
 		public void SetStatic<T>(string fieldName, T value) { }
 		public void Dispose() { }

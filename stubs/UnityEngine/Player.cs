@@ -85,6 +85,7 @@ namespace UnityEngine
 		{
 			foreach (var go in GameObject.live.ToList()) if (go.transform.parent == null) go.DestroyNow();
 			GameObject.live.Clear();
+			Resources.placed.Clear();
 			pendingDestroy.Clear();
 			Time.time = Time.realtimeSinceStartup = Time.deltaTime = 0;
 			Time.timeScale = 1;

@@ -1,0 +1,291 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 4-8, 24-26, 30-33 and 35: master data loading, notices, story, tutorials, the main screen's
+// gates, the other menu, sound, sharing, achievements, the Android bridge, the audio master, debug.
+public class SystemJobsTests : IDisposable
+{
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable("UNITY_DEBUG_BUILD", null);
+		Input.keysDown.Clear();
+	}
+
+	static GameObject Child(GameObject parent, string name, params Type[] components)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		foreach (var t in components) go.AddComponent(t);
+		var r = go.GetComponent<Renderer>();
+		if (r != null) r.material = new Material((Shader)null);
+		return go;
+	}
+
+	/// <summary>
+	/// The dialog prefab that MesWin07Component opens, with the named children its onInit looks up, and
+	/// its window material, put in place as the Resources content the game loads.
+	/// </summary>
+	static void PlaceMesWin07()
+	{
+		var root = new GameObject("MesWin07");
+		Resources.PlaceAsset("common/Prefabs/MesWin07", root);
+		Resources.PlaceAsset("ja/Images/mes_win/Materials/mes_win_00_ja", new Material((Shader)null));
+		var text = new[] { typeof(MeshRenderer), typeof(TextMesh) };
+		var button = new[] { typeof(SimplePolygon3), typeof(ZukanMogumonSwitchButtonComponent) };
+		for (int i = 1; i <= 10; i++)
+		{
+			Child(root, string.Format("MesWin07Message{0:00}", i), text);
+			Child(root, string.Format("MesWin07AnimSprite{0:00}", i), typeof(SsSprite));
+			Child(root, string.Format("MesWin07Img{0:00}", i), typeof(SimplePolygon));
+		}
+		foreach (var n in new[] { "MesWin07Banner1", "MesWin07Banner2", "MesWin07NewQuest", "MesWin07NextButton", "MesWin07PrevButton", "MesWin07TitleBg", "MesWin07Clear", "MesWin07ChallengeMark" })
+			Child(root, n, typeof(SimplePolygon));
+		foreach (var n in new[] { "MesWin07OKButton", "MesWin07YesButton", "MesWin07NoButton", "MesWin07TojiruButton", "MesWin07ShareTwitterButton", "MesWin07ShareFBButton", "MesWin07Prologue", "MesWin07Epilogue" })
+			Child(root, n, button);
+		Child(root, "MesWin07MainWindow", typeof(SimplePolygon3));
+		Child(root, "MesWin07DialogMsg", text);
+		Child(root, "MesWin07Page", text);
+		Child(root, "SocialManager", typeof(SocialAddScreenShot));
+		root.AddComponent<MesWin07Component>();
+	}
+
+	static MesWin07Component OpenDialog() { return UnityEngine.Object.FindObjectOfType<MesWin07Component>(); }
+
+	static void Press(MesWin07Component dialog, string button)
+	{
+		dialog.transform.Find(button).GetComponent<ZukanMogumonSwitchButtonComponent>().ButtonSubmitCallback();
+	}
+
+	static DialogMsgDataList Messages(params string[] idAndMsg)
+	{
+		var dmdl = ScriptableObject.CreateInstance<DialogMsgDataList>();
+		for (int i = 0; i < idAndMsg.Length; i += 2) dmdl.Data.Add(new DialogMsgData { Id = idAndMsg[i], Msg = idAndMsg[i + 1] });
+		return dmdl;
+	}
+
+	static T Asset<T>(string path) where T : ScriptableObject
+	{
+		var asset = ScriptableObject.CreateInstance<T>();
+		Resources.PlaceAsset(path, asset);
+		return asset;
+	}
+
+	// Job 4
+	[Fact]
+	public void StartLoadingHandsEachLoadedListToSystemSceneOnce()
+	{
+		GameHost.Boot();
+		GameHost.GiveNamekoData();
+		var handed = GameHost.Sys.NamekoDataListProp;
+		Asset<NamekoDataList>("ja/NamekoData");
+		var kami = Asset<KamishibaiDataList>("ja/KamishibaiData");
+		var tuto = Asset<TutorialDataList>("ja/TutorialData");
+		var stuff = Asset<StuffDataList>("common/StuffData");
+		var quest = Asset<QuestDataList>("ja/QuestData_0013");
+		quest.Data.Add(new QuestData { QuestNo = 13 });
+		GameHost.Sys.QuestDataParentListProp = new QuestDataParentList();
+
+		GameHost.Sys.gameDataLoader.StartLoading(GameHost.Sys);
+
+		Assert.True(GameHost.Sys.gameDataLoader.IsLoaded());
+		Assert.True(GameHost.Sys.IsAssetLoaded);
+		Assert.Same(kami, GameHost.Sys.KamishibaiDataListProp);
+		Assert.Same(tuto, GameHost.Sys.TutorialDataListProp);
+		Assert.Same(stuff, GameHost.Sys.StuffDataListProp);
+		Assert.Same(quest, GameHost.Sys.QuestDataParentListProp.Data.Single());
+		Assert.Same(handed, GameHost.Sys.NamekoDataListProp);
+		Assert.Null(GameHost.Sys.FoodDataListProp);
+		Assert.Null(GameHost.Sys.HakensakiDataListProp);
+	}
+
+	[Fact]
+	public void AnExternalTableThatDoesNotLoadSendsTheGameBackToTheTitle()
+	{
+		GameHost.Boot();
+		GameHost.Sys.DialogMsgDataListProp = Messages("gamen09_204", "data error");
+		GameHost.Sys.QuestDataParentListProp = new QuestDataParentList();
+		GameHost.User.IsUseDLC = true;
+		SystemScene.ExtDataLoader.SetPath();
+		string dir = ExternalDataLoader.GetExtDataRootPath() + "/ja/XML/";
+		Directory.CreateDirectory(dir);
+		string file = dir + "QuestData_0100.unity3d";
+		File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
+		try
+		{
+			GameHost.Sys.gameDataLoader.StartLoading(GameHost.Sys);
+			Player.RunFrames(3);
+		}
+		finally { File.Delete(file); }
+
+		Assert.True(GameHost.Sys.gameDataLoader.IsLoaded());
+		Assert.Empty(GameHost.Sys.QuestDataParentListProp.Data);
+		Assert.StartsWith("common/Prefabs/Scenes/DummySceneRoot", GameHost.Sys.CurrentScene.name);
+	}
+
+	static TutorialDataList Tutorials(params TutorialData[] rows)
+	{
+		var tdl = ScriptableObject.CreateInstance<TutorialDataList>();
+		tdl.Data.AddRange(rows);
+		GameHost.Sys.TutorialDataListProp = tdl;
+		return tdl;
+	}
+
+	static TutorialData TutoText(string id, string text, int page) { return new TutorialData { TutorialId = id, Type = 0, Val1 = text, Phase = page, StartLine = 0, LineNum = 1 }; }
+
+	// Job 7
+	[Fact]
+	public void AFirstTimeTutorialShowsItsPagesOnceAndIsMarkedSeenOnClose()
+	{
+		GameHost.Boot();
+		PlaceMesWin07();
+		Tutorials(TutoText("tuto_00004", "page one", 0), TutoText("tuto_00004", "page two", 1), TutoText("tuto_00005", "other", 0));
+		var user = GameHost.User;
+		Assert.False(user.TutorialSaveData[4]);
+		bool finished = false;
+
+		Assert.True(GameHost.Sys.TutorialCodeProp.OpenTutorialDialog(user, "tuto_00004", () => finished = true));
+		Player.RunFrames(2);
+		var dialog = OpenDialog();
+		Assert.Equal(MesWin07Component.MesWin07Mode.Page, dialog.DialogMode);
+		Assert.Equal("page one", dialog.textMeshList[0].text);
+		Assert.False(user.TutorialSaveData[4]);
+
+		Press(dialog, "MesWin07TojiruButton");
+		Player.RunFrames(30);
+		Assert.True(finished);
+		Assert.True(user.TutorialSaveData[4]);
+		Assert.False(user.TutorialSaveData[5]);
+		Assert.False(MesWin07Component.IsUsingDialog());
+
+		finished = false;
+		Assert.False(GameHost.Sys.TutorialCodeProp.OpenTutorialDialog(user, "tuto_00004", () => finished = true));
+		Player.RunFrames(2);
+		Assert.Null(OpenDialog());
+		Assert.False(finished);
+	}
+
+	static void BackKey()
+	{
+		Input.keysDown.Add(KeyCode.Escape);
+		Player.RunFrame();
+		Input.keysDown.Remove(KeyCode.Escape);
+		Player.RunFrame();
+	}
+
+	static Material ShownImage(MesWin07Component dialog) { return dialog.imgList[0].GetComponent<MeshRenderer>().material; }
+
+	// Job 6
+	[Fact]
+	public void TheOpeningPagesThroughKami00000AndTheEndingQueuesQuest14sPrologue()
+	{
+		string dir = GameHost.Boot();
+		PlaceMesWin07();
+		var user = GameHost.User;
+		Assert.False(user.IsOpeningDone);
+		var kdl = ScriptableObject.CreateInstance<KamishibaiDataList>();
+		var pictures = new Material[2];
+		for (int page = 0; page < 2; page++)
+		{
+			pictures[page] = new Material((Shader)null);
+			Resources.PlaceAsset("story/op" + page, pictures[page]);
+			kdl.Data.Add(new KamishibaiData { KamishibaiId = "kami_00000", Page = page, Type = 1, Val1 = "story/op" + page, W = 640, H = 960 });
+		}
+		kdl.Data.Add(new KamishibaiData { KamishibaiId = "kami_00001", Page = 2, Type = 1, Val1 = "story/other" });
+		GameHost.Sys.KamishibaiDataListProp = kdl;
+
+		// IkuseiScene's Opening state: the pictures of kami_00000, a picture-story dialog, IsOpeningDone on its end.
+		foreach (var k in GameHost.Sys.KamishibaiDataListProp.GetData("kami_00000"))
+			MesWin07Component.AddImg(k.Val1, k.StartLine, k.LineNum, k.Left, k.Top, k.W, k.H, k.Page, -1, true);
+		MesWin07Component.OpenKamishibaiDialog(SystemScene.ForCoroutineObj, () => user.IsOpeningDone = true);
+		Player.RunFrames(2);
+		var dialog = OpenDialog();
+		Assert.Equal(MesWin07Component.MesWin07Mode.Kamishibai, dialog.DialogMode);
+		Assert.Same(pictures[0], ShownImage(dialog));
+		BackKey();
+		Assert.Same(pictures[1], ShownImage(dialog));
+		Assert.False(user.IsOpeningDone);
+		BackKey();
+		Player.RunFrames(30);
+		Assert.True(user.IsOpeningDone);
+		Assert.False(MesWin07Component.IsUsingDialog());
+
+		// CheckED, once every quest is cleared: quest 14's prologue rows in an OK dialog, IsEndingDone on OK.
+		var qpe = ScriptableObject.CreateInstance<QuestProEpiDataList>();
+		qpe.Data.Add(new QuestProEpiData { QuestNo = 14, Category = "pro", Type = 0, Val1 = "the end", Phase = 0, StartLine = 0, LineNum = 1 });
+		qpe.Data.Add(new QuestProEpiData { QuestNo = 14, Category = "epi", Type = 0, Val1 = "epilogue", Phase = 1, StartLine = 0, LineNum = 1 });
+		qpe.Data.Add(new QuestProEpiData { QuestNo = 13, Category = "pro", Type = 0, Val1 = "quest 13", Phase = 1, StartLine = 0, LineNum = 1 });
+		GameHost.Sys.QuestProEpiDataListProp = qpe;
+		user.AddPrologue(14);
+		MesWin07Component.OpenOkDialog(SystemScene.ForCoroutineObj, () => user.IsEndingDone = true, false, MesWin07Component.DialogType.None, false, true);
+		Player.RunFrames(2);
+		dialog = OpenDialog();
+		Assert.Equal("the end", dialog.textMeshList[0].text);
+		Assert.True(dialog.transform.Find("MesWin07ShareTwitterButton").gameObject.activeSelf);
+		Press(dialog, "MesWin07OKButton");
+		Player.RunFrames(30);
+		Assert.True(user.IsEndingDone);
+
+		GameHost.Save();
+		GameHost.Boot(dir);
+		Assert.True(GameHost.User.IsOpeningDone);
+		Assert.True(GameHost.User.IsEndingDone);
+	}
+
+	/// <summary>A tap released on a plate or button: what UserInput sends to the object its ray hits.</summary>
+	static void Tap(GameObject target, string hook)
+	{
+		target.SendMessage("LocalMonoMouseProc", new object[] { UserInput.KeyState.Up, new object[] { hook } });
+	}
+
+	/// <summary>IkuseiScene's Oshirase state: a notice table dated later than the stored version shows osrs_00000.</summary>
+	static bool ShowNotices()
+	{
+		var inner = GameHost.Sys.OshiraseDataListInnerProp;
+		int version = int.Parse(inner.Date);
+		if (version <= GameHost.User.OshiraseVersionInt) return false;
+		GameHost.User.OshiraseVersionInt = version;
+		foreach (var o in inner.GetData("osrs_00000"))
+		{
+			if (o.Type == 0) MesWin07Component.AddText(o.Val1, o.StartLine, o.LineNum, o.Phase);
+			else if (o.Type == 1) MesWin07Component.AddImg(o.Val1, o.StartLine, o.LineNum, o.Left, o.Top, o.W, o.H, o.Phase);
+		}
+		MesWin07Component.OpenPageDialog(SystemScene.ForCoroutineObj, () => { }, MesWin07Component.DialogType.Tutorial);
+		return true;
+	}
+
+	// Job 5 (the in-game notices)
+	[Fact]
+	public void NoticesDatedAfterTheStoredVersionShowOnceAndCloseOnlyAfterEveryPage()
+	{
+		string dir = GameHost.Boot();
+		PlaceMesWin07();
+		var odl = ScriptableObject.CreateInstance<OshiraseDataList>();
+		odl.Date = "20140301";
+		odl.Data.Add(new OshiraseData { OshiraseId = "osrs_00000", Type = 0, Val1 = "news one", Phase = 0, StartLine = 0, LineNum = 1 });
+		odl.Data.Add(new OshiraseData { OshiraseId = "osrs_00000", Type = 0, Val1 = "news two", Phase = 1, StartLine = 0, LineNum = 1 });
+		odl.Data.Add(new OshiraseData { OshiraseId = "osrs_00001", Type = 0, Val1 = "old news", Phase = 0, StartLine = 1, LineNum = 1 });
+		GameHost.Sys.OshiraseDataListInnerProp = odl;
+
+		Assert.True(ShowNotices());
+		Player.RunFrames(2);
+		var dialog = OpenDialog();
+		Assert.Equal("news one", dialog.textMeshList[0].text);
+		Assert.False(dialog.textMeshList[1].gameObject.activeSelf);
+		var close = dialog.transform.Find("MesWin07TojiruButton").gameObject;
+		Assert.False(close.activeSelf);
+		Tap(dialog.transform.Find("MesWin07NextButton").gameObject, "PageButtonProcess");
+		Assert.Equal("news two", dialog.textMeshList[0].text);
+		Assert.True(close.activeSelf);
+		Assert.Equal(20140301, GameHost.User.OshiraseVersionInt);
+
+		GameHost.Save();
+		GameHost.Boot(dir);
+		PlaceMesWin07();
+		GameHost.Sys.OshiraseDataListInnerProp = odl;
+		Assert.False(ShowNotices());
+	}
+}
