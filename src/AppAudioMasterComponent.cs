@@ -487,6 +487,7 @@ static WaitForSeconds wait (float frame) {
 		// Stack.Pop throws on an empty stack, so each RestoreBGM needs an earlier ChangeBGM; a
 		// popped -1 only stops the music.
 		int i = bgmStc.Pop();
+		StopBgmAll();
 		PlayBGM(i);
 	}
 	

@@ -55,11 +55,6 @@ public class SystemJobsTests : IDisposable
 
 	static MesWin07Component OpenDialog() { return UnityEngine.Object.FindObjectOfType<MesWin07Component>(); }
 
-	static void Press(MesWin07Component dialog, string button)
-	{
-		dialog.transform.Find(button).GetComponent<ZukanMogumonSwitchButtonComponent>().ButtonSubmitCallback();
-	}
-
 	static DialogMsgDataList Messages(params string[] idAndMsg)
 	{
 		var dmdl = ScriptableObject.CreateInstance<DialogMsgDataList>();
@@ -287,5 +282,178 @@ public class SystemJobsTests : IDisposable
 		PlaceMesWin07();
 		GameHost.Sys.OshiraseDataListInnerProp = odl;
 		Assert.False(ShowNotices());
+	}
+
+	// Job 8: the counts that IkuseiScene.onStart and checkIsMoguOver compare.
+	[Fact]
+	public void TheMainScreenGatesCountCharactersOutAndOwned()
+	{
+		GameHost.Boot();
+		GameHost.GiveNamekoData();
+		var user = GameHost.User;
+		for (int i = 0; i < user.NamekoNum; i++)
+			if (user.GetNameko(i).TeamNo == TeamManager.EnumTeamNo.First) user.OdekakeKirikae(i, false);
+		Assert.Equal(0, user.GetOdekakeNamekoNum());
+
+		while (user.NamekoNum < UserData.NamekoMaxDef) user.AppearNameko("nmk_000", TeamManager.EnumTeamNo.First);
+		Assert.True(user.GetOdekakeNamekoNum() > UserData.NamekoOdekakeMaxDef);
+		Assert.True(user.IsOdekakeNamekoOver());
+		Assert.False(user.IsObikiyoseOver());
+		user.AppearNameko("nmk_001", TeamManager.EnumTeamNo.Hoketu);
+		Assert.Equal(user.namekoNumMax, user.NamekoNum);
+		Assert.Equal(100, user.namekoNumMax);
+
+		user.AppearNamekoTemp("nmk_001", TeamManager.EnumTeamNo.Hoketu);
+		Assert.True(user.IsObikiyoseOver());
+
+		for (int i = user.NamekoNum - 1; user.GetOdekakeNamekoNum() > UserData.NamekoOdekakeMaxDef; i--) user.OdekakeKirikae(i, false);
+		Assert.Equal(50, user.GetOdekakeNamekoNum());
+		Assert.False(user.IsOdekakeNamekoOver());
+	}
+
+	static readonly Type[] MenuButton = { typeof(SimplePolygon3), typeof(ZukanMogumonSwitchButtonComponent) };
+
+	/// <summary>The other menu as IkuseiScene instantiates it, with the named children its onInit looks up.</summary>
+	static SonotaMenuRootComponent OtherMenu()
+	{
+		var root = new GameObject("SonotaMenuRoot(Clone)");
+		root.transform.parent = SystemScene.InstantiateObjects.transform;
+		Child(root, "SonotaMenuKoushinMark", typeof(SimplePolygon3));
+		Child(root, "SonotaMenuBG", typeof(SimplePolygon3));
+		Child(root, "SonotaMenuOP", typeof(SimplePolygon3));
+		foreach (var n in new[] { "SonotaMenuModoru", "SonotaMenuDebug", "SonotaMenuTsuushin", "SonotaMenuSound", "SonotaMenuOtoiawase", "SonotaMenuAsobikata" })
+			Child(root, n, MenuButton);
+		return root.AddComponent<SonotaMenuRootComponent>();
+	}
+
+	/// <summary>The sound settings prefab that the other menu's sound button loads.</summary>
+	static void PlaceSoundSettings()
+	{
+		var root = new GameObject("SonotaSoundRoot");
+		Resources.PlaceAsset("common/Prefabs/Sonota/SonotaSoundRoot", root);
+		Child(root, "BgmCollision", typeof(SimplePolygon));
+		Child(root, "SeCollision", typeof(SimplePolygon));
+		foreach (var n in new[] { "SonotaSoundBGMVolMinus", "SonotaSoundBGMVolPlus", "SonotaSoundSEVolMinus", "SonotaSoundSEVolPlus", "SonotaSoundModoru" })
+			Child(root, n, MenuButton);
+		var sound = root.AddComponent<SonotaSoundRootComponent>();
+		sound.BGMVolume = Child(root, "SonotaSoundBGMVol", typeof(SimplePolygon3)).GetComponent<SimplePolygon3>();
+		sound.SEVolume = Child(root, "SonotaSoundSEVol", typeof(SimplePolygon3)).GetComponent<SimplePolygon3>();
+	}
+
+	static void Press(Component screen, string button)
+	{
+		screen.transform.Find(button).GetComponent<ZukanMogumonSwitchButtonComponent>().ButtonSubmitCallback();
+	}
+
+	// Job 24
+	[Fact]
+	public void TheOtherMenuOpensTheSoundScreenReturnsFromItAndContactOpensTheSupportPage()
+	{
+		GameHost.Boot();
+		PlaceSoundSettings();
+		var menu = OtherMenu();
+		bool exited = false;
+		menu.OnExit = () => exited = true;
+
+		Press(menu, "SonotaMenuOtoiawase");
+		Assert.Equal("http://support.example/mb/contact/user/", Application.LastOpenedURL);
+
+		Press(menu, "SonotaMenuSound");
+		var sound = UnityEngine.Object.FindObjectOfType<SonotaSoundRootComponent>();
+		Assert.NotNull(sound);
+		Assert.False(menu.gameObject.activeSelf);
+		Assert.True(SystemScene.aamc.IsPlayingMapBGM());
+		Press(sound, "SonotaSoundModoru");
+		Player.RunFrames(2);
+		Assert.True(menu.gameObject.activeSelf);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<SonotaSoundRootComponent>());
+
+		Press(menu, "SonotaMenuModoru");
+		Assert.True(exited);
+
+		Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", "English");
+		try
+		{
+			Application.OpenURL("about:blank");
+			Press(OtherMenu(), "SonotaMenuOtoiawase");
+			Assert.Equal("about:blank", Application.LastOpenedURL);
+		}
+		finally { Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", null); }
+	}
+
+	static AudioSource Channel(string name) { return SystemScene.aamc.transform.Find(name).GetComponent<AudioSource>(); }
+
+	// Job 25
+	[Fact]
+	public void VolumeStepsFrom0To5ReachTheChannelsAndAreKeptInTheSave()
+	{
+		string dir = GameHost.Boot();
+		PlaceSoundSettings();
+		Press(OtherMenu(), "SonotaMenuSound");
+		var sound = UnityEngine.Object.FindObjectOfType<SonotaSoundRootComponent>();
+		var config = GameHost.User.ConfigSaveDataProp;
+		Assert.Equal(5, config.BgmVol);
+
+		Press(sound, "SonotaSoundBGMVolPlus");
+		Assert.Equal(5, config.BgmVol);
+		Press(sound, "SonotaSoundBGMVolMinus");
+		Press(sound, "SonotaSoundBGMVolMinus");
+		Assert.Equal(3, config.BgmVol);
+		Assert.Equal(0.6f, Channel("AudioBGM00").volume, 4);
+		Assert.Equal(0.6f, Channel("AudioBGM01").volume, 4);
+		Assert.Equal(1f, Channel("AudioSE00").volume);
+		for (int i = 0; i < 6; i++) Press(sound, "SonotaSoundSEVolMinus");
+		Assert.Equal(0, config.SeVol);
+		Assert.Equal(0f, Channel("AudioSE03").volume);
+		Assert.Equal(0f, Channel("AudioJNG00").volume);
+		Press(sound, "SonotaSoundSEVolPlus");
+		Assert.Equal(1, config.SeVol);
+		Assert.Equal(0.2f, Channel("AudioSE06").volume, 4);
+
+		GameHost.Save();
+		GameHost.Boot(dir);
+		Assert.Equal(3, GameHost.User.ConfigSaveDataProp.BgmVol);
+		Assert.Equal(1, GameHost.User.ConfigSaveDataProp.SeVol);
+		SystemScene.aamc.SetVolumeFromConfig(GameHost.User);
+		Assert.Equal(0.6f, Channel("AudioBGM01").volume, 4);
+		Assert.Equal(0.2f, Channel("AudioSE01").volume, 4);
+	}
+
+	// Job 33
+	[Fact]
+	public void TheAudioMasterFindsItsChannelsByNameStacksBgmAndPoolsTheJumpSound()
+	{
+		GameHost.Boot();
+		var audio = SystemScene.aamc;
+		foreach (var n in new[] { "AudioBGM00", "AudioBGM01", "AudioSE03" }) Channel(n).clip = new AudioClip { name = n };
+		audio.PlayGetStuffItem();
+		Assert.True(Channel("AudioSE03").isPlaying);
+
+		audio.PlayBgmIkusei();
+		audio.ChangeBGM(1);
+		Assert.True(Channel("AudioBGM01").isPlaying);
+		Assert.False(Channel("AudioBGM00").isPlaying);
+		audio.RestoreBGM();
+		Assert.True(Channel("AudioBGM00").isPlaying);
+		Assert.False(Channel("AudioBGM01").isPlaying);
+		audio.StopBgmAll();
+		GameHost.User.ConfigSaveDataProp.Bgm = ConfigSaveData.EnumBgm.Bgm2;
+		audio.ChangeMapBGM(GameHost.User);
+		Assert.True(audio.IsPlayingBgmMap());
+		audio.RestoreBGM();
+		Assert.False(audio.IsPlayingMapBGM());
+		Assert.False(Channel("AudioBGM01").isPlaying);
+
+		// The jump sound overlaps as many times as there are characters, up to 4 (3 at the first start).
+		var jump = Channel("AudioSE01");
+		jump.clip.length = 1f;
+		for (int i = 0; i < 4; i++) audio.PlayJumpSE();
+		Assert.Equal(3, jump.OneShotsPlayed);
+		Player.RunFrames(2);
+		audio.PlayJumpSE();
+		Assert.Equal(3, jump.OneShotsPlayed);
+		Player.RunFrames(30);
+		audio.PlayJumpSE();
+		Assert.Equal(4, jump.OneShotsPlayed);
 	}
 }
