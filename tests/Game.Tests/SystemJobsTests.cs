@@ -456,4 +456,82 @@ public class SystemJobsTests : IDisposable
 		audio.PlayJumpSE();
 		Assert.Equal(4, jump.OneShotsPlayed);
 	}
+
+	// Job 30
+	[Fact]
+	public void TheShareButtonsHandTheMessageTheStoreLinkAndAScreenshotToTheShareSheet()
+	{
+		string dir = GameHost.Boot();
+		PlaceMesWin07();
+		const string store = "https://play.google.com/store/apps/details?id=jp.co.talroto.WalkAFunghi";
+		GameHost.Sys.DialogMsgDataListProp = Messages("gamen04_000", "I cleared a quest");
+		MesWin07Component.AddText("quest cleared");
+		MesWin07Component.OpenOkDialog(SystemScene.ForCoroutineObj, () => { }, false, MesWin07Component.DialogType.None, false, true);
+		Player.RunFrames(2);
+		var dialog = OpenDialog();
+		SocialFrameworkPlugin.SetText(null);
+
+		Press(dialog, "MesWin07ShareTwitterButton");
+		Assert.Equal("I cleared a quest " + store, SocialFrameworkPlugin.LastText);
+		Assert.Null(SocialFrameworkPlugin.LastUrl);
+		Assert.Equal("twitter", SocialFrameworkPlugin.LastService);
+		Assert.Equal(Path.Combine(dir, "screenshot.png"), SocialFrameworkPlugin.LastImagePath);
+		Assert.True(File.Exists(SocialFrameworkPlugin.LastImagePath));
+
+		Press(dialog, "MesWin07ShareFBButton");
+		Assert.Equal("I cleared a quest", SocialFrameworkPlugin.LastText);
+		Assert.Equal(store, SocialFrameworkPlugin.LastUrl);
+		Assert.Equal("facebook", SocialFrameworkPlugin.LastService);
+
+		// Without the share message nothing is posted.
+		GameHost.Sys.ClearDialogMsgDataList();
+		GameHost.Sys.DialogMsgDataListProp = Messages();
+		SocialFrameworkPlugin.SetText(null);
+		Press(dialog, "MesWin07ShareTwitterButton");
+		Assert.Null(SocialFrameworkPlugin.LastText);
+	}
+
+	// Job 31: the achievement check runs its condition only while the achievement is not cleared;
+	// the unlock (BCUtility) is empty in the game's code.
+	[Fact]
+	public void TheAchievementCheckAsksItsConditionOnlyWhileNotCleared()
+	{
+		GameHost.Boot();
+		var user = GameHost.User;
+		int asked = 0;
+		AchievementCode.AchievementCheck(user, 111, () => { asked++; return true; });
+		Assert.Equal(1, asked);
+		user.AchievementSaveDataProp.SetAchievementIsClear(111, true);
+		AchievementCode.AchievementCheck(user, 111, () => { asked++; return true; });
+		Assert.Equal(1, asked);
+	}
+
+	// Job 32
+	[Fact]
+	public void AdsGoThroughTheMainActivityAndNativeMessagesReachTheGame()
+	{
+		GameHost.Boot();
+		const string activity = "jp.co.talroto.WalkAFunghi.UnityPlayerNativeActivity.";
+		AdMobUtility.SetAdMobVisible(true);
+		Assert.Equal(activity + "setAdMobVisible(True)", AndroidJavaObject.LastStaticCall);
+		AdMobUtility.SetAdMobVisible(false);
+		Assert.Equal(activity + "setAdMobVisible(False)", AndroidJavaObject.LastStaticCall);
+		UserData.DbgAdmobHideFlag = true;
+		try
+		{
+			AdMobUtility.SetAdMobVisible(true);
+			Assert.Equal(activity + "setAdMobVisible(False)", AndroidJavaObject.LastStaticCall);
+		}
+		finally { UserData.DbgAdmobHideFlag = false; }
+		Assert.False(AdMobUtility.ShowInterstitialAdv());
+		Assert.Equal(activity + "showInserstitialAdv()", AndroidJavaObject.LastStaticCall);
+
+		var receiver = GameObject.Find("NativeMsgReceiver").GetComponent<NativeMessageReceiver>();
+		receiver.ReceiveMessage("dismiss");
+		SystemScene.fpp.PrepareHalfFadeOutState();
+		SystemScene.fpp.StopFading();
+		receiver.ReceiveMessage("closePankiaDashboard");
+		Assert.True(SystemScene.fpp.Fading);
+		Assert.Equal(0f, SystemScene.fpp.EndAlpha);
+	}
 }
