@@ -231,9 +231,9 @@ public class SystemJobsTests : IDisposable
 	}
 
 	/// <summary>A tap released on a plate or button: what UserInput sends to the object its ray hits.</summary>
-	static void Tap(GameObject target, string hook)
+	static void Tap(GameObject target, string hook, UserInput.KeyState state = UserInput.KeyState.Up)
 	{
-		target.SendMessage("LocalMonoMouseProc", new object[] { UserInput.KeyState.Up, new object[] { hook } });
+		target.SendMessage("LocalMonoMouseProc", new object[] { state, new object[] { hook } });
 	}
 
 	/// <summary>IkuseiScene's Oshirase state: a notice table dated later than the stored version shows osrs_00000.</summary>
@@ -533,5 +533,39 @@ public class SystemJobsTests : IDisposable
 		receiver.ReceiveMessage("closePankiaDashboard");
 		Assert.True(SystemScene.fpp.Fading);
 		Assert.Equal(0f, SystemScene.fpp.EndAlpha);
+	}
+
+	// Job 35
+	[Fact]
+	public void OnlyADebugBuildHasTheDebugDisplayThatTheOtherMenuSwitches()
+	{
+		GameHost.Boot();
+		Assert.Null(GameHost.Sys.DebugDisp);
+		Assert.Null(GameHost.Sys.GetComponent<DebugDisplay>());
+		Assert.False(OtherMenu().transform.Find("SonotaMenuDebug").gameObject.activeSelf);
+
+		Environment.SetEnvironmentVariable("UNITY_DEBUG_BUILD", "1");
+		GameHost.Boot();
+		var debug = GameHost.Sys.DebugDisp;
+		Assert.NotNull(debug);
+		var menu = OtherMenu();
+		Assert.True(menu.transform.Find("SonotaMenuDebug").gameObject.activeSelf);
+		UserData.DbgKuuhukuRate = 0.5f;
+		try
+		{
+			debug.SendMessage("OnGUI");
+			Assert.Equal(0.5f, UserData.DbgKuuhukuRate);
+
+			Press(menu, "SonotaMenuDebug");
+			Assert.True(debug.isDebugDisplay);
+			Assert.Equal(0.5f, SystemScene.fpp.EndAlpha);
+			debug.SendMessage("OnGUI");
+			Assert.Equal(1f, UserData.DbgKuuhukuRate);
+
+			Tap(menu.transform.Find("SonotaMenuDebug").gameObject, "SonotaMenuRootComponentDebug", UserInput.KeyState.Down);
+			Assert.False(debug.isDebugDisplay);
+			Assert.Equal(0f, SystemScene.fpp.EndAlpha);
+		}
+		finally { UserData.DbgKuuhukuRate = 1f; }
 	}
 }
