@@ -297,6 +297,7 @@ namespace UnityEngine
 			{
 				var copy = (Component)c.ShallowCopy();
 				copy.ResetForCopy();
+				ResetUnserialized(copy);
 				go.AttachComponent(copy);
 				copy.name = c.name;
 				map[c] = copy;
@@ -311,6 +312,20 @@ namespace UnityEngine
 				t.children.Add(cgo.transform);
 			}
 			return go;
+		}
+
+		/// <summary>
+		/// As Unity's Instantiate: a script's fields that Unity does not serialize (non-public ones without
+		/// [SerializeField]) are not copied; they hold what a new instance holds.
+		/// </summary>
+		static void ResetUnserialized(Component copy)
+		{
+			var type = copy.GetType();
+			if (type.Assembly == typeof(Object).Assembly) return;
+			var fresh = Activator.CreateInstance(type, true);
+			for (var t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsDefined(typeof(SerializeField), false)) f.SetValue(copy, f.GetValue(fresh));
 		}
 
 		internal override void DestroyNow()

@@ -568,4 +568,60 @@ public class SystemJobsTests : IDisposable
 		}
 		finally { UserData.DbgKuuhukuRate = 1f; }
 	}
+
+	/// <summary>The help list prefab that the other menu loads, with its plate prefab.</summary>
+	static void PlaceTutorialList()
+	{
+		var root = new GameObject("TutorialList");
+		Resources.PlaceAsset("common/Prefabs/TutorialList", root);
+		foreach (var n in new[] { "PageTitle", "ListFrame", "EndButton", "ListBg", "ListCollision" }) Child(root, n, typeof(SimplePolygon));
+		Child(root, "KeyItemParent");
+		Child(root, "UpperMarginWood");
+		Child(Child(root, "ListFrameParent", typeof(ListFrameComponent)), "StageName", typeof(SimplePolygon));
+		foreach (var bar in new[] { Child(root, "BarMover", typeof(ScrollBarMoverComponent)), Child(root, "BarBG", typeof(ScrollBarBgComponent)) })
+			foreach (var n in new[] { "BarTop", "BarMiddle", "BarBottom" }) Child(bar, n, typeof(SimplePolygon));
+		Child(root, "PlateParent", typeof(TutorialListPlateParent));
+		root.AddComponent<TutorialList>();
+
+		var plate = new GameObject("TutorialListPlate");
+		Resources.PlaceAsset("common/Prefabs/TutorialListPlate", plate);
+		Child(plate, "PlateBG", typeof(SimplePolygon));
+		Child(plate, "ClearMark", typeof(SimplePolygon));
+		Child(plate, "PlateName", typeof(MeshRenderer), typeof(TextMesh));
+		Child(plate, "LoadingIcon", typeof(SsSprite));
+		plate.AddComponent<TutorialListPlateComponent>();
+	}
+
+	// Job 26
+	[Fact]
+	public void TheHelpListNamesItsSubjectsAndAPlateShowsThatTutorialEvenWhenSeen()
+	{
+		GameHost.Boot();
+		PlaceMesWin07();
+		PlaceTutorialList();
+		int subject = (int)FormatType.SUBJECT;
+		Tutorials(new TutorialData { TutorialId = "tuto_00001", Type = subject, Val1 = "Feeding" }, TutoText("tuto_00001", "how to feed", 0),
+			new TutorialData { TutorialId = "tuto_00002", Type = subject, Val1 = "Cooking" }, TutoText("tuto_00002", "how to cook", 0));
+		var user = GameHost.User;
+		user.TutorialSaveData[2] = true;
+
+		Press(OtherMenu(), "SonotaMenuAsobikata");
+		Player.RunFrames(3);
+		var parent = UnityEngine.Object.FindObjectOfType<TutorialListPlateParent>();
+		Assert.True(parent.IsLoaded);
+		Assert.Equal(new[] { "Feeding", "Cooking" }, parent.TutorialDataList.Select(d => d.Subject));
+		Assert.Equal("Cooking", parent.PlateComponent[1].transform.Find("PlateName").GetComponent<TextMesh>().text);
+		Assert.False(parent.PlateComponent[2].gameObject.activeSelf);
+
+		Tap(GameObject.Find("ListCollision"), "TutorialListAll", UserInput.KeyState.Down);
+		Tap(parent.PlateComponent[1].Col.gameObject, "TutorialListPlateSel");
+		Player.RunFrames(2);
+		var dialog = OpenDialog();
+		Assert.Equal("how to cook", dialog.textMeshList[0].text);
+		Press(dialog, "MesWin07TojiruButton");
+		Player.RunFrames(30);
+		Assert.False(MesWin07Component.IsUsingDialog());
+		Assert.True(user.TutorialSaveData[2]);
+		Assert.False(user.TutorialSaveData[1]);
+	}
 }
