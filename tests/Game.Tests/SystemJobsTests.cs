@@ -175,7 +175,7 @@ public class SystemJobsTests : IDisposable
 
 	// Job 6
 	[Fact]
-	public void TheOpeningPagesThroughKami00000AndTheEndingQueuesQuest14sPrologue()
+	public void TheOpeningPagesThroughKami00000AndIsMarkedDoneAtItsEnd()
 	{
 		string dir = GameHost.Boot();
 		PlaceMesWin07();
@@ -208,7 +208,19 @@ public class SystemJobsTests : IDisposable
 		Assert.True(user.IsOpeningDone);
 		Assert.False(MesWin07Component.IsUsingDialog());
 
-		// CheckED, once every quest is cleared: quest 14's prologue rows in an OK dialog, IsEndingDone on OK.
+		GameHost.Save();
+		GameHost.Boot(dir);
+		Assert.True(GameHost.User.IsOpeningDone);
+	}
+
+	// IkuseiScene's CheckED, once every quest is cleared: quest 14's prologue rows in an OK dialog with the
+	// share buttons, IsEndingDone on OK.
+	[Fact]
+	public void TheEndingShowsQuest14sPrologueAndIsMarkedDoneOnOk()
+	{
+		string dir = GameHost.Boot();
+		PlaceMesWin07();
+		var user = GameHost.User;
 		var qpe = ScriptableObject.CreateInstance<QuestProEpiDataList>();
 		qpe.Data.Add(new QuestProEpiData { QuestNo = 14, Category = "pro", Type = 0, Val1 = "the end", Phase = 0, StartLine = 0, LineNum = 1 });
 		qpe.Data.Add(new QuestProEpiData { QuestNo = 14, Category = "epi", Type = 0, Val1 = "epilogue", Phase = 1, StartLine = 0, LineNum = 1 });
@@ -217,7 +229,7 @@ public class SystemJobsTests : IDisposable
 		user.AddPrologue(14);
 		MesWin07Component.OpenOkDialog(SystemScene.ForCoroutineObj, () => user.IsEndingDone = true, false, MesWin07Component.DialogType.None, false, true);
 		Player.RunFrames(2);
-		dialog = OpenDialog();
+		var dialog = OpenDialog();
 		Assert.Equal("the end", dialog.textMeshList[0].text);
 		Assert.True(dialog.transform.Find("MesWin07ShareTwitterButton").gameObject.activeSelf);
 		Press(dialog, "MesWin07OKButton");
@@ -226,7 +238,6 @@ public class SystemJobsTests : IDisposable
 
 		GameHost.Save();
 		GameHost.Boot(dir);
-		Assert.True(GameHost.User.IsOpeningDone);
 		Assert.True(GameHost.User.IsEndingDone);
 	}
 
