@@ -49,7 +49,7 @@ public static class GameHost
 			foreach (var t in child.components) go.AddComponent(t);
 		}
 		foreach (var t in root) prefab.AddComponent(t);
-		Player.AddResource(path, prefab);
+		Resources.PlaceAsset(path, prefab);
 		return prefab;
 	}
 

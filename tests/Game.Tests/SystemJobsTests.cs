@@ -1,0 +1,638 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 4-8, 24-26, 30-33 and 35: master data loading, notices, story, tutorials, the main screen's
+// gates, the other menu, sound, sharing, achievements, the Android bridge, the audio master, debug.
+public class SystemJobsTests : IDisposable
+{
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable("UNITY_DEBUG_BUILD", null);
+		Input.keysDown.Clear();
+	}
+
+	static GameObject Child(GameObject parent, string name, params Type[] components)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		foreach (var t in components) go.AddComponent(t);
+		var r = go.GetComponent<Renderer>();
+		if (r != null) r.material = new Material((Shader)null);
+		return go;
+	}
+
+	/// <summary>
+	/// The dialog prefab that MesWin07Component opens, with the named children its onInit looks up, and
+	/// its window material, put in place as the Resources content the game loads.
+	/// </summary>
+	static void PlaceMesWin07()
+	{
+		var root = new GameObject("MesWin07");
+		Resources.PlaceAsset("common/Prefabs/MesWin07", root);
+		Resources.PlaceAsset("ja/Images/mes_win/Materials/mes_win_00_ja", new Material((Shader)null));
+		var text = new[] { typeof(MeshRenderer), typeof(TextMesh) };
+		var button = new[] { typeof(SimplePolygon3), typeof(ZukanMogumonSwitchButtonComponent) };
+		for (int i = 1; i <= 10; i++)
+		{
+			Child(root, string.Format("MesWin07Message{0:00}", i), text);
+			Child(root, string.Format("MesWin07AnimSprite{0:00}", i), typeof(SsSprite));
+			Child(root, string.Format("MesWin07Img{0:00}", i), typeof(SimplePolygon));
+		}
+		foreach (var n in new[] { "MesWin07Banner1", "MesWin07Banner2", "MesWin07NewQuest", "MesWin07NextButton", "MesWin07PrevButton", "MesWin07TitleBg", "MesWin07Clear", "MesWin07ChallengeMark" })
+			Child(root, n, typeof(SimplePolygon));
+		foreach (var n in new[] { "MesWin07OKButton", "MesWin07YesButton", "MesWin07NoButton", "MesWin07TojiruButton", "MesWin07ShareTwitterButton", "MesWin07ShareFBButton", "MesWin07Prologue", "MesWin07Epilogue" })
+			Child(root, n, button);
+		Child(root, "MesWin07MainWindow", typeof(SimplePolygon3));
+		Child(root, "MesWin07DialogMsg", text);
+		Child(root, "MesWin07Page", text);
+		Child(root, "SocialManager", typeof(SocialAddScreenShot));
+		root.AddComponent<MesWin07Component>();
+	}
+
+	static MesWin07Component OpenDialog() { return UnityEngine.Object.FindObjectOfType<MesWin07Component>(); }
+
+	static DialogMsgDataList Messages(params string[] idAndMsg)
+	{
+		var dmdl = ScriptableObject.CreateInstance<DialogMsgDataList>();
+		for (int i = 0; i < idAndMsg.Length; i += 2) dmdl.Data.Add(new DialogMsgData { Id = idAndMsg[i], Msg = idAndMsg[i + 1] });
+		return dmdl;
+	}
+
+	static T Asset<T>(string path) where T : ScriptableObject
+	{
+		var asset = ScriptableObject.CreateInstance<T>();
+		Resources.PlaceAsset(path, asset);
+		return asset;
+	}
+
+	// Job 4
+	[Fact]
+	public void StartLoadingHandsEachLoadedListToSystemSceneOnce()
+	{
+		GameHost.Boot();
+		GameHost.GiveNamekoData();
+		var handed = GameHost.Sys.NamekoDataListProp;
+		Asset<NamekoDataList>("ja/NamekoData");
+		var kami = Asset<KamishibaiDataList>("ja/KamishibaiData");
+		var tuto = Asset<TutorialDataList>("ja/TutorialData");
+		var stuff = Asset<StuffDataList>("common/StuffData");
+		var quest = Asset<QuestDataList>("ja/QuestData_0013");
+		quest.Data.Add(new QuestData { QuestNo = 13 });
+		GameHost.Sys.QuestDataParentListProp = new QuestDataParentList();
+
+		GameHost.Sys.gameDataLoader.StartLoading(GameHost.Sys);
+
+		Assert.True(GameHost.Sys.gameDataLoader.IsLoaded());
+		Assert.True(GameHost.Sys.IsAssetLoaded);
+		Assert.Same(kami, GameHost.Sys.KamishibaiDataListProp);
+		Assert.Same(tuto, GameHost.Sys.TutorialDataListProp);
+		Assert.Same(stuff, GameHost.Sys.StuffDataListProp);
+		Assert.Same(quest, GameHost.Sys.QuestDataParentListProp.Data.Single());
+		Assert.Same(handed, GameHost.Sys.NamekoDataListProp);
+		Assert.Null(GameHost.Sys.FoodDataListProp);
+		Assert.Null(GameHost.Sys.HakensakiDataListProp);
+	}
+
+	[Fact]
+	public void AnExternalTableThatDoesNotLoadSendsTheGameBackToTheTitle()
+	{
+		GameHost.Boot();
+		GameHost.Sys.DialogMsgDataListProp = Messages("gamen09_204", "data error");
+		GameHost.Sys.QuestDataParentListProp = new QuestDataParentList();
+		GameHost.User.IsUseDLC = true;
+		SystemScene.ExtDataLoader.SetPath();
+		string dir = ExternalDataLoader.GetExtDataRootPath() + "/ja/XML/";
+		Directory.CreateDirectory(dir);
+		string file = dir + "QuestData_0100.unity3d";
+		File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
+		try
+		{
+			GameHost.Sys.gameDataLoader.StartLoading(GameHost.Sys);
+			Player.RunFrames(3);
+		}
+		finally { File.Delete(file); }
+
+		Assert.True(GameHost.Sys.gameDataLoader.IsLoaded());
+		Assert.Empty(GameHost.Sys.QuestDataParentListProp.Data);
+		Assert.StartsWith("common/Prefabs/Scenes/DummySceneRoot", GameHost.Sys.CurrentScene.name);
+	}
+
+	static TutorialDataList Tutorials(params TutorialData[] rows)
+	{
+		var tdl = ScriptableObject.CreateInstance<TutorialDataList>();
+		tdl.Data.AddRange(rows);
+		GameHost.Sys.TutorialDataListProp = tdl;
+		return tdl;
+	}
+
+	static TutorialData TutoText(string id, string text, int page) { return new TutorialData { TutorialId = id, Type = 0, Val1 = text, Phase = page, StartLine = 0, LineNum = 1 }; }
+
+	// Job 7
+	[Fact]
+	public void AFirstTimeTutorialShowsItsPagesOnceAndIsMarkedSeenOnClose()
+	{
+		GameHost.Boot();
+		PlaceMesWin07();
+		Tutorials(TutoText("tuto_00004", "page one", 0), TutoText("tuto_00004", "page two", 1), TutoText("tuto_00005", "other", 0));
+		var user = GameHost.User;
+		Assert.False(user.TutorialSaveData[4]);
+		bool finished = false;
+
+		Assert.True(GameHost.Sys.TutorialCodeProp.OpenTutorialDialog(user, "tuto_00004", () => finished = true));
+		Player.RunFrames(2);
+		var dialog = OpenDialog();
+		Assert.Equal(MesWin07Component.MesWin07Mode.Page, dialog.DialogMode);
+		Assert.Equal("page one", dialog.textMeshList[0].text);
+		Assert.False(user.TutorialSaveData[4]);
+
+		Press(dialog, "MesWin07TojiruButton");
+		Player.RunFrames(30);
+		Assert.True(finished);
+		Assert.True(user.TutorialSaveData[4]);
+		Assert.False(user.TutorialSaveData[5]);
+		Assert.False(MesWin07Component.IsUsingDialog());
+
+		finished = false;
+		Assert.False(GameHost.Sys.TutorialCodeProp.OpenTutorialDialog(user, "tuto_00004", () => finished = true));
+		Player.RunFrames(2);
+		Assert.Null(OpenDialog());
+		Assert.False(finished);
+	}
+
+	static void BackKey()
+	{
+		Input.keysDown.Add(KeyCode.Escape);
+		Player.RunFrame();
+		Input.keysDown.Remove(KeyCode.Escape);
+		Player.RunFrame();
+	}
+
+	static Material ShownImage(MesWin07Component dialog) { return dialog.imgList[0].GetComponent<MeshRenderer>().material; }
+
+	// Job 6
+	[Fact]
+	public void TheOpeningPagesThroughKami00000AndIsMarkedDoneAtItsEnd()
+	{
+		string dir = GameHost.Boot();
+		PlaceMesWin07();
+		var user = GameHost.User;
+		Assert.False(user.IsOpeningDone);
+		var kdl = ScriptableObject.CreateInstance<KamishibaiDataList>();
+		var pictures = new Material[2];
+		for (int page = 0; page < 2; page++)
+		{
+			pictures[page] = new Material((Shader)null);
+			Resources.PlaceAsset("story/op" + page, pictures[page]);
+			kdl.Data.Add(new KamishibaiData { KamishibaiId = "kami_00000", Page = page, Type = 1, Val1 = "story/op" + page, W = 640, H = 960 });
+		}
+		kdl.Data.Add(new KamishibaiData { KamishibaiId = "kami_00001", Page = 2, Type = 1, Val1 = "story/other" });
+		GameHost.Sys.KamishibaiDataListProp = kdl;
+
+		// IkuseiScene's Opening state: the pictures of kami_00000, a picture-story dialog, IsOpeningDone on its end.
+		foreach (var k in GameHost.Sys.KamishibaiDataListProp.GetData("kami_00000"))
+			MesWin07Component.AddImg(k.Val1, k.StartLine, k.LineNum, k.Left, k.Top, k.W, k.H, k.Page, -1, true);
+		MesWin07Component.OpenKamishibaiDialog(SystemScene.ForCoroutineObj, () => user.IsOpeningDone = true);
+		Player.RunFrames(2);
+		var dialog = OpenDialog();
+		Assert.Equal(MesWin07Component.MesWin07Mode.Kamishibai, dialog.DialogMode);
+		Assert.Same(pictures[0], ShownImage(dialog));
+		BackKey();
+		Assert.Same(pictures[1], ShownImage(dialog));
+		Assert.False(user.IsOpeningDone);
+		BackKey();
+		Player.RunFrames(30);
+		Assert.True(user.IsOpeningDone);
+		Assert.False(MesWin07Component.IsUsingDialog());
+
+		GameHost.Save();
+		GameHost.Boot(dir);
+		Assert.True(GameHost.User.IsOpeningDone);
+	}
+
+	// IkuseiScene's CheckED, once every quest is cleared: quest 14's prologue rows in an OK dialog with the
+	// share buttons, IsEndingDone on OK.
+	[Fact]
+	public void TheEndingShowsQuest14sPrologueAndIsMarkedDoneOnOk()
+	{
+		string dir = GameHost.Boot();
+		PlaceMesWin07();
+		var user = GameHost.User;
+		var qpe = ScriptableObject.CreateInstance<QuestProEpiDataList>();
+		qpe.Data.Add(new QuestProEpiData { QuestNo = 14, Category = "pro", Type = 0, Val1 = "the end", Phase = 0, StartLine = 0, LineNum = 1 });
+		qpe.Data.Add(new QuestProEpiData { QuestNo = 14, Category = "epi", Type = 0, Val1 = "epilogue", Phase = 1, StartLine = 0, LineNum = 1 });
+		qpe.Data.Add(new QuestProEpiData { QuestNo = 13, Category = "pro", Type = 0, Val1 = "quest 13", Phase = 1, StartLine = 0, LineNum = 1 });
+		GameHost.Sys.QuestProEpiDataListProp = qpe;
+		user.AddPrologue(14);
+		MesWin07Component.OpenOkDialog(SystemScene.ForCoroutineObj, () => user.IsEndingDone = true, false, MesWin07Component.DialogType.None, false, true);
+		Player.RunFrames(2);
+		var dialog = OpenDialog();
+		Assert.Equal("the end", dialog.textMeshList[0].text);
+		Assert.True(dialog.transform.Find("MesWin07ShareTwitterButton").gameObject.activeSelf);
+		Press(dialog, "MesWin07OKButton");
+		Player.RunFrames(30);
+		Assert.True(user.IsEndingDone);
+
+		GameHost.Save();
+		GameHost.Boot(dir);
+		Assert.True(GameHost.User.IsEndingDone);
+	}
+
+	/// <summary>A tap released on a plate or button: what UserInput sends to the object its ray hits.</summary>
+	static void Tap(GameObject target, string hook, UserInput.KeyState state = UserInput.KeyState.Up)
+	{
+		target.SendMessage("LocalMonoMouseProc", new object[] { state, new object[] { hook } });
+	}
+
+	/// <summary>IkuseiScene's Oshirase state: a notice table dated later than the stored version shows osrs_00000.</summary>
+	static bool ShowNotices()
+	{
+		var inner = GameHost.Sys.OshiraseDataListInnerProp;
+		int version = int.Parse(inner.Date);
+		if (version <= GameHost.User.OshiraseVersionInt) return false;
+		GameHost.User.OshiraseVersionInt = version;
+		foreach (var o in inner.GetData("osrs_00000"))
+		{
+			if (o.Type == 0) MesWin07Component.AddText(o.Val1, o.StartLine, o.LineNum, o.Phase);
+			else if (o.Type == 1) MesWin07Component.AddImg(o.Val1, o.StartLine, o.LineNum, o.Left, o.Top, o.W, o.H, o.Phase);
+		}
+		MesWin07Component.OpenPageDialog(SystemScene.ForCoroutineObj, () => { }, MesWin07Component.DialogType.Tutorial);
+		return true;
+	}
+
+	// Job 5 (the in-game notices)
+	[Fact]
+	public void NoticesDatedAfterTheStoredVersionShowOnceAndCloseOnlyAfterEveryPage()
+	{
+		string dir = GameHost.Boot();
+		PlaceMesWin07();
+		var odl = ScriptableObject.CreateInstance<OshiraseDataList>();
+		odl.Date = "20140301";
+		odl.Data.Add(new OshiraseData { OshiraseId = "osrs_00000", Type = 0, Val1 = "news one", Phase = 0, StartLine = 0, LineNum = 1 });
+		odl.Data.Add(new OshiraseData { OshiraseId = "osrs_00000", Type = 0, Val1 = "news two", Phase = 1, StartLine = 0, LineNum = 1 });
+		odl.Data.Add(new OshiraseData { OshiraseId = "osrs_00001", Type = 0, Val1 = "old news", Phase = 0, StartLine = 1, LineNum = 1 });
+		GameHost.Sys.OshiraseDataListInnerProp = odl;
+
+		Assert.True(ShowNotices());
+		Player.RunFrames(2);
+		var dialog = OpenDialog();
+		Assert.Equal("news one", dialog.textMeshList[0].text);
+		Assert.False(dialog.textMeshList[1].gameObject.activeSelf);
+		var close = dialog.transform.Find("MesWin07TojiruButton").gameObject;
+		Assert.False(close.activeSelf);
+		Tap(dialog.transform.Find("MesWin07NextButton").gameObject, "PageButtonProcess");
+		Assert.Equal("news two", dialog.textMeshList[0].text);
+		Assert.True(close.activeSelf);
+		Assert.Equal(20140301, GameHost.User.OshiraseVersionInt);
+
+		GameHost.Save();
+		GameHost.Boot(dir);
+		PlaceMesWin07();
+		GameHost.Sys.OshiraseDataListInnerProp = odl;
+		Assert.False(ShowNotices());
+	}
+
+	// Job 8: the counts that IkuseiScene.onStart and checkIsMoguOver compare.
+	[Fact]
+	public void TheMainScreenGatesCountCharactersOutAndOwned()
+	{
+		GameHost.Boot();
+		GameHost.GiveNamekoData();
+		var user = GameHost.User;
+		for (int i = 0; i < user.NamekoNum; i++)
+			if (user.GetNameko(i).TeamNo == TeamManager.EnumTeamNo.First) user.OdekakeKirikae(i, false);
+		Assert.Equal(0, user.GetOdekakeNamekoNum());
+
+		while (user.NamekoNum < UserData.NamekoMaxDef) user.AppearNameko("nmk_00000", TeamManager.EnumTeamNo.First);
+		Assert.True(user.GetOdekakeNamekoNum() > UserData.NamekoOdekakeMaxDef);
+		Assert.True(user.IsOdekakeNamekoOver());
+		Assert.False(user.IsObikiyoseOver());
+		user.AppearNameko("nmk_00001", TeamManager.EnumTeamNo.Hoketu);
+		Assert.Equal(user.namekoNumMax, user.NamekoNum);
+		Assert.Equal(100, user.namekoNumMax);
+
+		user.AppearNamekoTemp("nmk_00001", TeamManager.EnumTeamNo.Hoketu);
+		Assert.True(user.IsObikiyoseOver());
+
+		for (int i = user.NamekoNum - 1; user.GetOdekakeNamekoNum() > UserData.NamekoOdekakeMaxDef; i--) user.OdekakeKirikae(i, false);
+		Assert.Equal(50, user.GetOdekakeNamekoNum());
+		Assert.False(user.IsOdekakeNamekoOver());
+	}
+
+	static readonly Type[] MenuButton = { typeof(SimplePolygon3), typeof(ZukanMogumonSwitchButtonComponent) };
+
+	/// <summary>The other menu as IkuseiScene instantiates it, with the named children its onInit looks up.</summary>
+	static SonotaMenuRootComponent OtherMenu()
+	{
+		var root = new GameObject("SonotaMenuRoot(Clone)");
+		root.transform.parent = SystemScene.InstantiateObjects.transform;
+		Child(root, "SonotaMenuKoushinMark", typeof(SimplePolygon3));
+		Child(root, "SonotaMenuBG", typeof(SimplePolygon3));
+		Child(root, "SonotaMenuOP", typeof(SimplePolygon3));
+		foreach (var n in new[] { "SonotaMenuModoru", "SonotaMenuDebug", "SonotaMenuTsuushin", "SonotaMenuSound", "SonotaMenuOtoiawase", "SonotaMenuAsobikata" })
+			Child(root, n, MenuButton);
+		return root.AddComponent<SonotaMenuRootComponent>();
+	}
+
+	/// <summary>The sound settings prefab that the other menu's sound button loads.</summary>
+	static void PlaceSoundSettings()
+	{
+		var root = new GameObject("SonotaSoundRoot");
+		Resources.PlaceAsset("common/Prefabs/Sonota/SonotaSoundRoot", root);
+		Child(root, "BgmCollision", typeof(SimplePolygon));
+		Child(root, "SeCollision", typeof(SimplePolygon));
+		foreach (var n in new[] { "SonotaSoundBGMVolMinus", "SonotaSoundBGMVolPlus", "SonotaSoundSEVolMinus", "SonotaSoundSEVolPlus", "SonotaSoundModoru" })
+			Child(root, n, MenuButton);
+		var sound = root.AddComponent<SonotaSoundRootComponent>();
+		sound.BGMVolume = Child(root, "SonotaSoundBGMVol", typeof(SimplePolygon3)).GetComponent<SimplePolygon3>();
+		sound.SEVolume = Child(root, "SonotaSoundSEVol", typeof(SimplePolygon3)).GetComponent<SimplePolygon3>();
+	}
+
+	static void Press(Component screen, string button)
+	{
+		screen.transform.Find(button).GetComponent<ZukanMogumonSwitchButtonComponent>().ButtonSubmitCallback();
+	}
+
+	// Job 24
+	[Fact]
+	public void TheOtherMenuOpensTheSoundScreenReturnsFromItAndContactOpensTheSupportPage()
+	{
+		GameHost.Boot();
+		PlaceSoundSettings();
+		var menu = OtherMenu();
+		bool exited = false;
+		menu.OnExit = () => exited = true;
+
+		Press(menu, "SonotaMenuOtoiawase");
+		Assert.Equal("http://support.example/mb/contact/user/", Application.LastOpenedURL);
+
+		Press(menu, "SonotaMenuSound");
+		var sound = UnityEngine.Object.FindObjectOfType<SonotaSoundRootComponent>();
+		Assert.NotNull(sound);
+		Assert.False(menu.gameObject.activeSelf);
+		Assert.True(SystemScene.aamc.IsPlayingMapBGM());
+		Press(sound, "SonotaSoundModoru");
+		Player.RunFrames(2);
+		Assert.True(menu.gameObject.activeSelf);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<SonotaSoundRootComponent>());
+
+		Press(menu, "SonotaMenuModoru");
+		Assert.True(exited);
+
+		Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", "English");
+		try
+		{
+			Application.OpenURL("about:blank");
+			Press(OtherMenu(), "SonotaMenuOtoiawase");
+			Assert.Equal("about:blank", Application.LastOpenedURL);
+		}
+		finally { Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", null); }
+	}
+
+	static AudioSource Channel(string name) { return SystemScene.aamc.transform.Find(name).GetComponent<AudioSource>(); }
+
+	// Job 25
+	[Fact]
+	public void VolumeStepsFrom0To5ReachTheChannelsAndAreKeptInTheSave()
+	{
+		string dir = GameHost.Boot();
+		PlaceSoundSettings();
+		Press(OtherMenu(), "SonotaMenuSound");
+		var sound = UnityEngine.Object.FindObjectOfType<SonotaSoundRootComponent>();
+		var config = GameHost.User.ConfigSaveDataProp;
+		Assert.Equal(5, config.BgmVol);
+
+		Press(sound, "SonotaSoundBGMVolPlus");
+		Assert.Equal(5, config.BgmVol);
+		Press(sound, "SonotaSoundBGMVolMinus");
+		Press(sound, "SonotaSoundBGMVolMinus");
+		Assert.Equal(3, config.BgmVol);
+		Assert.Equal(0.6f, Channel("AudioBGM00").volume, 4);
+		Assert.Equal(0.6f, Channel("AudioBGM01").volume, 4);
+		Assert.Equal(1f, Channel("AudioSE00").volume);
+		for (int i = 0; i < 6; i++) Press(sound, "SonotaSoundSEVolMinus");
+		Assert.Equal(0, config.SeVol);
+		Assert.Equal(0f, Channel("AudioSE03").volume);
+		Assert.Equal(0f, Channel("AudioJNG00").volume);
+		Press(sound, "SonotaSoundSEVolPlus");
+		Assert.Equal(1, config.SeVol);
+		Assert.Equal(0.2f, Channel("AudioSE06").volume, 4);
+
+		GameHost.Save();
+		GameHost.Boot(dir);
+		Assert.Equal(3, GameHost.User.ConfigSaveDataProp.BgmVol);
+		Assert.Equal(1, GameHost.User.ConfigSaveDataProp.SeVol);
+		SystemScene.aamc.SetVolumeFromConfig(GameHost.User);
+		Assert.Equal(0.6f, Channel("AudioBGM01").volume, 4);
+		Assert.Equal(0.2f, Channel("AudioSE01").volume, 4);
+	}
+
+	// Job 33
+	[Fact]
+	public void TheAudioMasterFindsItsChannelsByNameStacksBgmAndPoolsTheJumpSound()
+	{
+		GameHost.Boot();
+		var audio = SystemScene.aamc;
+		foreach (var n in new[] { "AudioBGM00", "AudioBGM01", "AudioSE03" }) Channel(n).clip = new AudioClip { name = n };
+		audio.PlayGetStuffItem();
+		Assert.True(Channel("AudioSE03").isPlaying);
+
+		audio.PlayBgmIkusei();
+		audio.ChangeBGM(1);
+		Assert.True(Channel("AudioBGM01").isPlaying);
+		Assert.False(Channel("AudioBGM00").isPlaying);
+		audio.RestoreBGM();
+		Assert.True(Channel("AudioBGM00").isPlaying);
+		Assert.False(Channel("AudioBGM01").isPlaying);
+		audio.StopBgmAll();
+		GameHost.User.ConfigSaveDataProp.Bgm = ConfigSaveData.EnumBgm.Bgm2;
+		audio.ChangeMapBGM(GameHost.User);
+		Assert.True(audio.IsPlayingBgmMap());
+		audio.RestoreBGM();
+		Assert.False(audio.IsPlayingMapBGM());
+		Assert.False(Channel("AudioBGM01").isPlaying);
+
+		// The jump sound overlaps as many times as there are characters, up to 4 (3 at the first start).
+		var jump = Channel("AudioSE01");
+		jump.clip.length = 1f;
+		for (int i = 0; i < 4; i++) audio.PlayJumpSE();
+		Assert.Equal(3, jump.OneShotsPlayed);
+		Player.RunFrames(2);
+		audio.PlayJumpSE();
+		Assert.Equal(3, jump.OneShotsPlayed);
+		Player.RunFrames(30);
+		audio.PlayJumpSE();
+		Assert.Equal(4, jump.OneShotsPlayed);
+	}
+
+	// Job 30
+	[Fact]
+	public void TheShareButtonsHandTheMessageTheStoreLinkAndAScreenshotToTheShareSheet()
+	{
+		string dir = GameHost.Boot();
+		PlaceMesWin07();
+		const string store = "https://play.google.com/store/apps/details?id=jp.co.talroto.WalkAFunghi";
+		GameHost.Sys.DialogMsgDataListProp = Messages("gamen04_000", "I cleared a quest");
+		MesWin07Component.AddText("quest cleared");
+		MesWin07Component.OpenOkDialog(SystemScene.ForCoroutineObj, () => { }, false, MesWin07Component.DialogType.None, false, true);
+		Player.RunFrames(2);
+		var dialog = OpenDialog();
+		SocialFrameworkPlugin.SetText(null);
+
+		Press(dialog, "MesWin07ShareTwitterButton");
+		Assert.Equal("I cleared a quest " + store, SocialFrameworkPlugin.LastText);
+		Assert.Null(SocialFrameworkPlugin.LastUrl);
+		Assert.Equal("twitter", SocialFrameworkPlugin.LastService);
+		Assert.Equal(Path.Combine(dir, "screenshot.png"), SocialFrameworkPlugin.LastImagePath);
+		Assert.True(File.Exists(SocialFrameworkPlugin.LastImagePath));
+
+		Press(dialog, "MesWin07ShareFBButton");
+		Assert.Equal("I cleared a quest", SocialFrameworkPlugin.LastText);
+		Assert.Equal(store, SocialFrameworkPlugin.LastUrl);
+		Assert.Equal("facebook", SocialFrameworkPlugin.LastService);
+
+		// Without the share message nothing is posted.
+		GameHost.Sys.ClearDialogMsgDataList();
+		GameHost.Sys.DialogMsgDataListProp = Messages();
+		SocialFrameworkPlugin.SetText(null);
+		Press(dialog, "MesWin07ShareTwitterButton");
+		Assert.Null(SocialFrameworkPlugin.LastText);
+	}
+
+	// Job 31: the achievement check runs its condition only while the achievement is not cleared;
+	// the unlock (BCUtility) is empty in the game's code.
+	[Fact]
+	public void TheAchievementCheckAsksItsConditionOnlyWhileNotCleared()
+	{
+		GameHost.Boot();
+		var user = GameHost.User;
+		int asked = 0;
+		AchievementCode.AchievementCheck(user, 111, () => { asked++; return true; });
+		Assert.Equal(1, asked);
+		user.AchievementSaveDataProp.SetAchievementIsClear(111, true);
+		AchievementCode.AchievementCheck(user, 111, () => { asked++; return true; });
+		Assert.Equal(1, asked);
+	}
+
+	// Job 32
+	[Fact]
+	public void AdsGoThroughTheMainActivityAndNativeMessagesReachTheGame()
+	{
+		GameHost.Boot();
+		const string activity = "jp.co.talroto.WalkAFunghi.UnityPlayerNativeActivity.";
+		AdMobUtility.SetAdMobVisible(true);
+		Assert.Equal(activity + "setAdMobVisible(True)", AndroidJavaObject.LastStaticCall);
+		AdMobUtility.SetAdMobVisible(false);
+		Assert.Equal(activity + "setAdMobVisible(False)", AndroidJavaObject.LastStaticCall);
+		UserData.DbgAdmobHideFlag = true;
+		try
+		{
+			AdMobUtility.SetAdMobVisible(true);
+			Assert.Equal(activity + "setAdMobVisible(False)", AndroidJavaObject.LastStaticCall);
+		}
+		finally { UserData.DbgAdmobHideFlag = false; }
+		Assert.False(AdMobUtility.ShowInterstitialAdv());
+		Assert.Equal(activity + "showInserstitialAdv()", AndroidJavaObject.LastStaticCall);
+
+		var receiver = GameObject.Find("NativeMsgReceiver").GetComponent<NativeMessageReceiver>();
+		receiver.ReceiveMessage("dismiss");
+		SystemScene.fpp.PrepareHalfFadeOutState();
+		SystemScene.fpp.StopFading();
+		receiver.ReceiveMessage("closePankiaDashboard");
+		Assert.True(SystemScene.fpp.Fading);
+		Assert.Equal(0f, SystemScene.fpp.EndAlpha);
+	}
+
+	// Job 35
+	[Fact]
+	public void OnlyADebugBuildHasTheDebugDisplayThatTheOtherMenuSwitches()
+	{
+		GameHost.Boot();
+		Assert.Null(GameHost.Sys.DebugDisp);
+		Assert.Null(GameHost.Sys.GetComponent<DebugDisplay>());
+		Assert.False(OtherMenu().transform.Find("SonotaMenuDebug").gameObject.activeSelf);
+
+		Environment.SetEnvironmentVariable("UNITY_DEBUG_BUILD", "1");
+		GameHost.Boot();
+		var debug = GameHost.Sys.DebugDisp;
+		Assert.NotNull(debug);
+		var menu = OtherMenu();
+		Assert.True(menu.transform.Find("SonotaMenuDebug").gameObject.activeSelf);
+		UserData.DbgKuuhukuRate = 0.5f;
+		try
+		{
+			debug.SendMessage("OnGUI");
+			Assert.Equal(0.5f, UserData.DbgKuuhukuRate);
+
+			Press(menu, "SonotaMenuDebug");
+			Assert.True(debug.isDebugDisplay);
+			Assert.Equal(0.5f, SystemScene.fpp.EndAlpha);
+			debug.SendMessage("OnGUI");
+			Assert.Equal(1f, UserData.DbgKuuhukuRate);
+
+			Tap(menu.transform.Find("SonotaMenuDebug").gameObject, "SonotaMenuRootComponentDebug", UserInput.KeyState.Down);
+			Assert.False(debug.isDebugDisplay);
+			Assert.Equal(0f, SystemScene.fpp.EndAlpha);
+		}
+		finally { UserData.DbgKuuhukuRate = 1f; }
+	}
+
+	/// <summary>The help list prefab that the other menu loads, with its plate prefab.</summary>
+	static void PlaceTutorialList()
+	{
+		var root = new GameObject("TutorialList");
+		Resources.PlaceAsset("common/Prefabs/TutorialList", root);
+		foreach (var n in new[] { "PageTitle", "ListFrame", "EndButton", "ListBg", "ListCollision" }) Child(root, n, typeof(SimplePolygon));
+		Child(root, "KeyItemParent");
+		Child(root, "UpperMarginWood");
+		Child(Child(root, "ListFrameParent", typeof(ListFrameComponent)), "StageName", typeof(SimplePolygon));
+		foreach (var bar in new[] { Child(root, "BarMover", typeof(ScrollBarMoverComponent)), Child(root, "BarBG", typeof(ScrollBarBgComponent)) })
+			foreach (var n in new[] { "BarTop", "BarMiddle", "BarBottom" }) Child(bar, n, typeof(SimplePolygon));
+		Child(root, "PlateParent", typeof(TutorialListPlateParent));
+		root.AddComponent<TutorialList>();
+
+		var plate = new GameObject("TutorialListPlate");
+		Resources.PlaceAsset("common/Prefabs/TutorialListPlate", plate);
+		Child(plate, "PlateBG", typeof(SimplePolygon));
+		Child(plate, "ClearMark", typeof(SimplePolygon));
+		Child(plate, "PlateName", typeof(MeshRenderer), typeof(TextMesh));
+		Child(plate, "LoadingIcon", typeof(SsSprite));
+		plate.AddComponent<TutorialListPlateComponent>();
+	}
+
+	// Job 26
+	[Fact]
+	public void TheHelpListNamesItsSubjectsAndAPlateShowsThatTutorialEvenWhenSeen()
+	{
+		GameHost.Boot();
+		PlaceMesWin07();
+		PlaceTutorialList();
+		int subject = (int)FormatType.SUBJECT;
+		Tutorials(new TutorialData { TutorialId = "tuto_00001", Type = subject, Val1 = "Feeding" }, TutoText("tuto_00001", "how to feed", 0),
+			new TutorialData { TutorialId = "tuto_00002", Type = subject, Val1 = "Cooking" }, TutoText("tuto_00002", "how to cook", 0));
+		var user = GameHost.User;
+		user.TutorialSaveData[2] = true;
+
+		Press(OtherMenu(), "SonotaMenuAsobikata");
+		Player.RunFrames(3);
+		var parent = UnityEngine.Object.FindObjectOfType<TutorialListPlateParent>();
+		Assert.True(parent.IsLoaded);
+		Assert.Equal(new[] { "Feeding", "Cooking" }, parent.TutorialDataList.Select(d => d.Subject));
+		Assert.Equal("Cooking", parent.PlateComponent[1].transform.Find("PlateName").GetComponent<TextMesh>().text);
+		Assert.False(parent.PlateComponent[2].gameObject.activeSelf);
+
+		Tap(GameObject.Find("ListCollision"), "TutorialListAll", UserInput.KeyState.Down);
+		Tap(parent.PlateComponent[1].Col.gameObject, "TutorialListPlateSel");
+		Player.RunFrames(2);
+		var dialog = OpenDialog();
+		Assert.Equal("how to cook", dialog.textMeshList[0].text);
+		Press(dialog, "MesWin07TojiruButton");
+		Player.RunFrames(30);
+		Assert.False(MesWin07Component.IsUsingDialog());
+		Assert.True(user.TutorialSaveData[2]);
+		Assert.False(user.TutorialSaveData[1]);
+	}
+}
