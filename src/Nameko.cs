@@ -343,16 +343,7 @@ public class Nameko
 	/// </summary>
 	public void LoadData( ByteStorage bs, UserData userData, bool isParamSet )
 	{
-		No			= bs.LoadInt();
-		LocalNo		= bs.LoadInt();
-		TeamNo		= (TeamManager.EnumTeamNo)bs.LoadInt();
-		Level		= bs.LoadInt();
-		Exp			= bs.LoadInt();
-		IsOkiniiri	= bs.LoadBool();
-		kotaiYouki	= bs.LoadIntArray( youkiNumMax );
-		ekitaiYouki	= bs.LoadIntArray( youkiNumMax );
-		konaYouki	= bs.LoadIntArray( youkiNumMax );
-		allYouki	= bs.LoadIntArray( youkiNumMax );
+		load( bs, true );
 	}
 
 	/// <summary>
@@ -361,7 +352,7 @@ public class Nameko
 	/// </summary>
 	public void LoadData_0x0000008( ByteStorage bs, UserData userData, bool isParamSet )
 	{
-		LoadData( bs, userData, isParamSet );
+		load( bs, true );
 	}
 
 	/// <summary>
@@ -371,16 +362,7 @@ public class Nameko
 	/// </summary>
 	public void LoadData_0x0000006( ByteStorage bs, UserData userData, bool isParamSet )
 	{
-		No			= bs.LoadInt();
-		LocalNo		= bs.LoadInt();
-		TeamNo		= TeamManager.EnumTeamNo.None;
-		Level		= bs.LoadInt();
-		Exp			= bs.LoadInt();
-		IsOkiniiri	= bs.LoadBool();
-		kotaiYouki	= bs.LoadIntArray( youkiNumMax );
-		ekitaiYouki	= bs.LoadIntArray( youkiNumMax );
-		konaYouki	= bs.LoadIntArray( youkiNumMax );
-		allYouki	= bs.LoadIntArray( youkiNumMax );
+		load( bs, false );
 	}
 
 	/// <summary>
@@ -389,6 +371,23 @@ public class Nameko
 	/// </summary>
 	public void LoadData_0x0000004( ByteStorage bs, UserData userData, bool isParamSet )
 	{
-		LoadData_0x0000006( bs, userData, isParamSet );
+		load( bs, false );
+	}
+
+	/// <summary>
+	/// SaveDataと同じ順番で読む（チームの無い版ではチームを飛ばす）
+	/// </summary>
+	private void load( ByteStorage bs, bool hasTeamNo )
+	{
+		No			= bs.LoadInt();
+		LocalNo		= bs.LoadInt();
+		TeamNo		= hasTeamNo ? (TeamManager.EnumTeamNo)bs.LoadInt() : TeamManager.EnumTeamNo.None;
+		Level		= bs.LoadInt();
+		Exp			= bs.LoadInt();
+		IsOkiniiri	= bs.LoadBool();
+		kotaiYouki	= bs.LoadIntArray( youkiNumMax );
+		ekitaiYouki	= bs.LoadIntArray( youkiNumMax );
+		konaYouki	= bs.LoadIntArray( youkiNumMax );
+		allYouki	= bs.LoadIntArray( youkiNumMax );
 	}
 }
