@@ -512,7 +512,5 @@ namespace UnityEngine
 			}
 			catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
 		}
-
-		internal static bool Has(Behaviour b, string name) { return Find(b.GetType(), name, false) != null; }
 	}
 }

@@ -52,9 +52,6 @@ namespace UnityEngine
 			foreach (var go in GameObject.live.Skip(first).Where(g => g.transform.parent == null).ToList()) go.ActivateTree();
 		}
 
-		/// <summary>A prefab asset (outside the scene; nothing on it wakes until it is instantiated).</summary>
-		public static GameObject NewPrefab(string name) { return GameObject.NewAsset(name); }
-
 		public static void RunFrames(int count)
 		{
 			for (int i = 0; i < count && !QuitRequested; i++) RunFrame();

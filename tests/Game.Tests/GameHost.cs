@@ -41,7 +41,8 @@ public static class GameHost
 	/// </summary>
 	public static GameObject Prefab(string path, Type[] root, params (string name, Type[] components)[] children)
 	{
-		var prefab = Player.NewPrefab(Path.GetFileName(path));
+		var prefab = new GameObject(Path.GetFileName(path));
+		Resources.PlaceAsset(path, prefab);
 		foreach (var child in children)
 		{
 			var go = new GameObject(child.name);
@@ -49,7 +50,6 @@ public static class GameHost
 			foreach (var t in child.components) go.AddComponent(t);
 		}
 		foreach (var t in root) prefab.AddComponent(t);
-		Resources.PlaceAsset(path, prefab);
 		return prefab;
 	}
 
