@@ -21,7 +21,8 @@ public static class MainScene
 			Make("TeamManager", typeof(TeamManager));
 			Make("ForCoroutine", typeof(ForCoroutine));
 			Make("TutorialCode", typeof(TutorialCode));
-			Make("GlobalFader", typeof(MeshFilter), typeof(MeshRenderer), typeof(FadingPlainPolygon));
+			// The scene's fade length: a third of a second at the game's 30 frames a second.
+			Make("GlobalFader", typeof(MeshFilter), typeof(MeshRenderer), typeof(FadingPlainPolygon)).GetComponent<FadingPlainPolygon>().FadingFrames = 10;
 			var audio = Make("AppAudioMaster");
 			foreach (var child in new[] { "AudioJNG00", "AudioSE00", "AudioSE01", "AudioSE02", "AudioSE03", "AudioSE04", "AudioSE05", "AudioSE06", "AudioBGM00", "AudioBGM01" })
 			{
