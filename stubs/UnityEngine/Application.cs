@@ -209,40 +209,51 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
-		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
 	public class Gyroscope
 	{
 		public bool enabled { get; set; }
-		public Vector3 rotationRate { get; set; }
-		public Vector3 userAcceleration { get; set; }
-		public Vector3 gravity { get; set; }
-		public Quaternion attitude { get; set; } = Quaternion.identity;
 	}
 
-	/// <summary>No touches and no keys unless a test sets them.</summary>
+	/// <summary>
+	/// A device's input, as the host or a test gives it: the touches on the screen (Input.touches; a touch
+	/// that began is stationary on the next frame unless moved, and an ended one is gone) and the keys
+	/// held down (Input.keysDown). A key is down on the first frame it is held and up on the frame it is
+	/// released; mouse button 0 follows the first touch, as Unity does on a phone.
+	/// </summary>
 	public static class Input
 	{
 		public static Touch[] touches { get; set; } = new Touch[0];
 		public static int touchCount { get { return touches.Length; } }
-		public static Touch GetTouch(int i) { return touches[i]; }
-		public static Vector3 mousePosition { get; set; }
 		public static Gyroscope gyro { get; } = new Gyroscope();
-		public static Vector3 acceleration { get; set; }
-		public static bool multiTouchEnabled { get; set; }
 		public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+		static HashSet<KeyCode> heldLastFrame = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
+
 		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return released.Contains(key); }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && touchCount > 0 && touches[0].phase == TouchPhase.Began; }
+
+		internal static void BeginFrame()
+		{
+			pressed = new HashSet<KeyCode>(keysDown.Except(heldLastFrame));
+			released = new HashSet<KeyCode>(heldLastFrame.Except(keysDown));
+			heldLastFrame = new HashSet<KeyCode>(keysDown);
+		}
+		internal static void EndFrame()
+		{
+			touches = touches.Where(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
+				.Select(t => { t.phase = TouchPhase.Stationary; return t; }).ToArray();
+		}
+		internal static void Reset()
+		{
+			touches = new Touch[0];
+			keysDown.Clear();
+			BeginFrame();
+		}
 	}
 
 	/// <summary>No physics here: rays hit nothing.</summary>

@@ -1,7 +1,7 @@
 // Stand-in for Unity's API (UnityEngine): audio, immediate-mode GUI and the Android Java bridge.
-// Audio only holds its values (nothing is played); GUI draws nothing and no button is pressed;
-// AndroidJavaClass/AndroidJavaObject calls do nothing on a Java side and return defaults (a Java object
-// field gives a stand-in object); the last static call is recorded.
+// Audio only holds its values (nothing is played); GUI draws nothing, and a button is pressed by a touch
+// that ends inside it; AndroidJavaClass/AndroidJavaObject calls do nothing on a Java side and return
+// defaults (a Java object field gives a stand-in object); the last static call is recorded.
 using System;
 
 namespace UnityEngine
@@ -68,26 +68,29 @@ namespace UnityEngine
 		public GUIContent(string text) { this.text = text; }
 	}
 
-	/// <summary>Immediate-mode GUI: nothing is drawn and no button is pressed.</summary>
+	/// <summary>Immediate-mode GUI: nothing is drawn; a button is pressed by a touch that ends inside it.</summary>
 	public static class GUI
 	{
 		public static GUISkin skin { get; set; } = new GUISkin();
+		/// <summary>Takes GUI space (from the top left of the screen) to the screen.</summary>
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-		public static Color color { get; set; } = Color.white;
-		public static bool enabled { get; set; } = true;
-		public static int depth { get; set; }
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-		public static bool Button(Rect position, Texture image) { return false; }
+		public static bool Button(Rect position, string text)
+		{
+			foreach (var t in Input.touches)
+			{
+				if (t.phase != TouchPhase.Ended) continue;
+				// Touches count from the bottom of the screen, GUI space from the top.
+				float x = t.position.x, y = Screen.height - t.position.y;
+				var m = matrix;
+				float left = m.m00 * position.xMin + m.m01 * position.yMin + m.m03, top = m.m10 * position.xMin + m.m11 * position.yMin + m.m13;
+				float right = m.m00 * position.xMax + m.m01 * position.yMax + m.m03, bottom = m.m10 * position.xMax + m.m11 * position.yMax + m.m13;
+				if (x >= Math.Min(left, right) && x < Math.Max(left, right) && y >= Math.Min(top, bottom) && y < Math.Max(top, bottom)) return true;
+			}
+			return false;
+		}
 		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static void Box(Rect position, string text) { }
-		public static string TextField(Rect position, string text) { return text; }
 		public static string TextField(Rect position, string text, int maxLength) { return text; }
-		public static string TextField(Rect position, string text, GUIStyle style) { return text; }
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
-		public static bool Toggle(Rect position, bool value, string text) { return value; }
-		public static void DrawTexture(Rect position, Texture image) { }
 	}
 
 	public class AndroidJavaObject : IDisposable

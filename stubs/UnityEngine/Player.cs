@@ -13,9 +13,10 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get; internal set; }
 
-		/// <summary>Runs one frame: Start for new behaviours, Update, coroutines, LateUpdate, then the frame's Destroy calls.</summary>
+		/// <summary>Runs one frame: Start for new behaviours, Update, coroutines, LateUpdate, OnGUI, then the frame's Destroy calls.</summary>
 		public static void RunFrame()
 		{
+			Input.BeginFrame();
 			float step = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
 			Time.unscaledDeltaTime = step;
 			Time.deltaTime = step * Time.timeScale;
@@ -34,6 +35,14 @@ namespace UnityEngine
 			foreach (var mb in behaviours.OfType<MonoBehaviour>())
 				foreach (var co in mb.coroutines.ToList()) if (!mb.destroyed && co.lastStepFrame != Time.frameCount) co.Step();
 			foreach (var b in behaviours) if (b.started && b.isActiveAndEnabled && !b.destroyed) LifeCycle.Call(b, "LateUpdate");
+			foreach (var b in behaviours)
+			{
+				if (!b.started || !b.isActiveAndEnabled || b.destroyed) continue;
+				// Each script's OnGUI starts from the identity matrix, as in Unity.
+				GUI.matrix = Matrix4x4.identity;
+				LifeCycle.Call(b, "OnGUI");
+			}
+			Input.EndFrame();
 			FlushDestroy();
 		}
 
@@ -55,6 +64,27 @@ namespace UnityEngine
 		public static void RunFrames(int count)
 		{
 			for (int i = 0; i < count && !QuitRequested; i++) RunFrame();
+		}
+
+		/// <summary>A run of the app: frames until the count is spent or Application.Quit, then OnApplicationQuit.</summary>
+		public static void Run(int frames)
+		{
+			RunFrames(frames);
+			Send("OnApplicationQuit", null);
+		}
+
+		/// <summary>The app going to the background (true) or coming back (false): OnApplicationPause.</summary>
+		public static void Pause(bool paused) { Send("OnApplicationPause", paused); }
+
+		static void Send(string message, object value)
+		{
+			foreach (var mb in Live().OfType<MonoBehaviour>())
+			{
+				var m = LifeCycle.Find(mb.GetType(), message, true);
+				if (m == null || mb.destroyed) continue;
+				try { m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { value }); }
+				catch (System.Reflection.TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
+			}
 		}
 
 		/// <summary>Runs frames until the condition holds or the count runs out; true when it held.</summary>
@@ -91,7 +121,7 @@ namespace UnityEngine
 			Time.timeScale = 1;
 			Time.frameCount = 0;
 			QuitRequested = false;
-			Input.touches = new Touch[0];
+			Input.Reset();
 			Application.targetFrameRate = -1;
 		}
 	}

@@ -15,11 +15,13 @@ public static class GameHost
 		return path;
 	}
 
-	public static string Boot(string dataPath = null, int frames = 3)
+	/// <param name="assets">puts in place the Resources content that this start's scene loads as it wakes</param>
+	public static string Boot(string dataPath = null, int frames = 3, Action assets = null)
 	{
 		dataPath = dataPath ?? NewDataPath();
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
 		Player.Reset();
+		assets?.Invoke();
 		// A boot is a new launch: the external-data paths that the loader fixes once per process start over.
 		foreach (var name in new[] { "externalDataPath", "persistentDataPath" })
 			typeof(ExternalDataLoader).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, string.Empty);

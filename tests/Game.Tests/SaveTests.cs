@@ -12,15 +12,17 @@ public class SaveTests
 		return bs;
 	}
 
+	// The run ends as the start's does (Application.Quit, then OnApplicationQuit) and the game saves.
 	[Fact]
-	public void FirstBootCreatesTheSaveAndTheSecondLoadsIt()
+	public void FirstBootCreatesTheSaveTheRunsEndSavesAndTheSecondLoadsIt()
 	{
 		string dir = GameHost.Boot();
 		string save = Path.Combine(dir, "savedata");
 		Assert.True(File.Exists(save));
 		ReadFile(save);
 		GameHost.User.OshiraseVersionInt = 4242;
-		GameHost.Save();
+		UnityEngine.Application.Quit();
+		UnityEngine.Player.Run(int.MaxValue);
 
 		GameHost.Boot(dir);
 		Assert.Equal(4242, GameHost.User.OshiraseVersionInt);

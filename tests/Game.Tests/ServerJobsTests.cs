@@ -55,7 +55,7 @@ public sealed class ServerFixture : IDisposable
 	}
 }
 
-// Jobs 3, 5, 27, 28 and 29: the game's own services against the server stand-in.
+// Jobs 2, 3, 5, 27, 28 and 29: the title screen and the game's own services against the server stand-in.
 public class ServerJobsTests : IClassFixture<ServerFixture>
 {
 	readonly ServerFixture server;
@@ -214,5 +214,35 @@ public class ServerJobsTests : IClassFixture<ServerFixture>
 		loader.TryFetchInfoData();
 		Assert.Equal(key, PlayerPrefs.GetString("infoKey"));
 		Assert.Equal("http://info.example/page.html", loader.GetInfoPath());
+	}
+	/// <summary>The title screen's prefab, with the named children and the materials that TitleScene looks up.</summary>
+	static void PlaceTitle(Material title)
+	{
+		Resources.PlaceAsset("ja/Images/title/Material/title_ja", title);
+		Resources.PlaceAsset("ja/Images/gamen/Materials/gamen_all_00_ja", new Material((Shader)null));
+		GameHost.Prefab("common/Prefabs/Scenes/TitleSceneRoot", new[] { typeof(TitleScene) },
+			("BtnMoreGames", new[] { typeof(SimplePolygon) }), ("BtnReview", new[] { typeof(SimplePolygon) }),
+			("TouchToStart", new[] { typeof(SimplePolygon) }), ("NowLoading", new[] { typeof(SimplePolygon) }),
+			("NLDot1", new[] { typeof(SimplePolygon) }), ("NLDot2", new[] { typeof(SimplePolygon) }), ("NLDot3", new[] { typeof(SimplePolygon) }),
+			("Info", new[] { typeof(SimplePolygon) }), ("TitleTexture", new[] { typeof(SimplePolygon) }),
+			("ExtDataVersion", new[] { typeof(TextMesh) }));
+	}
+
+	// Job 2
+	[Fact]
+	public void TheTitleMakesTheAccountLoadsTheDataAndATouchStartsTheMainScreen()
+	{
+		WriteManifest();
+		GameHost.Boot(assets: () => PlaceTitle(new Material((Shader)null) { mainTexture = new Texture2D(640, 960) }));
+		var screen = GameHost.Sys.CurrentScene;
+		var touchToStart = screen.transform.Find("TouchToStart").GetComponent<SimplePolygon>();
+		Assert.True(Player.RunUntil(() => touchToStart.visible, 300));
+		Assert.NotEqual("", CreateUserService.ReadUserId());
+		Assert.True(GameHost.Sys.gameDataLoader.IsLoaded());
+		Assert.False(SystemScene.ExtDataLoader.IsError, "error " + SystemScene.ExtDataLoader.ErrorCode);
+
+		Input.touches = new[] { new Touch { position = new Vector2(320, 480), phase = TouchPhase.Began } };
+		Assert.True(Player.RunUntil(() => GameHost.Sys.CurrentScene != screen, 60));
+		Assert.StartsWith("common/Prefabs/Scenes/IkuseiSceneRoot", GameHost.Sys.CurrentScene.name);
 	}
 }

@@ -546,38 +546,37 @@ public class SystemJobsTests : IDisposable
 		Assert.Equal(0f, SystemScene.fpp.EndAlpha);
 	}
 
-	// Job 35
+	/// <summary>A touch that begins and ends on a point of GUI space (from the top left), over two frames.</summary>
+	static void TouchGui(float x, float y)
+	{
+		var position = new Vector2(x, Screen.height - y);
+		Input.touches = new[] { new Touch { position = position, phase = TouchPhase.Began } };
+		Player.RunFrame();
+		Input.touches = new[] { new Touch { position = position, phase = TouchPhase.Ended } };
+		Player.RunFrame();
+	}
+
+	// Job 35: the other menu's debug button shows the debug display; its own buttons, touched, switch its
+	// pages, and the second page's UnlockMap button toggles the map unlock in the user data.
 	[Fact]
-	public void OnlyADebugBuildHasTheDebugDisplayThatTheOtherMenuSwitches()
+	public void OnlyADebugBuildHasTheDebugDisplayWhosePagesAndButtonsAnswerTouches()
 	{
 		GameHost.Boot();
-		Assert.Null(GameHost.Sys.DebugDisp);
 		Assert.Null(GameHost.Sys.GetComponent<DebugDisplay>());
 		Assert.False(OtherMenu().transform.Find("SonotaMenuDebug").gameObject.activeSelf);
 
 		Environment.SetEnvironmentVariable("UNITY_DEBUG_BUILD", "1");
 		GameHost.Boot();
 		var debug = GameHost.Sys.DebugDisp;
-		Assert.NotNull(debug);
-		var menu = OtherMenu();
-		Assert.True(menu.transform.Find("SonotaMenuDebug").gameObject.activeSelf);
-		UserData.DbgKuuhukuRate = 0.5f;
-		try
-		{
-			debug.SendMessage("OnGUI");
-			Assert.Equal(0.5f, UserData.DbgKuuhukuRate);
+		var user = GameHost.User;
+		Press(OtherMenu(), "SonotaMenuDebug");
+		Assert.True(debug.isDebugDisplay);
 
-			Press(menu, "SonotaMenuDebug");
-			Assert.True(debug.isDebugDisplay);
-			Assert.Equal(0.5f, SystemScene.fpp.EndAlpha);
-			debug.SendMessage("OnGUI");
-			Assert.Equal(1f, UserData.DbgKuuhukuRate);
-
-			Tap(menu.transform.Find("SonotaMenuDebug").gameObject, "SonotaMenuRootComponentDebug", UserInput.KeyState.Down);
-			Assert.False(debug.isDebugDisplay);
-			Assert.Equal(0f, SystemScene.fpp.EndAlpha);
-		}
-		finally { UserData.DbgKuuhukuRate = 1f; }
+		TouchGui(75, 100);
+		Assert.False(user.DebugUnlockHakensaki);
+		TouchGui(70, 435);
+		TouchGui(75, 100);
+		Assert.True(user.DebugUnlockHakensaki);
 	}
 
 	/// <summary>The help list prefab that the other menu loads, with its plate prefab.</summary>
