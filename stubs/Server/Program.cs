@@ -1,16 +1,17 @@
 // Stand-in for the game's backup/data server. The real server is not rebuilt; this plain stand-in
 // is written from the game's callers (src/CreateUserService.cs, src/DataStorageService.cs,
-// src/ExternalDataLoader.cs, src/TitleScene.cs) so that the code can run. It does the real work:
-// it creates accounts, stores uploaded backups and serves them back, and serves static files.
+// src/ExternalDataLoader.cs, src/TitleScene.cs) so that the code can run. It does what those calls
+// need: it creates accounts, hands out the upload fields that the game posts back with its file,
+// stores the file under its key and serves it back, and serves static files.
 //
 // Routes (any host; the client's hosts are sent here by the WWW stand-in):
-//   POST /api/bgs_user                  game_id[, user_id]          -> new account (9-digit id, token)
-//   POST /api/data/upload_params        bgs_token                   -> storage url + signed policy fields
-//   POST /bgs-storage/                  multipart: 5 policy fields, file -> 204, blob stored
+//   POST /api/bgs_user                  (game_id, user_id: not read) -> new account (9-digit id, token)
+//   POST /api/data/upload_params        bgs_token                   -> storage url + the 5 upload fields
+//   POST /bgs-storage/                  multipart: the 5 fields, file -> 204, file stored under key
 //   POST /api/data/upload_complete      bgs_token                   -> 12-character password
 //   POST /api/data/url                  bgs_token[, input_id, password] -> blob url, suspended_code 0
 //   GET  /bgs-storage/{key}             -> the stored blob
-//   POST /api/data/download_complete    bgs_token, input_id         -> suspended false
+//   POST /api/data/download_complete    bgs_token (input_id: not read) -> suspended false
 //   GET  /{path}                        -> file from the static folder (manifest, data files, news)
 // API replies are HTTP 200 with {status, entities, code, message}; a failure carries code 4xx and
 // entities null, which the client reads through AppHelper.IsServerCodeError.
@@ -61,74 +62,35 @@ IResult Ok(object entities) => Results.Json(new { status = "success", entities, 
 IResult Fail(int code, string message) => Results.Json(new { status = "error", entities = (object?)null, code, message }, json);
 string StorageBase(HttpRequest r) => $"{r.Scheme}://{r.Host}/bgs-storage/";
 
-// CreateUserService.CreateUserBgs: game_id (TransUtil.GameId "501"); user_id is never sent by the
-// game (StartCreateUserBgs passes an empty one) and is not used here.
-app.MapPost("/api/bgs_user", async (HttpRequest req) =>
+// CreateUserService.CreateUserBgs: the game sends game_id (TransUtil.GameId "501") and an empty
+// user_id (StartCreateUserBgs); neither is read here.
+app.MapPost("/api/bgs_user", () =>
 {
-    var f = await ReadForm(req);
-    string gameId = await Text(f, "game_id");
-    if (gameId.Length == 0) return Fail(400, "game_id is required");
-    var u = store.CreateUser(gameId);
+    var u = store.CreateUser();
     return Ok(new { bgs_user_id = u.Id, bgs_token = u.Token });
 });
 
-// DataStorageService.UploadDataBgs, step 1: where and how to post the file (an S3-style POST policy).
+// DataStorageService.UploadDataBgs, step 1: where to post the file, and the five fields that the
+// game posts back with it (UploadClassField.CreateHeader needs each of them); only key is read.
 app.MapPost("/api/data/upload_params", async (HttpRequest req) =>
 {
     var f = await ReadForm(req);
     var u = store.UserByToken(await Text(f, "bgs_token"));
     if (u == null) return Fail(401, "invalid bgs_token");
     string key = store.BeginUpload(u);
-    string policy = Convert.ToBase64String(JsonSerializer.SerializeToUtf8Bytes(new
-    {
-        expiration = DateTime.UtcNow.AddHours(1).ToString("yyyy-MM-ddTHH:mm:ssZ"),
-        conditions = new object[]
-        {
-            new { bucket = Store.Bucket }, new { key }, new { acl = Store.Acl },
-            new object[] { "content-length-range", 0, Store.MaxBlob },
-        },
-    }));
     return Ok(new
     {
         url = StorageBase(req),
-        fields = new
-        {
-            AWSAccessKeyId = store.AccessKeyId,
-            key,
-            policy,
-            signature = store.Sign(policy),
-            acl = Store.Acl,
-        },
+        fields = new { AWSAccessKeyId = "", key, policy = "", signature = "", acl = "" },
     });
 });
 
 // DataStorageService.UploadDataBgs, step 2: the multipart post to the storage url. The game adds
-// the policy fields with AddBinaryData, so they may come as file parts; both forms are read.
+// the fields with AddBinaryData, so they may come as file parts; both forms are read.
 app.MapPost("/bgs-storage/", async (HttpRequest req) =>
 {
     var f = await ReadForm(req);
-    string keyId = await Text(f, "AWSAccessKeyId"), key = await Text(f, "key"),
-        policy = await Text(f, "policy"), signature = await Text(f, "signature"), acl = await Text(f, "acl");
-    byte[]? file = await Part(f, "file");
-    if (keyId != store.AccessKeyId) return Results.Text("InvalidAccessKeyId", statusCode: 403);
-    if (!store.Verify(policy, signature)) return Results.Text("SignatureDoesNotMatch", statusCode: 403);
-    using (var doc = JsonDocument.Parse(Convert.FromBase64String(policy)))
-    {
-        var root = doc.RootElement;
-        if (DateTime.Parse(root.GetProperty("expiration").GetString()!).ToUniversalTime() < DateTime.UtcNow)
-            return Results.Text("Policy expired", statusCode: 403);
-        string? policyKey = null, policyAcl = null;
-        foreach (var c in root.GetProperty("conditions").EnumerateArray())
-        {
-            if (c.ValueKind != JsonValueKind.Object) continue;
-            if (c.TryGetProperty("key", out var k)) policyKey = k.GetString();
-            if (c.TryGetProperty("acl", out var a)) policyAcl = a.GetString();
-        }
-        if (key != policyKey || acl != policyAcl) return Results.Text("Invalid according to Policy", statusCode: 403);
-    }
-    if (file == null) return Results.Text("file is required", statusCode: 400);
-    if (file.Length > Store.MaxBlob) return Results.Text("EntityTooLarge", statusCode: 400);
-    store.PutBlob(key, file);
+    store.PutBlob(await Text(f, "key"), await Part(f, "file") ?? []);
     return Results.StatusCode(204);
 });
 
@@ -164,15 +126,11 @@ app.MapGet("/bgs-storage/{**key}", (string key) =>
     return blob == null ? Results.NotFound() : Results.Bytes(blob, "application/octet-stream");
 });
 
-// DataStorageService.DownloadComleteBgs: records that the backup of input_id was taken.
+// DataStorageService.DownloadComleteBgs: the restore is done; the account is not suspended.
 app.MapPost("/api/data/download_complete", async (HttpRequest req) =>
 {
     var f = await ReadForm(req);
-    var u = store.UserByToken(await Text(f, "bgs_token"));
-    if (u == null) return Fail(401, "invalid bgs_token");
-    string inputId = await Text(f, "input_id");
-    var owner = inputId.Length == 0 ? u : store.UserById(inputId);
-    if (owner == null || !store.RecordDownload(owner)) return Fail(404, "unknown input_id or no backup");
+    if (store.UserByToken(await Text(f, "bgs_token")) == null) return Fail(401, "invalid bgs_token");
     return Ok(new { suspended = false });
 });
 
@@ -219,33 +177,27 @@ static X509Certificate2 CreateCertificate()
 /// <summary>Accounts, uploads and backups, kept in memory for the life of the process.</summary>
 sealed class Store
 {
-    public const string Bucket = "bgs-backup";
-    public const string Acl = "private";
-    public const int MaxBlob = 10 * 1024 * 1024;
     const string PasswordChars = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789"; // no 0/O, 1/I: typed back by hand
 
     public sealed class User
     {
         public int Id;
-        public string Token = "", GameId = "";
+        public string Token = "";
         public string? PendingKey, BackupKey, Password;
-        public int Downloads;
     }
 
     readonly object gate = new();
     readonly Dictionary<int, User> byId = new();
     readonly Dictionary<string, User> byToken = new();
     readonly Dictionary<string, byte[]> blobs = new();
-    readonly byte[] secret = RandomNumberGenerator.GetBytes(32);
-    public readonly string AccessKeyId = "STANDIN" + Convert.ToHexString(RandomNumberGenerator.GetBytes(6));
 
-    public User CreateUser(string gameId)
+    public User CreateUser()
     {
         lock (gate)
         {
             int id;
             do id = RandomNumberGenerator.GetInt32(100_000_000, 1_000_000_000); while (byId.ContainsKey(id));
-            var u = new User { Id = id, GameId = gameId, Token = Convert.ToHexStringLower(RandomNumberGenerator.GetBytes(20)) };
+            var u = new User { Id = id, Token = Convert.ToHexStringLower(RandomNumberGenerator.GetBytes(20)) };
             byId[id] = u;
             byToken[u.Token] = u;
             return u;
@@ -306,21 +258,4 @@ sealed class Store
     {
         lock (gate) return u.BackupKey;
     }
-
-    public bool RecordDownload(User u)
-    {
-        lock (gate)
-        {
-            if (u.BackupKey == null) return false;
-            u.Downloads++;
-            return true;
-        }
-    }
-
-    public string Sign(string policy) =>
-        Convert.ToBase64String(HMACSHA1.HashData(secret, Encoding.UTF8.GetBytes(policy)));
-
-    public bool Verify(string policy, string signature) =>
-        policy.Length > 0 && CryptographicOperations.FixedTimeEquals(
-            Encoding.UTF8.GetBytes(Sign(policy)), Encoding.UTF8.GetBytes(signature));
 }
