@@ -1,5 +1,6 @@
 // Stand-ins for two native plug-ins: Partytrack (install analytics SDK) and SocialFrameworkPlugin
-// (the phone's share sheet). They log the call and do nothing else.
+// (the phone's share sheet). Nothing native runs: each call is logged, and SocialFrameworkPlugin keeps
+// the last share it was handed (LastText, LastUrl, LastImagePath, LastService) for a test to read.
 using UnityEngine;
 
 public static class Partytrack
