@@ -10,11 +10,7 @@ public class SsAnimation : ScriptableObject
 	public int EndFrame;
 }
 
-public class SsCurveParams
-{
-	public SsInterpolationType Type;
-	public float StartT, StartV, EndT, EndV;
-}
+public class SsCurveParams { }
 
 public class SsRect
 {
@@ -24,7 +20,7 @@ public class SsRect
 public class SsPartRes
 {
 	public SsRect PicArea = new SsRect();
-	public int OriginX, OriginY;
+	public int OriginY;
 	public Vector2[] UVs = new Vector2[4];
 
 	/// <summary>UVs of the picture area in a 1x1 image, less the given margins in pixels.</summary>
@@ -41,7 +37,7 @@ public class SsPart
 {
 	Material material = new Material((Shader)null);
 	public string Name;
-	public Vector3 _pos = Vector3.zero;
+	public Vector3 _pos;
 	public Vector3 _scale = Vector3.one;
 	public SsPartRes _res = new SsPartRes();
 
@@ -74,9 +70,7 @@ public class SsSprite : MonoBehaviour
 	bool playing = true;
 	int playedCount;
 
-	public SsAnimation Animation { get { return _animation; } set { _animation = value; ResetAnimationStatus(); } }
 	public float EndFrame { get { return _animation == null ? 0 : _animation.EndFrame; } }
-	public bool IsPlaying() { return playing; }
 
 	public void ReplaceAnimation(SsAnimation anim) { _animation = anim; }
 	public SsPart[] GetParts() { return parts; }

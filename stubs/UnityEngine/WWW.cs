@@ -19,16 +19,10 @@ namespace UnityEngine
 		public Dictionary<string, string> headers { get { return new Dictionary<string, string>(); } }
 
 		public void AddField(string fieldName, string value) { parts.Add((fieldName, System.Text.Encoding.UTF8.GetBytes(value ?? ""), null, null)); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
 		{
 			parts.Add((fieldName, contents, fileName ?? "file.dat", mimeType ?? "application/octet-stream"));
-		}
-		public byte[] data
-		{
-			get { return System.Text.Encoding.UTF8.GetBytes(string.Join("&", parts.Select(p => Uri.EscapeDataString(p.name) + "=" + Uri.EscapeDataString(System.Text.Encoding.UTF8.GetString(p.data))))); }
 		}
 
 		internal HttpContent ToContent()
@@ -65,12 +59,8 @@ namespace UnityEngine
 		public byte[] bytes { get; private set; } = new byte[0];
 		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
 		public bool isDone { get; private set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public float uploadProgress { get { return isDone ? 1f : 0f; } }
-		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 		/// <summary>No bundle format here: the bundle has no main asset.</summary>
 		public AssetBundle assetBundle { get { return isDone && error == null ? new AssetBundle() : null; } }
-		public Texture2D texture { get { return new Texture2D(2, 2); } }
 
 		public WWW(string url) : this(url, (WWWForm)null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form, form?.headers) { }
@@ -107,22 +97,16 @@ namespace UnityEngine
 			using (var response = client.Send(request))
 			{
 				bytes = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
-				foreach (var h in response.Headers.Concat(response.Content.Headers)) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
 				if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
 			}
 		}
 
 		public void Dispose() { }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
-		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 	}
 
 	public class AssetBundle : Object
 	{
 		public Object mainAsset { get { return null; } }
 		public void Unload(bool unloadAllLoadedObjects) { }
-		public Object Load(string name) { return null; }
-		public Object Load(string name, Type type) { return null; }
 	}
 }
