@@ -176,7 +176,6 @@ namespace UnityEngine
 		}
 
 		public static void SetString(string key, string value) { Values[key] = value; Save(); }
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
 		public static int GetInt(string key) { return GetInt(key, 0); }

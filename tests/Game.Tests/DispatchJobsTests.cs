@@ -8,7 +8,7 @@ public class DispatchJobsTests
 	/// <summary>The destination table as the loader hands it over: destination 0 with its cycle and rates.</summary>
 	static void GiveDestination(int hindo, string kakuritsu)
 	{
-		var hdl = ScriptableObject.CreateInstance<HakensakiDataList>();
+		var hdl = new HakensakiDataList();
 		hdl.Data.Add(new HakensakiData { No = 0, Id = "hakensaki_000", Name = "h0", Hindo = hindo, KakuritsuStr = kakuritsu });
 		GameHost.Sys.HakensakiDataListProp = hdl;
 	}

@@ -21,7 +21,7 @@ public class FoodJobsTests
 	{
 		GameHost.Boot();
 		GameHost.GiveNamekoData();
-		var fdl = ScriptableObject.CreateInstance<FoodDataList>();
+		var fdl = new FoodDataList();
 		fdl.Data.AddRange(foods);
 		GameHost.Sys.FoodDataListProp = fdl;
 		return GameHost.User;

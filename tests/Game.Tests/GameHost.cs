@@ -66,11 +66,11 @@ public static class GameHost
 	/// <summary>Two kinds of character and their container levels, as the loaders would hand them over.</summary>
 	public static void GiveNamekoData(int kotai = 2, int all = 1)
 	{
-		var ndl = ScriptableObject.CreateInstance<NamekoDataList>();
+		var ndl = new NamekoDataList();
 		ndl.Data.Add(new NamekoData { No = 0, LocalNo = 0, Id = "nmk_00000", Name = "a" });
 		ndl.Data.Add(new NamekoData { No = 1, LocalNo = 1, Id = "nmk_00001", Name = "b" });
 		Sys.NamekoDataListProp = ndl;
-		var ldl = ScriptableObject.CreateInstance<LevelDataList>();
+		var ldl = new LevelDataList();
 		foreach (var id in new[] { "nmk_00000", "nmk_00001" })
 		{
 			var ld = new LevelData { Id = id };
@@ -78,7 +78,7 @@ public static class GameHost
 			ldl.Data.Add(ld);
 		}
 		Sys.LevelDataListProp = ldl;
-		var sdl = ScriptableObject.CreateInstance<ShokuzaiDataList>();
+		var sdl = new ShokuzaiDataList();
 		sdl.Data.Add(new ShokuzaiData { No = 0, Id = "sozai_000", Name = "s0", Type = LevelDataList.YoukiType.Kotai });
 		sdl.Data.Add(new ShokuzaiData { No = 1, Id = "sozai_001", Name = "s1", Type = LevelDataList.YoukiType.Ekitai });
 		Sys.ShokuzaiDataListProp = sdl;

@@ -26,7 +26,7 @@ public class QuestAndListJobsTests : IDisposable
 	/// <summary>Character kinds with ids "nmk_0000n", the form AppHelper.GetNamekoNoFromId reads.</summary>
 	static void GiveCharacters(params int[] localNos)
 	{
-		var ndl = ScriptableObject.CreateInstance<NamekoDataList>();
+		var ndl = new NamekoDataList();
 		foreach (int n in localNos)
 			ndl.Data.Add(new NamekoData { No = n, LocalNo = n, Id = string.Format("nmk_{0:00000}", n), Name = "nameko" + n });
 		Sys.NamekoDataListProp = ndl;
@@ -34,7 +34,7 @@ public class QuestAndListJobsTests : IDisposable
 
 	static void GiveFoods(int count)
 	{
-		var fdl = ScriptableObject.CreateInstance<FoodDataList>();
+		var fdl = new FoodDataList();
 		for (int i = 0; i < count; i++)
 			fdl.Data.Add(new FoodData { No = i, Id = string.Format("food_{0:00000}", i), Name = "food" + i, Haramochi = 1, Exp = 10 });
 		Sys.FoodDataListProp = fdl;
@@ -42,7 +42,7 @@ public class QuestAndListJobsTests : IDisposable
 
 	static void GiveHakensaki(int count)
 	{
-		var hdl = ScriptableObject.CreateInstance<HakensakiDataList>();
+		var hdl = new HakensakiDataList();
 		for (int i = 0; i < count; i++) hdl.Data.Add(new HakensakiData { No = i, Id = string.Format("hkn_{0:00000}", i) });
 		Sys.HakensakiDataListProp = hdl;
 	}
@@ -54,7 +54,7 @@ public class QuestAndListJobsTests : IDisposable
 
 	static QuestDataList Quest(int no, params QuestData[] phases)
 	{
-		var q = ScriptableObject.CreateInstance<QuestDataList>();
+		var q = new QuestDataList();
 		q.No = no;
 		q.QuestName = "quest" + no;
 		foreach (var p in phases) { p.QuestNo = no; q.Data.Add(p); }
@@ -71,14 +71,14 @@ public class QuestAndListJobsTests : IDisposable
 
 	static void GiveQuestInfo(params QuestInfoData[] infos)
 	{
-		var qil = ScriptableObject.CreateInstance<QuestInfoDataList>();
+		var qil = new QuestInfoDataList();
 		qil.Data.AddRange(infos);
 		Sys.QuestInfoDataListProp = qil;
 	}
 
 	static void GiveProEpi(params QuestProEpiData[] rows)
 	{
-		var l = ScriptableObject.CreateInstance<QuestProEpiDataList>();
+		var l = new QuestProEpiDataList();
 		l.Data.AddRange(rows);
 		Sys.QuestProEpiDataListProp = l;
 	}
@@ -389,7 +389,7 @@ public class QuestAndListJobsTests : IDisposable
 	public void IngredientListListsHeldIngredients()
 	{
 		var user = Boot();
-		var sdl = ScriptableObject.CreateInstance<ShokuzaiDataList>();
+		var sdl = new ShokuzaiDataList();
 		foreach (int i in new[] { 4, 0, 3, 1, 2 }) sdl.Data.Add(new ShokuzaiData { No = i, Id = string.Format("sozai_{0:00000}", i), Name = "s" + i });
 		Sys.ShokuzaiDataListProp = sdl;
 		user.AddItem("sozai_00001", 4, sdl);
@@ -407,7 +407,7 @@ public class QuestAndListJobsTests : IDisposable
 	public void CharacterEncyclopediaListsByLocalNoAndOpensOnView()
 	{
 		var user = Boot();
-		var ndl = ScriptableObject.CreateInstance<NamekoDataList>();
+		var ndl = new NamekoDataList();
 		foreach (int n in new[] { 2, 0, 1 }) ndl.Data.Add(new NamekoData { No = 10 + n, LocalNo = n, Id = string.Format("nmk_{0:00000}", n), Name = "nameko" + n });
 		Sys.NamekoDataListProp = ndl;
 		user.NamekoZukanList[2].State = NamekoZukanData.OpenState.New;

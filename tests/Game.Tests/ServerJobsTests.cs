@@ -75,7 +75,7 @@ public class ServerJobsTests : IClassFixture<ServerFixture>
 
 	static DialogMsgDataList Messages()
 	{
-		var dmdl = ScriptableObject.CreateInstance<DialogMsgDataList>();
+		var dmdl = new DialogMsgDataList();
 		foreach (var id in new[] { "gamen09_000", "gamen09_100", "gamen09_208", "gamen09_303" })
 			dmdl.Data.Add(new DialogMsgData { Id = id, Msg = id });
 		return dmdl;
@@ -212,7 +212,7 @@ public class ServerJobsTests : IClassFixture<ServerFixture>
 		loader.StartDownloadInfoData("http://info.example/walk/nmw_and_ja.txt");
 		Assert.True(Player.RunUntil(() => loader.IsInfoLoaded, 100));
 		loader.TryFetchInfoData();
-		Assert.Equal(key, PlayerPrefs.GetString("infoKey"));
+		Assert.Equal(key, PlayerPrefs.GetString("infoKey", ""));
 		Assert.Equal("http://info.example/page.html", loader.GetInfoPath());
 	}
 }

@@ -53,18 +53,21 @@ public class SystemJobsTests : IDisposable
 		root.AddComponent<MesWin07Component>();
 	}
 
-	static MesWin07Component OpenDialog() { return UnityEngine.Object.FindObjectOfType<MesWin07Component>(); }
+	/// <summary>The component on the active object of that name (an instantiated prefab is named "...(Clone)").</summary>
+	static T Find<T>(string name) { var go = GameObject.Find(name); return go == null ? default(T) : go.GetComponent<T>(); }
+
+	static MesWin07Component OpenDialog() { return Find<MesWin07Component>("MesWin07(Clone)"); }
 
 	static DialogMsgDataList Messages(params string[] idAndMsg)
 	{
-		var dmdl = ScriptableObject.CreateInstance<DialogMsgDataList>();
+		var dmdl = new DialogMsgDataList();
 		for (int i = 0; i < idAndMsg.Length; i += 2) dmdl.Data.Add(new DialogMsgData { Id = idAndMsg[i], Msg = idAndMsg[i + 1] });
 		return dmdl;
 	}
 
-	static T Asset<T>(string path) where T : ScriptableObject
+	static T Asset<T>(string path) where T : ScriptableObject, new()
 	{
-		var asset = ScriptableObject.CreateInstance<T>();
+		var asset = new T();
 		Resources.PlaceAsset(path, asset);
 		return asset;
 	}
@@ -123,7 +126,7 @@ public class SystemJobsTests : IDisposable
 
 	static TutorialDataList Tutorials(params TutorialData[] rows)
 	{
-		var tdl = ScriptableObject.CreateInstance<TutorialDataList>();
+		var tdl = new TutorialDataList();
 		tdl.Data.AddRange(rows);
 		GameHost.Sys.TutorialDataListProp = tdl;
 		return tdl;
@@ -181,7 +184,7 @@ public class SystemJobsTests : IDisposable
 		PlaceMesWin07();
 		var user = GameHost.User;
 		Assert.False(user.IsOpeningDone);
-		var kdl = ScriptableObject.CreateInstance<KamishibaiDataList>();
+		var kdl = new KamishibaiDataList();
 		var pictures = new Material[2];
 		for (int page = 0; page < 2; page++)
 		{
@@ -221,7 +224,7 @@ public class SystemJobsTests : IDisposable
 		string dir = GameHost.Boot();
 		PlaceMesWin07();
 		var user = GameHost.User;
-		var qpe = ScriptableObject.CreateInstance<QuestProEpiDataList>();
+		var qpe = new QuestProEpiDataList();
 		qpe.Data.Add(new QuestProEpiData { QuestNo = 14, Category = "pro", Type = 0, Val1 = "the end", Phase = 0, StartLine = 0, LineNum = 1 });
 		qpe.Data.Add(new QuestProEpiData { QuestNo = 14, Category = "epi", Type = 0, Val1 = "epilogue", Phase = 1, StartLine = 0, LineNum = 1 });
 		qpe.Data.Add(new QuestProEpiData { QuestNo = 13, Category = "pro", Type = 0, Val1 = "quest 13", Phase = 1, StartLine = 0, LineNum = 1 });
@@ -244,7 +247,7 @@ public class SystemJobsTests : IDisposable
 	/// <summary>A tap released on a plate or button: what UserInput sends to the object its ray hits.</summary>
 	static void Tap(GameObject target, string hook, UserInput.KeyState state = UserInput.KeyState.Up)
 	{
-		target.SendMessage("LocalMonoMouseProc", new object[] { state, new object[] { hook } });
+		target.SendMessage("LocalMonoMouseProc", new object[] { state, new object[] { hook } }, SendMessageOptions.RequireReceiver);
 	}
 
 	/// <summary>IkuseiScene's Oshirase state: a notice table dated later than the stored version shows osrs_00000.</summary>
@@ -269,7 +272,7 @@ public class SystemJobsTests : IDisposable
 	{
 		string dir = GameHost.Boot();
 		PlaceMesWin07();
-		var odl = ScriptableObject.CreateInstance<OshiraseDataList>();
+		var odl = new OshiraseDataList();
 		odl.Date = "20140301";
 		odl.Data.Add(new OshiraseData { OshiraseId = "osrs_00000", Type = 0, Val1 = "news one", Phase = 0, StartLine = 0, LineNum = 1 });
 		odl.Data.Add(new OshiraseData { OshiraseId = "osrs_00000", Type = 0, Val1 = "news two", Phase = 1, StartLine = 0, LineNum = 1 });
@@ -370,14 +373,14 @@ public class SystemJobsTests : IDisposable
 		Assert.Equal("http://support.example/mb/contact/user/", Application.LastOpenedURL);
 
 		Press(menu, "SonotaMenuSound");
-		var sound = UnityEngine.Object.FindObjectOfType<SonotaSoundRootComponent>();
+		var sound = Find<SonotaSoundRootComponent>("SonotaSoundRoot(Clone)");
 		Assert.NotNull(sound);
 		Assert.False(menu.gameObject.activeSelf);
 		Assert.True(SystemScene.aamc.IsPlayingMapBGM());
 		Press(sound, "SonotaSoundModoru");
 		Player.RunFrames(2);
 		Assert.True(menu.gameObject.activeSelf);
-		Assert.Null(UnityEngine.Object.FindObjectOfType<SonotaSoundRootComponent>());
+		Assert.Null(Find<SonotaSoundRootComponent>("SonotaSoundRoot(Clone)"));
 
 		Press(menu, "SonotaMenuModoru");
 		Assert.True(exited);
@@ -401,7 +404,7 @@ public class SystemJobsTests : IDisposable
 		string dir = GameHost.Boot();
 		PlaceSoundSettings();
 		Press(OtherMenu(), "SonotaMenuSound");
-		var sound = UnityEngine.Object.FindObjectOfType<SonotaSoundRootComponent>();
+		var sound = Find<SonotaSoundRootComponent>("SonotaSoundRoot(Clone)");
 		var config = GameHost.User.ConfigSaveDataProp;
 		Assert.Equal(5, config.BgmVol);
 
@@ -564,13 +567,13 @@ public class SystemJobsTests : IDisposable
 		UserData.DbgKuuhukuRate = 0.5f;
 		try
 		{
-			debug.SendMessage("OnGUI");
+			debug.SendMessage("OnGUI", null, SendMessageOptions.RequireReceiver);
 			Assert.Equal(0.5f, UserData.DbgKuuhukuRate);
 
 			Press(menu, "SonotaMenuDebug");
 			Assert.True(debug.isDebugDisplay);
 			Assert.Equal(0.5f, SystemScene.fpp.EndAlpha);
-			debug.SendMessage("OnGUI");
+			debug.SendMessage("OnGUI", null, SendMessageOptions.RequireReceiver);
 			Assert.Equal(1f, UserData.DbgKuuhukuRate);
 
 			Tap(menu.transform.Find("SonotaMenuDebug").gameObject, "SonotaMenuRootComponentDebug", UserInput.KeyState.Down);
@@ -618,7 +621,7 @@ public class SystemJobsTests : IDisposable
 
 		Press(OtherMenu(), "SonotaMenuAsobikata");
 		Player.RunFrames(3);
-		var parent = UnityEngine.Object.FindObjectOfType<TutorialListPlateParent>();
+		var parent = Find<TutorialListPlateParent>("PlateParent");
 		Assert.True(parent.IsLoaded);
 		Assert.Equal(new[] { "Feeding", "Cooking" }, parent.TutorialDataList.Select(d => d.Subject));
 		Assert.Equal("Cooking", parent.PlateComponent[1].transform.Find("PlateName").GetComponent<TextMesh>().text);
