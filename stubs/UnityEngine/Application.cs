@@ -41,15 +41,12 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string persistentDataPath { get { return Folder("UNITY_PERSISTENT_DATA_PATH", "unity-data/persistent"); } }
 		public static string temporaryCachePath { get { return Folder("UNITY_TEMPORARY_CACHE_PATH", "unity-data/cache"); } }
-		public static string dataPath { get { return Path.GetFullPath("."); } }
 		public static SystemLanguage systemLanguage
 		{
 			get { return Enum.TryParse(Setting("UNITY_SYSTEM_LANGUAGE", "Japanese"), out SystemLanguage l) ? l : SystemLanguage.Japanese; }
 		}
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static string loadedLevelName { get; private set; } = "";
 
 		/// <summary>The last URL handed to OpenURL (there is no browser here).</summary>
 		public static string LastOpenedURL { get; private set; }
@@ -62,7 +59,6 @@ namespace UnityEngine
 		/// <summary>Scenes are engine content and not here: loading one keeps only the objects marked DontDestroyOnLoad.</summary>
 		[Obsolete] public static void LoadLevel(string name)
 		{
-			loadedLevelName = name;
 			foreach (var go in GameObject.live.ToList())
 				if (go.transform.parent == null && !go.dontDestroy) Object.Destroy(go);
 		}
@@ -75,15 +71,8 @@ namespace UnityEngine
 			get { var v = Environment.GetEnvironmentVariable("UNITY_DEBUG_BUILD"); return v == "1" || string.Equals(v, "true", StringComparison.OrdinalIgnoreCase); }
 		}
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception ex) { Console.WriteLine("Exception: " + ex); }
-		public static void Break() { }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
 	}
 
 	/// <summary>Assets from the folder UNITY_RESOURCES_PATH; what is not there is a blank placeholder where the type is known.</summary>
@@ -136,11 +125,8 @@ namespace UnityEngine
 			blank.name = name;
 			return blank;
 		}
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { asset = Load(path) }; }
-		public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { asset = Load(path, type) }; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-		public static void UnloadAsset(Object o) { }
 	}
 
 	public class ResourceRequest : AsyncOperation
@@ -177,18 +163,6 @@ namespace UnityEngine
 
 		public static void SetString(string key, string value) { Values[key] = value; Save(); }
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out var v) ? v : defaultValue; }
-		public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue; }
-		public static void SetFloat(string key, float value) { SetString(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue)
-		{
-			return Values.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? f : defaultValue;
-		}
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save()
 		{
 			File.WriteAllLines(FilePath, Values.Select(p => Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(p.Value ?? "")));
@@ -199,8 +173,6 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 640;
 		public static int height { get; set; } = 960;
-		public static float dpi { get { return 320f; } }
-		public static bool sleepTimeout { get; set; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -219,10 +191,6 @@ namespace UnityEngine
 	public class Gyroscope
 	{
 		public bool enabled { get; set; }
-		public Vector3 rotationRate { get; set; }
-		public Vector3 userAcceleration { get; set; }
-		public Vector3 gravity { get; set; }
-		public Quaternion attitude { get; set; } = Quaternion.identity;
 	}
 
 	/// <summary>No touches and no keys unless a test sets them.</summary>
@@ -248,25 +216,17 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return new RaycastHit[0]; }
-		public static bool Raycast(Ray ray, out RaycastHit hit) { hit = default(RaycastHit); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { hit = default(RaycastHit); return false; }
 	}
 
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
 	}
 
 	public struct Ray
 	{
 		public Vector3 origin;
-		public Vector3 direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
 	}
 
 	public static class Caching

@@ -14,7 +14,6 @@ namespace UnityEngine
 		internal bool destroyed;
 
 		public string name { get; set; } = "";
-		public HideFlags hideFlags { get; set; }
 
 		public int GetInstanceID() { return instanceId; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
@@ -28,7 +27,6 @@ namespace UnityEngine
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object o) { return !IsNull(o); }
 
 		/// <summary>Destroy runs at the end of the frame, as in Unity.</summary>
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
@@ -37,7 +35,6 @@ namespace UnityEngine
 			if (IsNull(obj)) return;
 			Player.pendingDestroy.Add(obj);
 		}
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.DestroyNow(); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			var go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -47,13 +44,6 @@ namespace UnityEngine
 		internal virtual void DestroyNow() { destroyed = true; }
 
 		public static Object Instantiate(Object original) { return Clone(original, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			var o = Clone(original, null);
-			var go = o as GameObject ?? (o as Component)?.gameObject;
-			if (go != null) { go.transform.position = position; go.transform.rotation = rotation; }
-			return o;
-		}
 		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
 
 		static Object Clone(Object original, Transform parent)
@@ -101,10 +91,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum Space { World, Self }
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
@@ -114,13 +101,7 @@ namespace UnityEngine
 		public RequireComponent(Type t, Type t2) { m_Type0 = t; m_Type1 = t2; }
 	}
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string s) { } }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class Multiline : Attribute { public Multiline() { } public Multiline(int n) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class Range : Attribute { public Range(float a, float b) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class Tooltip : Attribute { public Tooltip(string s) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class Header : Attribute { public Header(string s) { } }
 
 	public class GameObject : Object
 	{
@@ -130,14 +111,8 @@ namespace UnityEngine
 		bool activeSelfValue = true;
 
 		public string tag = "Untagged";
-		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] types) : this(name, true)
-		{
-			foreach (var t in types) AddComponent(t);
-		}
 		GameObject(string name, bool withTransform)
 		{
 			this.name = name;
@@ -196,11 +171,6 @@ namespace UnityEngine
 			return c;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		[Obsolete] public Component AddComponent(string className)
-		{
-			var t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(x => x != null);
-			return t == null ? null : AddComponent(t);
-		}
 		void AttachComponent(Component c)
 		{
 			c.gameObjectValue = this;
@@ -214,21 +184,10 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
-		public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
-		public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
-		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
-		public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			return transform.SelfAndDescendants().Where(t => includeInactive || t.gameObject.activeInHierarchy)
 				.SelectMany(t => t.gameObject.components).Where(c => !c.destroyed).OfType<T>().ToArray();
-		}
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			return GetComponentsInChildren<Component>(includeInactive).Where(type.IsInstanceOfType).ToArray();
 		}
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -261,14 +220,6 @@ namespace UnityEngine
 			}
 			return live.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return live.Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			var go = new GameObject(type.ToString());
-			go.AddComponent<MeshFilter>().mesh = new Mesh();
-			go.AddComponent<MeshRenderer>();
-			return go;
-		}
 
 		/// <summary>A blank prefab asset: outside the scene, so nothing on it wakes until it is instantiated.</summary>
 		internal static GameObject NewAsset(string name)
@@ -284,7 +235,6 @@ namespace UnityEngine
 			var go = new GameObject(src.name, false);
 			go.activeSelfValue = src.activeSelfValue;
 			go.tag = src.tag;
-			go.layer = src.layer;
 			map[src] = go;
 			foreach (var c in src.components)
 			{
@@ -338,22 +288,10 @@ namespace UnityEngine
 		internal GameObject gameObjectValue;
 		public GameObject gameObject { get { return gameObjectValue; } }
 		public Transform transform { get { return gameObjectValue?.transform; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
 		internal virtual void ResetForCopy() { }
 
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
-		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
-		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return gameObject.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return gameObject.GetComponentsInChildren(type, includeInactive); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
 
 		internal override void DestroyNow()
@@ -422,8 +360,6 @@ namespace UnityEngine
 	{
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-		public bool useGUILayout { get; set; } = true;
-
 		public Coroutine StartCoroutine(System.Collections.IEnumerator routine)
 		{
 			var co = new Coroutine(this, routine);
@@ -431,34 +367,8 @@ namespace UnityEngine
 			co.Step();
 			return co;
 		}
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			var m = LifeCycle.Find(GetType(), methodName, true);
-			var args = m.GetParameters().Length == 0 ? null : new[] { value };
-			return StartCoroutine((System.Collections.IEnumerator)m.Invoke(this, args));
-		}
-		public void StopCoroutine(System.Collections.IEnumerator routine)
-		{
-			foreach (var co in coroutines.ToList()) if (co.Runs(routine)) co.Stop();
-		}
 		public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
-		public void StopCoroutine(string methodName)
-		{
-			foreach (var co in coroutines.ToList()) if (co.MethodName == methodName) co.Stop();
-		}
 		public void StopAllCoroutines() { foreach (var co in coroutines.ToList()) co.Stop(); }
-
-		public void Invoke(string methodName, float time)
-		{
-			StartCoroutine(InvokeLater(methodName, time));
-		}
-		System.Collections.IEnumerator InvokeLater(string methodName, float time)
-		{
-			yield return new WaitForSeconds(time);
-			LifeCycle.Call(this, methodName);
-		}
-		public void CancelInvoke() { StopAllCoroutines(); }
 
 		public static void print(object message) { Debug.Log(message); }
 

@@ -1,4 +1,5 @@
-// Stand-in for Unity's API (UnityEngine): Transform, the position of an object in its hierarchy.
+// Stand-in for Unity's API (UnityEngine): Transform, the position of an object in its hierarchy. Nothing in the
+// game turns an object, so a transform has no rotation.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,8 +11,7 @@ namespace UnityEngine
 		internal List<Transform> children = new List<Transform>();
 		internal Transform parentValue;
 
-		public Vector3 localPosition = Vector3.zero;
-		public Quaternion localRotation = Quaternion.identity;
+		public Vector3 localPosition;
 		public Vector3 localScale = Vector3.one;
 
 		public Transform parent
@@ -19,7 +19,6 @@ namespace UnityEngine
 			get { return parentValue; }
 			set { SetParent(value, true); }
 		}
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			var pos = position;
@@ -33,7 +32,6 @@ namespace UnityEngine
 		public Transform root { get { var t = this; while (t.parentValue != null) t = t.parentValue; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public void DetachChildren() { foreach (var c in children.ToList()) c.parent = null; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
 		/// <summary>A child by name, or a descendant by a path of names separated by '/'.</summary>
@@ -47,8 +45,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		[System.Obsolete] public Transform FindChild(string path) { return Find(path); }
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentValue) if (t == p) return true; return false; }
 
 		internal IEnumerable<Transform> SelfAndDescendants()
 		{
@@ -57,13 +53,6 @@ namespace UnityEngine
 				foreach (var d in c.SelfAndDescendants()) yield return d;
 		}
 
-		public Quaternion rotation
-		{
-			get { return parentValue == null ? localRotation : parentValue.rotation * localRotation; }
-			set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
-		}
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale
 		{
 			get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); }
@@ -73,25 +62,15 @@ namespace UnityEngine
 			get { return parentValue == null ? localPosition : parentValue.TransformPoint(localPosition); }
 			set { localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
 		}
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+		public Vector3 TransformPoint(Vector3 p) { return position + Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			var s = lossyScale;
-			var v = Quaternion.Inverse(rotation) * (p - position);
+			var v = p - position;
 			return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
 		}
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.World ? translation : rotation * translation;
-		}
-		public void Rotate(Vector3 eulerAngles) { localRotation = localRotation * Quaternion.Euler(eulerAngles); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+		public void Translate(float x, float y, float z) { position += new Vector3(x, y, z); }
 	}
 }
