@@ -75,7 +75,7 @@ public class ServerJobsTests : IClassFixture<ServerFixture>
 
 	static DialogMsgDataList Messages()
 	{
-		var dmdl = ScriptableObject.CreateInstance<DialogMsgDataList>();
+		var dmdl = new DialogMsgDataList();
 		foreach (var id in new[] { "gamen09_000", "gamen09_100", "gamen09_208", "gamen09_303" })
 			dmdl.Data.Add(new DialogMsgData { Id = id, Msg = id });
 		return dmdl;
@@ -212,7 +212,7 @@ public class ServerJobsTests : IClassFixture<ServerFixture>
 		loader.StartDownloadInfoData("http://info.example/walk/nmw_and_ja.txt");
 		Assert.True(Player.RunUntil(() => loader.IsInfoLoaded, 100));
 		loader.TryFetchInfoData();
-		Assert.Equal(key, PlayerPrefs.GetString("infoKey"));
+		Assert.Equal(key, PlayerPrefs.GetString("infoKey", ""));
 		Assert.Equal("http://info.example/page.html", loader.GetInfoPath());
 	}
 	/// <summary>The title screen's prefab, with the named children and the materials that TitleScene looks up.</summary>
@@ -233,7 +233,7 @@ public class ServerJobsTests : IClassFixture<ServerFixture>
 	public void TheTitleMakesTheAccountLoadsTheDataAndATouchStartsTheMainScreen()
 	{
 		WriteManifest();
-		GameHost.Boot(assets: () => PlaceTitle(new Material((Shader)null) { mainTexture = new Texture2D(640, 960) }));
+		GameHost.Boot(assets: () => PlaceTitle(new Material((Shader)null) { mainTexture = new Texture2D(640, 960, TextureFormat.RGBA32, false) }));
 		var screen = GameHost.Sys.CurrentScene;
 		var touchToStart = screen.transform.Find("TouchToStart").GetComponent<SimplePolygon>();
 		Assert.True(Player.RunUntil(() => touchToStart.visible, 300));
