@@ -1229,6 +1229,18 @@ public class IkuseiScene : LocalMono
                     mesWin07.Clear();
                 }, false, MesWin07Component.DialogType.None, false, true);
             }
+            // With no prologue row for this quest, the loop moves on by the same steps as the OK
+            // callback above.
+            else if (checkOpenEventLoop >= oql.Count - 1)
+            {
+                userData.SetPreOpenToOpenAll(systemScene.QuestDataParentListProp);
+                state = LocalState.CheckNextPhase;
+                checkOpenEventLoop = 0;
+            }
+            else
+            {
+                checkOpenEventLoop++;
+            }
             break;
 
         case LocalState.CheckNextPhase:

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -88,7 +87,7 @@ public class QuestAndListJobsTests : IDisposable
 		return new QuestProEpiData { QuestNo = quest, Category = category, Type = 0, Val1 = text, Phase = 0, StartLine = 0, LineNum = 1 };
 	}
 
-	/// <summary>IkuseiScene's CheckOpenEvent step: open check, then pre-open phases become open.</summary>
+	/// <summary>The open check, then the phases it opened are taken as seen and become open.</summary>
 	static List<string> OpenRound(UserData user)
 	{
 		var opened = user.EventOpenCheck(Sys.QuestDataParentListProp, Sys.FoodDataListProp);
@@ -116,22 +115,6 @@ public class QuestAndListJobsTests : IDisposable
 		go.AddComponent<MesWin07Component>().Clear();
 	}
 
-	static string QueuedText(int page)
-	{
-		var pages = (MesWin07Page[])typeof(MesWin07Component).GetField("pageList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		return pages[page] == null || pages[page].TextMeshData[0] == null ? null : pages[page].TextMeshData[0].str;
-	}
-
-	/// <summary>
-	/// OpenCurrentQuestWindow queues its pages and then opens the MesWin07 prefab; prefabs are engine
-	/// content, so the blank placeholder has no MesWin07Component and the opening stops there.
-	/// </summary>
-	static bool ShowQuestWindow(UserData user)
-	{
-		try { return user.OpenCurrentQuestWindow(null, () => { }); }
-		catch (NullReferenceException) { return true; }
-	}
-
 	/// <summary>A list screen's plate parent, added to a GameObject without its prefab, after the named objects its onAwake finds.</summary>
 	static T AddPlateParent<T>(params string[] findsByName) where T : Component
 	{
@@ -141,40 +124,66 @@ public class QuestAndListJobsTests : IDisposable
 		return parent;
 	}
 
-	// ---- 18 Quest engine ----
+	// ---- 18 Quest engine: the main screen's quest checks, then the engine's rules ----
+
+	static QuestInfoData Info(int quest, string text, string reward = "", int phase = 0)
+	{
+		return new QuestInfoData { QuestNo = quest, Phase = phase, Type = 0, Val1 = text, Val2 = reward, StartLine = 0, LineNum = 1 };
+	}
+
+	static string Shown() { return Screens.Dialog().textMeshList[0].text; }
 
 	[Fact]
-	public void QuestOpensWithItsPrologueAndRewardsThenClearsWithItsEpilogue()
+	public void TheMainScreenOpensAQuestWithItsPrologueThenShowsItsClearRewardAndEpilogue()
 	{
 		var user = Boot();
+		user.IsOpeningDone = true;
 		GiveFoods(3);
 		GiveHakensaki(3);
 		GiveQuests(Quest(0, Phase(0, "init", "obk:nmk_00001:2", "rcp:food_00002,hkn:hkn_00001")));
+		GiveQuestInfo(Info(0, "{num1}/{num2}", "reward"));
 		GiveProEpi(ProEpi(0, "pro", "prologue"), ProEpi(0, "epi", "epilogue"));
 
-		var opened = user.EventOpenCheck(Sys.QuestDataParentListProp, Sys.FoodDataListProp);
-		Assert.Equal(new[] { "0:0" }, opened);
-		Assert.False(user.QuestSaveDataProp[0].IsOpened());
+		Screens.ToMainScreen();
+		Assert.Equal("prologue", Shown());
+		Assert.False(user.QuestSaveDataProp[0].Phase[0].IsOpened());
 		Assert.Equal(FoodZukanData.OpenState.New, user.FoodZukanListProp[2].State);
-		Assert.True(user.NewRecipeFlag);
 		Assert.True(user.HakensakiOpenInfo[1]);
-
-		Assert.True(user.PrologueCheck(0));
-		user.AddPrologue(0);
-		Assert.Equal(0, MesWin07Component.ProEpiQuestNo);
-		Assert.Equal("prologue", QueuedText(0));
-		user.SetPreOpenToOpenAll(Sys.QuestDataParentListProp);
+		Screens.Ok();
 		Assert.Equal(CQuestPhase.OpenState.Doing, user.QuestSaveDataProp[0].Phase[0].State);
+		Assert.Equal("0/2", Shown());
+		Screens.Ok();
+		Assert.Null(Screens.Dialog());
 
-		user.QuestSaveDataProp[0].Phase[0].Value = 1;
-		Assert.Empty(ClearRound(user));
 		user.QuestSaveDataProp[0].Phase[0].Value = 2;
-		Assert.Equal(new[] { "0:0" }, ClearRound(user));
+		Screens.ToMainScreen();
+		Assert.Equal("2/2", Shown());
 		Assert.True(user.QuestSaveDataProp[0].IsClear);
+		Screens.Ok();
+		Assert.Equal("reward", Shown());
+		Screens.Ok();
+		Assert.Equal("epilogue", Shown());
+		Screens.Ok();
+		Assert.True(user.QuestSaveDataProp[0].IsDispedEpilogue);
+	}
 
-		ClearDialogPages();
-		Assert.True(user.EpilogueCheck(0, false));
-		Assert.Equal("epilogue", QueuedText(0));
+	// Quests can arrive as external data while their prologues ship built in: a quest with no
+	// prologue row opens without one, and the main screen goes on to take input.
+	[Fact]
+	public void QuestsThatOpenWithNoPrologueAreOpenAndTheMainScreenTakesInput()
+	{
+		var user = Boot();
+		user.IsOpeningDone = true;
+		GiveQuests(Quest(0, Phase(0, "init", "sto")), Quest(1, Phase(0, "init", "sto")));
+		GiveQuestInfo(Info(0, "quest 0"), Info(1, "quest 1, later", phase: 1)); // the quest window shows quest 0
+
+		Screens.ToMainScreen();
+		Assert.True(user.QuestSaveDataProp[0].Phase[0].IsOpened());
+		Assert.True(user.QuestSaveDataProp[1].Phase[0].IsOpened());
+		Assert.Equal("quest 0", Shown());
+		Screens.Ok();
+		Screens.BackKey();
+		Assert.StartsWith("common/Prefabs/Scenes/TitleSceneRoot", Sys.CurrentScene.name);
 	}
 
 	[Fact]
@@ -274,23 +283,16 @@ public class QuestAndListJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void CurrentQuestWindowShowsInProgressPhasesNotYetShown()
+	public void TheQuestWindowHasNothingToShowWithNoPhaseInProgressOrEveryOneShown()
 	{
 		var user = Boot();
-		GiveFoods(2);
-		GiveQuests(Quest(0, Phase(0, "init", "agr:food_00001:3")));
-		GiveQuestInfo(new QuestInfoData { QuestNo = 0, Phase = 0, Type = 0, Val1 = "{num1}/{num2}", StartLine = 0, LineNum = 1 });
+		GiveQuests(Quest(0, Phase(0, "init", "sto")));
+		GiveQuestInfo(Info(0, "quest 0"));
 
 		Assert.False(user.OpenCurrentQuestWindow(null, () => { }));
 		OpenRound(user);
-		Assert.True(ShowQuestWindow(user));
-		Assert.Equal("0/3", QueuedText(0));
-
-		ClearDialogPages();
-		user.QuestSaveDataProp[0].Phase[0].Value = 2;
 		user.QuestSaveDataProp[0].Phase[0].IsDispedInfo = true;
 		Assert.False(user.OpenCurrentQuestWindow(null, () => { }));
-		Assert.Null(QueuedText(0));
 	}
 
 	// ---- 19 Quest list ----
