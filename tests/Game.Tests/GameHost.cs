@@ -43,12 +43,7 @@ public static class GameHost
 	{
 		var prefab = new GameObject(Path.GetFileName(path));
 		Resources.PlaceAsset(path, prefab);
-		foreach (var child in children)
-		{
-			var go = new GameObject(child.name);
-			go.transform.parent = prefab.transform;
-			foreach (var t in child.components) go.AddComponent(t);
-		}
+		foreach (var child in children) Screens.Child(prefab, child.name, child.components);
 		foreach (var t in root) prefab.AddComponent(t);
 		return prefab;
 	}
@@ -59,7 +54,7 @@ public static class GameHost
 		Type[] button = { typeof(SimplePolygon3), typeof(ZukanMogumonSwitchButtonComponent) };
 		Prefab("common/Prefabs/MesWin05", new[] { typeof(MesWin05Component) },
 			("MesWin05MainWindow", new[] { typeof(SimplePolygon3) }), ("MesWin05OKButton", button),
-			("MesWin05YesButton", button), ("MesWin05NoButton", button), ("MesWin05Message", new[] { typeof(TextMesh) }));
+			("MesWin05YesButton", button), ("MesWin05NoButton", button), ("MesWin05Message", new[] { typeof(MeshRenderer), typeof(TextMesh) }));
 		Prefab("common/Prefabs/MesWin06", new[] { typeof(MesWin06Component) });
 	}
 

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Screens;
 
 // Jobs 4-8, 24-26, 30-33 and 35: master data loading, notices, story, tutorials, the main screen's
 // gates, the other menu, sound, sharing, achievements, the Android bridge, the audio master, debug.
@@ -14,46 +15,6 @@ public class SystemJobsTests : IDisposable
 		Environment.SetEnvironmentVariable("UNITY_DEBUG_BUILD", null);
 		Input.keysDown.Clear();
 	}
-
-	static GameObject Child(GameObject parent, string name, params Type[] components)
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		foreach (var t in components) go.AddComponent(t);
-		var r = go.GetComponent<Renderer>();
-		if (r != null) r.material = new Material((Shader)null);
-		return go;
-	}
-
-	/// <summary>
-	/// The dialog prefab that MesWin07Component opens, with the named children its onInit looks up, and
-	/// its window material, put in place as the Resources content the game loads.
-	/// </summary>
-	static void PlaceMesWin07()
-	{
-		var root = new GameObject("MesWin07");
-		Resources.PlaceAsset("common/Prefabs/MesWin07", root);
-		Resources.PlaceAsset("ja/Images/mes_win/Materials/mes_win_00_ja", new Material((Shader)null));
-		var text = new[] { typeof(MeshRenderer), typeof(TextMesh) };
-		var button = new[] { typeof(SimplePolygon3), typeof(ZukanMogumonSwitchButtonComponent) };
-		for (int i = 1; i <= 10; i++)
-		{
-			Child(root, string.Format("MesWin07Message{0:00}", i), text);
-			Child(root, string.Format("MesWin07AnimSprite{0:00}", i), typeof(SsSprite));
-			Child(root, string.Format("MesWin07Img{0:00}", i), typeof(SimplePolygon));
-		}
-		foreach (var n in new[] { "MesWin07Banner1", "MesWin07Banner2", "MesWin07NewQuest", "MesWin07NextButton", "MesWin07PrevButton", "MesWin07TitleBg", "MesWin07Clear", "MesWin07ChallengeMark" })
-			Child(root, n, typeof(SimplePolygon));
-		foreach (var n in new[] { "MesWin07OKButton", "MesWin07YesButton", "MesWin07NoButton", "MesWin07TojiruButton", "MesWin07ShareTwitterButton", "MesWin07ShareFBButton", "MesWin07Prologue", "MesWin07Epilogue" })
-			Child(root, n, button);
-		Child(root, "MesWin07MainWindow", typeof(SimplePolygon3));
-		Child(root, "MesWin07DialogMsg", text);
-		Child(root, "MesWin07Page", text);
-		Child(root, "SocialManager", typeof(SocialAddScreenShot));
-		root.AddComponent<MesWin07Component>();
-	}
-
-	static MesWin07Component OpenDialog() { return UnityEngine.Object.FindObjectOfType<MesWin07Component>(); }
 
 	static DialogMsgDataList Messages(params string[] idAndMsg)
 	{
@@ -111,6 +72,7 @@ public class SystemJobsTests : IDisposable
 		File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
 		try
 		{
+			GameHost.MessageWindowPrefabs();
 			GameHost.Sys.gameDataLoader.StartLoading(GameHost.Sys);
 			Player.RunFrames(3);
 		}
@@ -118,7 +80,11 @@ public class SystemJobsTests : IDisposable
 
 		Assert.True(GameHost.Sys.gameDataLoader.IsLoaded());
 		Assert.Empty(GameHost.Sys.QuestDataParentListProp.Data);
-		Assert.StartsWith("common/Prefabs/Scenes/DummySceneRoot", GameHost.Sys.CurrentScene.name);
+		var error = UnityEngine.Object.FindObjectOfType<MesWin05Component>();
+		Assert.Equal("data error", error.transform.Find("MesWin05Message").GetComponent<TextMesh>().text);
+		Press(error, "MesWin05OKButton");
+		Player.RunFrames(30);
+		Assert.StartsWith("common/Prefabs/Scenes/TitleSceneRoot", GameHost.Sys.CurrentScene.name);
 	}
 
 	static TutorialDataList Tutorials(params TutorialData[] rows)
@@ -136,7 +102,7 @@ public class SystemJobsTests : IDisposable
 	public void AFirstTimeTutorialShowsItsPagesOnceAndIsMarkedSeenOnClose()
 	{
 		GameHost.Boot();
-		PlaceMesWin07();
+		MesWin07();
 		Tutorials(TutoText("tuto_00004", "page one", 0), TutoText("tuto_00004", "page two", 1), TutoText("tuto_00005", "other", 0));
 		var user = GameHost.User;
 		Assert.False(user.TutorialSaveData[4]);
@@ -144,7 +110,7 @@ public class SystemJobsTests : IDisposable
 
 		Assert.True(GameHost.Sys.TutorialCodeProp.OpenTutorialDialog(user, "tuto_00004", () => finished = true));
 		Player.RunFrames(2);
-		var dialog = OpenDialog();
+		var dialog = Dialog();
 		Assert.Equal(MesWin07Component.MesWin07Mode.Page, dialog.DialogMode);
 		Assert.Equal("page one", dialog.textMeshList[0].text);
 		Assert.False(user.TutorialSaveData[4]);
@@ -159,28 +125,19 @@ public class SystemJobsTests : IDisposable
 		finished = false;
 		Assert.False(GameHost.Sys.TutorialCodeProp.OpenTutorialDialog(user, "tuto_00004", () => finished = true));
 		Player.RunFrames(2);
-		Assert.Null(OpenDialog());
+		Assert.Null(Dialog());
 		Assert.False(finished);
-	}
-
-	static void BackKey()
-	{
-		Input.keysDown.Add(KeyCode.Escape);
-		Player.RunFrame();
-		Input.keysDown.Remove(KeyCode.Escape);
-		Player.RunFrame();
 	}
 
 	static Material ShownImage(MesWin07Component dialog) { return dialog.imgList[0].GetComponent<MeshRenderer>().material; }
 
-	// Job 6
+	// Job 6: the main screen's opening at the first start (IkuseiScene's Opening state), then its ending
+	// once every quest is cleared (CheckED; there are none here).
 	[Fact]
-	public void TheOpeningPagesThroughKami00000AndIsMarkedDoneAtItsEnd()
+	public void TheOpeningPagesThroughKami00000AndTheEndingShowsQuest14sPrologueEachMarkedDoneAtItsEnd()
 	{
 		string dir = GameHost.Boot();
-		PlaceMesWin07();
 		var user = GameHost.User;
-		Assert.False(user.IsOpeningDone);
 		var kdl = ScriptableObject.CreateInstance<KamishibaiDataList>();
 		var pictures = new Material[2];
 		for (int page = 0; page < 2; page++)
@@ -191,13 +148,15 @@ public class SystemJobsTests : IDisposable
 		}
 		kdl.Data.Add(new KamishibaiData { KamishibaiId = "kami_00001", Page = 2, Type = 1, Val1 = "story/other" });
 		GameHost.Sys.KamishibaiDataListProp = kdl;
+		var qpe = ScriptableObject.CreateInstance<QuestProEpiDataList>();
+		qpe.Data.Add(new QuestProEpiData { QuestNo = 14, Category = "pro", Type = 0, Val1 = "the end", Phase = 0, StartLine = 0, LineNum = 1 });
+		qpe.Data.Add(new QuestProEpiData { QuestNo = 14, Category = "epi", Type = 0, Val1 = "epilogue", Phase = 1, StartLine = 0, LineNum = 1 });
+		qpe.Data.Add(new QuestProEpiData { QuestNo = 13, Category = "pro", Type = 0, Val1 = "quest 13", Phase = 1, StartLine = 0, LineNum = 1 });
+		GameHost.Sys.QuestProEpiDataListProp = qpe;
+		GameHost.Sys.QuestDataParentListProp = new QuestDataParentList();
 
-		// IkuseiScene's Opening state: the pictures of kami_00000, a picture-story dialog, IsOpeningDone on its end.
-		foreach (var k in GameHost.Sys.KamishibaiDataListProp.GetData("kami_00000"))
-			MesWin07Component.AddImg(k.Val1, k.StartLine, k.LineNum, k.Left, k.Top, k.W, k.H, k.Page, -1, true);
-		MesWin07Component.OpenKamishibaiDialog(SystemScene.ForCoroutineObj, () => user.IsOpeningDone = true);
-		Player.RunFrames(2);
-		var dialog = OpenDialog();
+		ToMainScreen();
+		var dialog = Dialog();
 		Assert.Equal(MesWin07Component.MesWin07Mode.Kamishibai, dialog.DialogMode);
 		Assert.Same(pictures[0], ShownImage(dialog));
 		BackKey();
@@ -206,69 +165,26 @@ public class SystemJobsTests : IDisposable
 		BackKey();
 		Player.RunFrames(30);
 		Assert.True(user.IsOpeningDone);
-		Assert.False(MesWin07Component.IsUsingDialog());
 
-		GameHost.Save();
-		GameHost.Boot(dir);
-		Assert.True(GameHost.User.IsOpeningDone);
-	}
-
-	// IkuseiScene's CheckED, once every quest is cleared: quest 14's prologue rows in an OK dialog with the
-	// share buttons, IsEndingDone on OK.
-	[Fact]
-	public void TheEndingShowsQuest14sPrologueAndIsMarkedDoneOnOk()
-	{
-		string dir = GameHost.Boot();
-		PlaceMesWin07();
-		var user = GameHost.User;
-		var qpe = ScriptableObject.CreateInstance<QuestProEpiDataList>();
-		qpe.Data.Add(new QuestProEpiData { QuestNo = 14, Category = "pro", Type = 0, Val1 = "the end", Phase = 0, StartLine = 0, LineNum = 1 });
-		qpe.Data.Add(new QuestProEpiData { QuestNo = 14, Category = "epi", Type = 0, Val1 = "epilogue", Phase = 1, StartLine = 0, LineNum = 1 });
-		qpe.Data.Add(new QuestProEpiData { QuestNo = 13, Category = "pro", Type = 0, Val1 = "quest 13", Phase = 1, StartLine = 0, LineNum = 1 });
-		GameHost.Sys.QuestProEpiDataListProp = qpe;
-		user.AddPrologue(14);
-		MesWin07Component.OpenOkDialog(SystemScene.ForCoroutineObj, () => user.IsEndingDone = true, false, MesWin07Component.DialogType.None, false, true);
-		Player.RunFrames(2);
-		var dialog = OpenDialog();
+		dialog = Dialog();
 		Assert.Equal("the end", dialog.textMeshList[0].text);
 		Assert.True(dialog.transform.Find("MesWin07ShareTwitterButton").gameObject.activeSelf);
-		Press(dialog, "MesWin07OKButton");
-		Player.RunFrames(30);
+		Assert.False(user.IsEndingDone);
+		Ok();
 		Assert.True(user.IsEndingDone);
 
 		GameHost.Save();
 		GameHost.Boot(dir);
+		Assert.True(GameHost.User.IsOpeningDone);
 		Assert.True(GameHost.User.IsEndingDone);
 	}
 
-	/// <summary>A tap released on a plate or button: what UserInput sends to the object its ray hits.</summary>
-	static void Tap(GameObject target, string hook, UserInput.KeyState state = UserInput.KeyState.Up)
-	{
-		target.SendMessage("LocalMonoMouseProc", new object[] { state, new object[] { hook } });
-	}
-
-	/// <summary>IkuseiScene's Oshirase state: a notice table dated later than the stored version shows osrs_00000.</summary>
-	static bool ShowNotices()
-	{
-		var inner = GameHost.Sys.OshiraseDataListInnerProp;
-		int version = int.Parse(inner.Date);
-		if (version <= GameHost.User.OshiraseVersionInt) return false;
-		GameHost.User.OshiraseVersionInt = version;
-		foreach (var o in inner.GetData("osrs_00000"))
-		{
-			if (o.Type == 0) MesWin07Component.AddText(o.Val1, o.StartLine, o.LineNum, o.Phase);
-			else if (o.Type == 1) MesWin07Component.AddImg(o.Val1, o.StartLine, o.LineNum, o.Left, o.Top, o.W, o.H, o.Phase);
-		}
-		MesWin07Component.OpenPageDialog(SystemScene.ForCoroutineObj, () => { }, MesWin07Component.DialogType.Tutorial);
-		return true;
-	}
-
-	// Job 5 (the in-game notices)
+	// Job 5 (the in-game notices): the main screen's Oshirase state.
 	[Fact]
 	public void NoticesDatedAfterTheStoredVersionShowOnceAndCloseOnlyAfterEveryPage()
 	{
 		string dir = GameHost.Boot();
-		PlaceMesWin07();
+		GameHost.User.IsOpeningDone = true;
 		var odl = ScriptableObject.CreateInstance<OshiraseDataList>();
 		odl.Date = "20140301";
 		odl.Data.Add(new OshiraseData { OshiraseId = "osrs_00000", Type = 0, Val1 = "news one", Phase = 0, StartLine = 0, LineNum = 1 });
@@ -276,9 +192,8 @@ public class SystemJobsTests : IDisposable
 		odl.Data.Add(new OshiraseData { OshiraseId = "osrs_00001", Type = 0, Val1 = "old news", Phase = 0, StartLine = 1, LineNum = 1 });
 		GameHost.Sys.OshiraseDataListInnerProp = odl;
 
-		Assert.True(ShowNotices());
-		Player.RunFrames(2);
-		var dialog = OpenDialog();
+		ToMainScreen();
+		var dialog = Dialog();
 		Assert.Equal("news one", dialog.textMeshList[0].text);
 		Assert.False(dialog.textMeshList[1].gameObject.activeSelf);
 		var close = dialog.transform.Find("MesWin07TojiruButton").gameObject;
@@ -287,39 +202,46 @@ public class SystemJobsTests : IDisposable
 		Assert.Equal("news two", dialog.textMeshList[0].text);
 		Assert.True(close.activeSelf);
 		Assert.Equal(20140301, GameHost.User.OshiraseVersionInt);
+		Press(dialog, "MesWin07TojiruButton");
+		Player.RunFrames(30);
+		Assert.Null(Dialog());
 
 		GameHost.Save();
 		GameHost.Boot(dir);
-		PlaceMesWin07();
 		GameHost.Sys.OshiraseDataListInnerProp = odl;
-		Assert.False(ShowNotices());
+		ToMainScreen();
+		Assert.Null(Dialog());
 	}
 
-	// Job 8: the counts that IkuseiScene.onStart and checkIsMoguOver compare.
+	// Job 8: IkuseiScene.onStart's gates; the OK of each message opens the character list.
 	[Fact]
-	public void TheMainScreenGatesCountCharactersOutAndOwned()
+	public void TheMainScreenSendsThePlayerToTheCharacterListWithNoneOutMoreThan50OutOrOver100Owned()
 	{
 		GameHost.Boot();
 		GameHost.GiveNamekoData();
 		var user = GameHost.User;
-		for (int i = 0; i < user.NamekoNum; i++)
-			if (user.GetNameko(i).TeamNo == TeamManager.EnumTeamNo.First) user.OdekakeKirikae(i, false);
-		Assert.Equal(0, user.GetOdekakeNamekoNum());
+		user.IsOpeningDone = true;
+		GameHost.Sys.DialogMsgDataListProp = Messages("gamen01_012", "none out", "gamen01_013", "over {num} out", "gamen01_001", "over {num} owned");
+		GameHost.Prefab("common/Prefabs/NamekoList", new Type[0]);
+		GameHost.Sys.TeamManagerProp.ForceSetTeam(GameHost.Sys.NamekoDataListProp);
+		for (int i = 0; i < user.NamekoNum; i++) user.OdekakeKirikae(i, false);
+
+		ToMainScreen();
+		Assert.Equal("none out", Dialog().textMeshList[0].text);
+		Ok();
+		Assert.NotNull(GameObject.Find("NamekoList(Clone)"));
 
 		while (user.NamekoNum < UserData.NamekoMaxDef) user.AppearNameko("nmk_00000", TeamManager.EnumTeamNo.First);
-		Assert.True(user.GetOdekakeNamekoNum() > UserData.NamekoOdekakeMaxDef);
-		Assert.True(user.IsOdekakeNamekoOver());
-		Assert.False(user.IsObikiyoseOver());
-		user.AppearNameko("nmk_00001", TeamManager.EnumTeamNo.Hoketu);
-		Assert.Equal(user.namekoNumMax, user.NamekoNum);
-		Assert.Equal(100, user.namekoNumMax);
+		ToMainScreen();
+		Assert.Equal("over 50 out", Dialog().textMeshList[0].text);
+		Ok();
+		Assert.NotNull(GameObject.Find("NamekoList(Clone)"));
 
 		user.AppearNamekoTemp("nmk_00001", TeamManager.EnumTeamNo.Hoketu);
-		Assert.True(user.IsObikiyoseOver());
-
-		for (int i = user.NamekoNum - 1; user.GetOdekakeNamekoNum() > UserData.NamekoOdekakeMaxDef; i--) user.OdekakeKirikae(i, false);
-		Assert.Equal(50, user.GetOdekakeNamekoNum());
-		Assert.False(user.IsOdekakeNamekoOver());
+		ToMainScreen();
+		Assert.Equal("over 100 owned", Dialog().textMeshList[0].text);
+		Ok();
+		Assert.NotNull(GameObject.Find("NamekoList(Clone)"));
 	}
 
 	static readonly Type[] MenuButton = { typeof(SimplePolygon3), typeof(ZukanMogumonSwitchButtonComponent) };
@@ -349,11 +271,6 @@ public class SystemJobsTests : IDisposable
 		var sound = root.AddComponent<SonotaSoundRootComponent>();
 		sound.BGMVolume = Child(root, "SonotaSoundBGMVol", typeof(SimplePolygon3)).GetComponent<SimplePolygon3>();
 		sound.SEVolume = Child(root, "SonotaSoundSEVol", typeof(SimplePolygon3)).GetComponent<SimplePolygon3>();
-	}
-
-	static void Press(Component screen, string button)
-	{
-		screen.transform.Find(button).GetComponent<ZukanMogumonSwitchButtonComponent>().ButtonSubmitCallback();
 	}
 
 	// Job 24
@@ -473,13 +390,13 @@ public class SystemJobsTests : IDisposable
 	public void TheShareButtonsHandTheMessageTheStoreLinkAndAScreenshotToTheShareSheet()
 	{
 		string dir = GameHost.Boot();
-		PlaceMesWin07();
+		MesWin07();
 		const string store = "https://play.google.com/store/apps/details?id=jp.co.talroto.WalkAFunghi";
 		GameHost.Sys.DialogMsgDataListProp = Messages("gamen04_000", "I cleared a quest");
 		MesWin07Component.AddText("quest cleared");
 		MesWin07Component.OpenOkDialog(SystemScene.ForCoroutineObj, () => { }, false, MesWin07Component.DialogType.None, false, true);
 		Player.RunFrames(2);
-		var dialog = OpenDialog();
+		var dialog = Dialog();
 		SocialFrameworkPlugin.SetText(null);
 
 		Press(dialog, "MesWin07ShareTwitterButton");
@@ -608,7 +525,7 @@ public class SystemJobsTests : IDisposable
 	public void TheHelpListNamesItsSubjectsAndAPlateShowsThatTutorialEvenWhenSeen()
 	{
 		GameHost.Boot();
-		PlaceMesWin07();
+		MesWin07();
 		PlaceTutorialList();
 		int subject = (int)FormatType.SUBJECT;
 		Tutorials(new TutorialData { TutorialId = "tuto_00001", Type = subject, Val1 = "Feeding" }, TutoText("tuto_00001", "how to feed", 0),
@@ -627,7 +544,7 @@ public class SystemJobsTests : IDisposable
 		Tap(GameObject.Find("ListCollision"), "TutorialListAll", UserInput.KeyState.Down);
 		Tap(parent.PlateComponent[1].Col.gameObject, "TutorialListPlateSel");
 		Player.RunFrames(2);
-		var dialog = OpenDialog();
+		var dialog = Dialog();
 		Assert.Equal("how to cook", dialog.textMeshList[0].text);
 		Press(dialog, "MesWin07TojiruButton");
 		Player.RunFrames(30);
