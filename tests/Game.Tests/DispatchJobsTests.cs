@@ -13,19 +13,29 @@ public class DispatchJobsTests
 		GameHost.Sys.HakensakiDataListProp = hdl;
 	}
 
-	/// <summary>What MapScene.beginHaken does on the user data when the go button is pressed.</summary>
-	static void Depart(UserData u, int hakenSeconds)
+	/// <summary>
+	/// Starts a dispatch to destination 0 as the player does: the map screen, a tap on its marker, the
+	/// go button of its dialog (MapScene.beginHaken); then a restart, which loads the dispatch from the
+	/// save, with the characters' tables handed over again.
+	/// </summary>
+	static UserData Depart(string dir, int kotai = 2)
 	{
-		DateTime dt = DateTime.UtcNow;
-		u.AddHakenSeconds(hakenSeconds);
-		u.HakenEnd = dt.AddSeconds(hakenSeconds);
-		u.HakenStart = dt;
-		u.HakenState = UserData.EnumHakenState.Haken;
-		u.AddHakenCount();
-		u.MapHakenCountData.AddMapHakenCount(MapScene.MapId.MapIdBokuranoMachi, u.HakensakiId);
-		u.PastHirouCount = 0;
-		u.ClearAllNamekoYouki();
-		GameDataInstance.TryLoad().SaveInstanceData();
+		Screens.MapScreen();
+		var messages = ScriptableObject.CreateInstance<DialogMsgDataList>();
+		messages.Data.Add(new DialogMsgData { Id = "gamen02_000", Msg = "where to?" });
+		GameHost.Sys.DialogMsgDataListProp = messages;
+		GameHost.GiveNamekoData(kotai);
+		GiveDestination(60, "");
+		GameHost.User.TutorialSaveData[AppHelper.GetTutorialNum("tuto_00006")] = true; // the map's first tutorial, seen
+		GameHost.Sys.changeScene("common/Prefabs/Scenes/MapSceneRoot");
+		Player.RunFrames(5);
+		var marker = GameObject.Find("Mokutekichi").transform.GetChild(0).Find("Collision").gameObject;
+		Screens.Tap(marker, "MapScene", UserInput.KeyState.Down);
+		Screens.Tap(marker, "MapScene");
+		Screens.Tap(GameObject.Find("GoButton"), "MokutekichiDialog");
+		GameHost.Boot(dir);
+		GameHost.GiveNamekoData(kotai);
+		return GameHost.User;
 	}
 
 	static Nameko Outing(UserData u)
@@ -40,16 +50,11 @@ public class DispatchJobsTests
 	{
 		string dir = GameHost.Boot();
 		GameHost.GiveNamekoData();
-		var u = GameHost.User;
-		var n = Outing(u);
-		Assert.True(n.TryPickUp("sozai_000"));
-		u.PastHirouCount = 5;
+		Assert.True(Outing(GameHost.User).TryPickUp("sozai_000"));
+		GameHost.User.PastHirouCount = 5;
 
-		Depart(u, 900);
-
-		GameHost.Boot(dir);
-		u = GameHost.User;
-		n = u.GetNameko(u.NamekoNum - 1);
+		var u = Depart(dir);
+		var n = u.GetNameko(u.NamekoNum - 1);
 		Assert.Equal(UserData.EnumHakenState.Haken, u.HakenState);
 		Assert.Equal(900, (u.HakenEnd - u.HakenStart).TotalSeconds);
 		Assert.Equal(1, u.HakenCount);
@@ -64,12 +69,12 @@ public class DispatchJobsTests
 	[Fact]
 	public void EachPastCycleGrantsAnItemToAnOutingCharacterAndTheEndMovesToKikan()
 	{
-		GameHost.Boot();
-		GameHost.GiveNamekoData(kotai: 2, all: 1);
+		string dir = GameHost.Boot();
+		GameHost.GiveNamekoData();
+		Outing(GameHost.User);
+		var u = Depart(dir);
+		var n = u.GetNameko(u.NamekoNum - 1);
 		GiveDestination(60, "sozai_001:0,sozai_000:100");
-		var u = GameHost.User;
-		var n = Outing(u);
-		Depart(u, 900);
 		u.HakenStart = DateTime.UtcNow.AddSeconds(-150);
 		u.HakenEnd = u.HakenStart.AddSeconds(900);
 
@@ -107,11 +112,11 @@ public class DispatchJobsTests
 	[Fact]
 	public void ReturnMovesTheContainersIntoTheStockAndTheListShowsWhatIsLeft()
 	{
-		GameHost.Boot();
-		GameHost.GiveNamekoData(kotai: 3, all: 1);
-		var u = GameHost.User;
-		var n = Outing(u);
-		Depart(u, 900);
+		string dir = GameHost.Boot();
+		GameHost.GiveNamekoData(kotai: 3);
+		Outing(GameHost.User);
+		var u = Depart(dir, kotai: 3);
+		var n = u.GetNameko(u.NamekoNum - 1);
 		Assert.True(n.TryPickUp("sozai_000"));
 		Assert.True(n.TryPickUp("sozai_000"));
 		Assert.True(n.TryPickUp("sozai_001"));
@@ -170,11 +175,8 @@ public class DispatchJobsTests
 	[Fact]
 	public void CatchUpRunsAtMost610CyclesAndNoneWhenTheClockWentBack()
 	{
-		GameHost.Boot();
-		GameHost.GiveNamekoData();
+		var u = Depart(GameHost.Boot());
 		GiveDestination(60, "sozai_000:100");
-		var u = GameHost.User;
-		Depart(u, 36000);
 		u.HakenStart = DateTime.UtcNow.AddSeconds(-1000 * 60);
 		u.HakenEnd = DateTime.UtcNow.AddHours(1);
 
@@ -189,12 +191,12 @@ public class DispatchJobsTests
 	[Fact]
 	public void HakenEndCheckMovesHakenToKikanOnceTheEndHasPassed()
 	{
-		GameHost.Boot();
+		string dir = GameHost.Boot();
 		var u = GameHost.User;
 		Assert.False(u.HakenEndCheck(DateTime.UtcNow.AddDays(1)));
 		Assert.Equal(UserData.EnumHakenState.Taiki, u.HakenState);
 
-		Depart(u, 900);
+		u = Depart(dir);
 		Assert.False(u.HakenEndCheck(DateTime.UtcNow));
 		Assert.Equal(UserData.EnumHakenState.Haken, u.HakenState);
 

@@ -9,6 +9,7 @@ using UnityEngine;
 public static class Screens
 {
 	static readonly Type[] Poly = { typeof(SimplePolygon) };
+	static readonly Type[] Text = { typeof(MeshRenderer), typeof(TextMesh) };
 
 	/// <summary>A named child of a prefab, parented before its components are added (so nothing wakes in the asset).</summary>
 	public static GameObject Child(GameObject parent, string name, params Type[] components)
@@ -63,6 +64,61 @@ public static class Screens
 			("NamekoSpriteSetWholeIkusei", new[] { typeof(NamekoSpriteSetWhole) }), ("CommonButtons", new[] { typeof(CommonButtonsCode) }));
 		Parts(root, "NamekoSpriteSetWholeIkusei");
 		Digits(root, "NamekoNum", typeof(MiddleDigit3Code));
+	}
+
+	static void Sprite(GameObject parent, string name)
+	{
+		var go = Child(parent, name);
+		go.AddComponent<MySprite>().thisRenderer = go.GetComponent<SpriteRenderer>();
+	}
+
+	/// <summary>
+	/// The map screen (MapScene), loaded by SystemScene.changeScene; with the destination marker prefab
+	/// that it instantiates for each destination, and the place names' material that it waits for.
+	/// </summary>
+	public static void MapScreen()
+	{
+		var root = GameHost.Prefab("common/Prefabs/Scenes/MapSceneRoot", new[] { typeof(MapScene) },
+			("MapSashiParent", new Type[0]), ("MapField", new[] { typeof(SlideSimplePolygon) }),
+			("Mokutekichi", new Type[0]), ("MapParent", new Type[0]), ("HakenParent", new Type[0]), ("SeikaListParent", new Type[0]),
+			("ObentouButton", Poly), ("KoushinMarkSonota", Poly), ("KoushinMarkZukan", Poly), ("MapUp", Poly), ("MapDown", Poly),
+			("MapRight", Poly), ("MapLeft", Poly), ("MessageField", Poly), ("Message", Text),
+			("NamekoSpriteSetWholeMap", new[] { typeof(NamekoSpriteSetWhole) }), ("CommonButtons", new[] { typeof(CommonButtonsCode) }));
+		Parts(root, "NamekoSpriteSetWholeMap");
+		for (int i = 0; i < 10; i++) Child(Part(root, "MapSashiParent"), string.Format("MapSashi{0:00}", i), Poly);
+
+		var goBack = Child(root, "MokutekichiGoBackButton");
+		foreach (var n in new[] { "BackButton", "GoBackBG", "GoButton" }) Child(goBack, n, Poly);
+		goBack.AddComponent<MokutekichiGoBackButtonComponent>();
+
+		var dialog = Child(root, "MokutekichiDialog");
+		var youki = Child(dialog, "YoukiSpriteParent");
+		for (int i = 1; i <= YoukiSpritesCode.YoukiSpritesNum; i++)
+		{
+			Child(youki, string.Format("YoukiSprite{0:00}", i), typeof(SpriteRenderer));
+			Digits(youki, string.Format("YoukiNum{0:00}", i), typeof(ParamDigit3Code));
+		}
+		Child(youki, "NamekoZukanDetailLv", Text);
+		Child(youki, "NamekoZukanDetailMask", Text);
+		youki.AddComponent<YoukiSpritesCode>();
+		Child(dialog, "Dialog", Poly);
+		Child(dialog, "Chimei", Poly);
+		Child(dialog, "Time", Text);
+		Child(dialog, "Cycle", Text);
+		for (int i = 1; i <= 5; i++)
+		{
+			var item = Child(dialog, "KakutokuShokuzai" + i);
+			Sprite(item, "ShokuzaiIconSprite");
+			Sprite(item, "YoukiSprite");
+			Child(item, "ShokuzaiName", Text);
+			Child(item, "Teku", Text);
+			for (int h = 1; h <= 5; h++) Child(item, "Hoshi" + h, Poly);
+			item.AddComponent<ShukakuItem>();
+		}
+		dialog.AddComponent<MokutekichiDialogComponent>();
+
+		GameHost.Prefab("common/Prefabs/MokutekichiSet", new[] { typeof(MokutekichiComponent) }, ("Ribbon", Poly), ("Text", Poly), ("Collision", Poly));
+		Resources.PlaceAsset("ja/Images/search_map/Materials/sh_map_01_name_ja", new Material((Shader)null));
 	}
 
 	/// <summary>
@@ -131,11 +187,10 @@ public static class Screens
 		GameHost.Prefab("common/Prefabs/Effect/Gamen02/eff_05_ssa", new[] { typeof(SsSprite) });
 		Resources.PlaceAsset("ja/Images/mes_win/Materials/mes_win_00_ja", new Material((Shader)null));
 		var root = GameHost.Prefab("common/Prefabs/MesWin07", new[] { typeof(MesWin07Component) });
-		var text = new[] { typeof(MeshRenderer), typeof(TextMesh) };
 		var button = new[] { typeof(SimplePolygon3), typeof(ZukanMogumonSwitchButtonComponent) };
 		for (int i = 1; i <= 10; i++)
 		{
-			Child(root, string.Format("MesWin07Message{0:00}", i), text);
+			Child(root, string.Format("MesWin07Message{0:00}", i), Text);
 			Child(root, string.Format("MesWin07AnimSprite{0:00}", i), typeof(SsSprite));
 			Child(root, string.Format("MesWin07Img{0:00}", i), Poly);
 		}
@@ -144,8 +199,8 @@ public static class Screens
 		foreach (var n in new[] { "MesWin07OKButton", "MesWin07YesButton", "MesWin07NoButton", "MesWin07TojiruButton", "MesWin07ShareTwitterButton", "MesWin07ShareFBButton", "MesWin07Prologue", "MesWin07Epilogue" })
 			Child(root, n, button);
 		Child(root, "MesWin07MainWindow", typeof(SimplePolygon3));
-		Child(root, "MesWin07DialogMsg", text);
-		Child(root, "MesWin07Page", text);
+		Child(root, "MesWin07DialogMsg", Text);
+		Child(root, "MesWin07Page", Text);
 		Child(root, "SocialManager", typeof(SocialAddScreenShot));
 	}
 }
