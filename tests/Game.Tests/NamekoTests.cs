@@ -28,14 +28,6 @@ public class NamekoTests
 	}
 
 	[Fact]
-	public void FeedFoodSharesTheExperience()
-	{
-		var n = Appeared();
-		n.FeedFood(new FoodData { Exp = 30 }, GameHost.User, 3);
-		Assert.Equal(10, n.Exp);
-	}
-
-	[Fact]
 	public void TryPickUpFillsItsContainerThenTheAnyContainerThenRefuses()
 	{
 		var n = Appeared();

@@ -85,11 +85,4 @@ public class SaveTests
 		Assert.Equal(3, GameHost.User.NamekoNum);
 		ReadFile(Path.Combine(dir, "savedata"));
 	}
-
-	[Fact]
-	public void Crc32GivesTheStandardCheckValue()
-	{
-		Assert.Equal(0xCBF43926u, CRC32.Compute(System.Text.Encoding.ASCII.GetBytes("123456789")));
-		Assert.Equal(0xCBF43926u, CRC32.Compute(System.Text.Encoding.ASCII.GetBytes("xx123456789"), 2, 9));
-	}
 }

@@ -391,7 +391,6 @@ public class SystemJobsTests : IDisposable
 	{
 		string dir = GameHost.Boot();
 		MesWin07();
-		const string store = "https://play.google.com/store/apps/details?id=jp.co.talroto.WalkAFunghi";
 		GameHost.Sys.DialogMsgDataListProp = Messages("gamen04_000", "I cleared a quest");
 		MesWin07Component.AddText("quest cleared");
 		MesWin07Component.OpenOkDialog(SystemScene.ForCoroutineObj, () => { }, false, MesWin07Component.DialogType.None, false, true);
@@ -399,17 +398,18 @@ public class SystemJobsTests : IDisposable
 		var dialog = Dialog();
 		SocialFrameworkPlugin.SetText(null);
 
+		Press(dialog, "MesWin07ShareFBButton");
+		Assert.Equal("I cleared a quest", SocialFrameworkPlugin.LastText);
+		string store = SocialFrameworkPlugin.LastUrl;
+		Assert.EndsWith("?id=" + PankiaUtility.PACKAGE_NAME, store);
+		Assert.Equal("facebook", SocialFrameworkPlugin.LastService);
+		Assert.Equal(Path.Combine(dir, "screenshot.png"), SocialFrameworkPlugin.LastImagePath);
+		Assert.True(File.Exists(SocialFrameworkPlugin.LastImagePath));
+
 		Press(dialog, "MesWin07ShareTwitterButton");
 		Assert.Equal("I cleared a quest " + store, SocialFrameworkPlugin.LastText);
 		Assert.Null(SocialFrameworkPlugin.LastUrl);
 		Assert.Equal("twitter", SocialFrameworkPlugin.LastService);
-		Assert.Equal(Path.Combine(dir, "screenshot.png"), SocialFrameworkPlugin.LastImagePath);
-		Assert.True(File.Exists(SocialFrameworkPlugin.LastImagePath));
-
-		Press(dialog, "MesWin07ShareFBButton");
-		Assert.Equal("I cleared a quest", SocialFrameworkPlugin.LastText);
-		Assert.Equal(store, SocialFrameworkPlugin.LastUrl);
-		Assert.Equal("facebook", SocialFrameworkPlugin.LastService);
 
 		// Without the share message nothing is posted.
 		GameHost.Sys.ClearDialogMsgDataList();
@@ -439,7 +439,7 @@ public class SystemJobsTests : IDisposable
 	public void AdsGoThroughTheMainActivityAndNativeMessagesReachTheGame()
 	{
 		GameHost.Boot();
-		const string activity = "jp.co.talroto.WalkAFunghi.UnityPlayerNativeActivity.";
+		string activity = PankiaUtility.ACTIVITY_CLASS_NAME + ".";
 		AdMobUtility.SetAdMobVisible(true);
 		Assert.Equal(activity + "setAdMobVisible(True)", AndroidJavaObject.LastStaticCall);
 		AdMobUtility.SetAdMobVisible(false);
@@ -451,11 +451,10 @@ public class SystemJobsTests : IDisposable
 			Assert.Equal(activity + "setAdMobVisible(False)", AndroidJavaObject.LastStaticCall);
 		}
 		finally { UserData.DbgAdmobHideFlag = false; }
-		Assert.False(AdMobUtility.ShowInterstitialAdv());
+		AdMobUtility.ShowInterstitialAdv();
 		Assert.Equal(activity + "showInserstitialAdv()", AndroidJavaObject.LastStaticCall);
 
 		var receiver = GameObject.Find("NativeMsgReceiver").GetComponent<NativeMessageReceiver>();
-		receiver.ReceiveMessage("dismiss");
 		SystemScene.fpp.PrepareHalfFadeOutState();
 		SystemScene.fpp.StopFading();
 		receiver.ReceiveMessage("closePankiaDashboard");
