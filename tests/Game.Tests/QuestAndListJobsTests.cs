@@ -87,7 +87,7 @@ public class QuestAndListJobsTests : IDisposable
 		return new QuestProEpiData { QuestNo = quest, Category = category, Type = 0, Val1 = text, Phase = 0, StartLine = 0, LineNum = 1 };
 	}
 
-	/// <summary>The open check, then the phases it opened are taken as seen and become open.</summary>
+	/// <summary>The open check, then the phases it pre-opened become open (SetPreOpenToOpenAll).</summary>
 	static List<string> OpenRound(UserData user)
 	{
 		var opened = user.EventOpenCheck(Sys.QuestDataParentListProp, Sys.FoodDataListProp);
@@ -175,7 +175,7 @@ public class QuestAndListJobsTests : IDisposable
 		var user = Boot();
 		user.IsOpeningDone = true;
 		GiveQuests(Quest(0, Phase(0, "init", "sto")), Quest(1, Phase(0, "init", "sto")));
-		GiveQuestInfo(Info(0, "quest 0"), Info(1, "quest 1, later", phase: 1)); // the quest window shows quest 0
+		GiveQuestInfo(Info(0, "quest 0"), Info(1, "quest 1, later", phase: 1)); // quest 1's text is for a later phase
 
 		Screens.ToMainScreen();
 		Assert.True(user.QuestSaveDataProp[0].Phase[0].IsOpened());
