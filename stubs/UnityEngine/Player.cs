@@ -11,14 +11,13 @@ namespace UnityEngine
 	{
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
 
-		public static bool QuitRequested { get; internal set; }
+		internal static bool QuitRequested { get; set; }
 
 		/// <summary>Runs one frame: Start for new behaviours, Update, coroutines, LateUpdate, OnGUI, then the frame's Destroy calls.</summary>
 		public static void RunFrame()
 		{
 			Input.BeginFrame();
 			float step = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
-			Time.unscaledDeltaTime = step;
 			Time.deltaTime = step * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Time.realtimeSinceStartup += step;
@@ -133,17 +132,13 @@ namespace UnityEngine
 		object waitingOn;
 		float waitUntil;
 		internal bool finished;
-		internal string MethodName;
 		internal int lastStepFrame;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			this.owner = owner;
 			stack.Push(routine);
-			MethodName = routine?.GetType().Name.Split('>')[0].TrimStart('<');
 		}
-
-		internal bool Runs(IEnumerator routine) { return stack.Contains(routine); }
 
 		internal void Stop()
 		{
@@ -200,22 +195,16 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; } = true;
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public static class Time
 	{
-		public static float time { get; internal set; }
+		internal static float time { get; set; }
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
 	}
