@@ -223,7 +223,9 @@ namespace UnityEngine
 		{
 			touches = new Touch[0];
 			keysDown.Clear();
-			BeginFrame();
+			heldLastFrame.Clear();
+			pressed.Clear();
+			released.Clear();
 		}
 	}
 
