@@ -12,8 +12,8 @@ public static class AchievementCode {
 	}
 
 	public static void AllAchievementPost(UserData userData) {
-		// Reposts every cleared achievement with id 0 to 126.
-		for(int i=0; i<127; i++) {
+		// Reposts every cleared achievement with id 0 to 127.
+		for(int i=0; i<=127; i++) {
 			if(userData.AchievementSaveDataProp.GetAchievementIsClear(i) == true) {
 				BCUtility.UnlockAchievement(i);
 			}
