@@ -85,7 +85,7 @@ public class AnimationNumber {
 			if(Current <= this.End) { Current = this.End; this.isActive = false; }
 		}
 		else {
-			if(Current >= this.End) { Current = this.End; this.isActive = false; }
+			if(this.diff == 0 || Current >= this.End) { Current = this.End; this.isActive = false; }
 		}
 	}
 }
