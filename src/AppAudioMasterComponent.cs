@@ -477,7 +477,11 @@ static WaitForSeconds wait (float frame) {
 	}
 
 	public void ChangeMapBGM(UserData ud){
-		ChangeBGM (getMapBgmIndex (ud));
+		int idx = getMapBgmIndex (ud);
+		if (idx >= bgmNum) {
+			idx = 0;
+		}
+		ChangeBGM (idx);
 	}
 
 	/// <summary>
