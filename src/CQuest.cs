@@ -54,7 +54,7 @@ public class CQuest
 	public bool GetIsClear(QuestDataList qdl)
 	{
 		bool bRet = true;
-		for (int i = 0; i < 512; ++i)
+		for (int i = 0; i < this.Phase.Length; ++i)
 		{
 			if (this.Phase[i] == null)
 			{
@@ -83,7 +83,7 @@ public class CQuest
 	public bool GetIsAllClear(QuestDataList qdl)
 	{
 		bool bRet = true;
-		for (int i = 0; i < 512; ++i)
+		for (int i = 0; i < this.Phase.Length; ++i)
 		{
 			if (this.Phase[i] == null)
 			{
