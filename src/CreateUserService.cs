@@ -128,11 +128,11 @@ public class CreateUserService
 			formDataInfo.AddField("user_id", userId);
 		}
 		Debug.Log("140307_3");
-		string url = string.Format("http://{0}/{1}", TransUtil.SERVER_API_ADDRESS, "api/bgs_user");
+		string url = string.Format("https://{0}/{1}", TransUtil.SERVER_API_ADDRESS, "api/bgs_user");
 		Debug.Log("140320_CreateUserBgs_URL = " + url);
 		WWW w3Info = new WWW(url, formDataInfo);
 		ProcessingProgress = 0.1f;
-		yield return w3Info;
+		yield return null;
 		while (!w3Info.isDone)
 		{
 			TimeSpan elapsedTime = DateTime.Now - forTimeout;
