@@ -130,7 +130,7 @@ public class CreateUserService
 		Debug.Log("140307_3");
 		string url = string.Format("https://{0}/{1}", TransUtil.SERVER_API_ADDRESS, "api/bgs_user");
 		Debug.Log("140320_CreateUserBgs_URL = " + url);
-		WWW w3Info = new WWW(url, formDataInfo);
+		WWW w3Info = WWWExt.CreateApiRequest(url, formDataInfo);
 		ProcessingProgress = 0.1f;
 		yield return null;
 		while (!w3Info.isDone)

@@ -120,11 +120,9 @@ public class DataStorageService
 		
 		string url = string.Format("https://{0}/{1}", TransUtil.SERVER_API_ADDRESS, "api/data/url");
 
-       WWW w3 = new WWW(url, formData);
+       WWW w3 = WWWExt.CreateApiRequest(url, formData);
        DateTime forTimeout = DateTime.Now;
-       // Yielding a WWW already waits for it to finish, so the loop below normally runs zero
-       // times. The 30-second check only matters if isDone is still false after the yield.
-       yield return w3;
+       yield return null;
        
        while (!w3.isDone) {
 			TimeSpan sa = DateTime.Now - forTimeout;
@@ -284,10 +282,10 @@ public class DataStorageService
 		
 		string url = string.Format("https://{0}/{1}", TransUtil.SERVER_API_ADDRESS, "api/data/upload_params");
 
-        WWW w3Info = new WWW(url, formDataInfo);
+        WWW w3Info = WWWExt.CreateApiRequest(url, formDataInfo);
         
        	ProcessingProgress = 0.1f;
-		yield return w3Info;
+		yield return null;
 		
        	while (!w3Info.isDone)
        	{
@@ -370,7 +368,7 @@ public class DataStorageService
 		// Progress jumps to 0.7 when the file transfer starts, whatever value the request above
 		// reached.
 		ProcessingProgress = 0.7f;
-		yield return w3;
+		yield return null;
 		while (!w3.isDone)
 		{
 			if ((DateTime.Now - forTimeout).TotalSeconds > 30)
@@ -425,10 +423,10 @@ public class DataStorageService
 		
 		string url = string.Format("https://{0}/{1}", TransUtil.SERVER_API_ADDRESS, "api/data/upload_complete");
 
-        WWW w3Info = new WWW(url, formDataInfo);
+        WWW w3Info = WWWExt.CreateApiRequest(url, formDataInfo);
         
        	ProcessingProgress = 0.1f;
-		yield return w3Info;
+		yield return null;
 		
 		while (!w3Info.isDone)
 		{
@@ -463,7 +461,7 @@ public class DataStorageService
         messageCallback("gamen09_104");
 		try
 		{
-			Debug.Log("DataStorageService_UploadComleteBgs w3Info.text = " + w3Info.text);
+			Debug.Log("DataStorageService_UploadComleteBgs w3Info.text.Length = " + w3Info.text.Length);
 			CheckUploadCompleteResultBgs = JsonMapper.ToObject<BGSUploadCompleteResult>(w3Info.text);
 			// Finished is set as soon as parsing succeeds, before the server code is checked.
 			CheckUploadCompleteResultFinishedBgs = true;
@@ -521,10 +519,10 @@ public class DataStorageService
 		
 		string url = string.Format("https://{0}/{1}", TransUtil.SERVER_API_ADDRESS, "api/data/download_complete");
 
-        WWW w3Info = new WWW(url, formDataInfo);
+        WWW w3Info = WWWExt.CreateApiRequest(url, formDataInfo);
         
        	ProcessingProgress = 0.1f;
-		yield return w3Info;
+		yield return null;
 		Debug.Log("140311_DownloadComleteBgs_2");
 		
 		while (!w3Info.isDone)
@@ -733,7 +731,7 @@ public class N2SUrlResult
        	messageCallback("gamen09_103");
 		WWW w3 = new WWW(entities.url);
 		
-		yield return w3;
+		yield return null;
 		
 		while (!w3.isDone)
 		{
@@ -815,7 +813,7 @@ public class BGSUrlResult
        	messageCallback("gamen09_103");
 		WWW w3 = new WWW(entities.url);
 		
-		yield return w3;
+		yield return null;
 		
 		while (!w3.isDone)
 		{
@@ -992,6 +990,23 @@ public static class WWWExt
 	        // most once per form.
 	        form.headers.Add(auths[0], auths[1]);
 		}
+    }
+
+    /// <summary>
+    /// 
+    /// フォームを送信する。WWWForm.headers は毎回新しいコピーを返すので、
+    /// ベーシック認証のヘッダはここで送信するヘッダに加える
+    /// 
+    /// </summary>
+    public static WWW CreateApiRequest(string url, UnityEngine.WWWForm form)
+    {
+		var headers = form.headers;
+		if (TransUtil.BASIC_AUTH)
+		{
+			string[] auths = CreateBasicAuthStrings("BASIC_AUTH_USER", "BASIC_AUTH_PASSWORD");
+			headers[auths[0]] = auths[1];
+		}
+		return new WWW(url, form.data, headers);
     }
 
     /// <summary>

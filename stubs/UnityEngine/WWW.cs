@@ -15,8 +15,14 @@ namespace UnityEngine
 	public class WWWForm
 	{
 		internal readonly List<(string name, byte[] data, string fileName, string mime)> parts = new List<(string, byte[], string, string)>();
-		/// <summary>As in Unity, a fresh copy each time: what a caller adds to it is not sent.</summary>
-		public Dictionary<string, string> headers { get { return new Dictionary<string, string>(); } }
+		readonly string boundary = Guid.NewGuid().ToString("N");
+		/// <summary>As in Unity, a fresh copy each time (the form's Content-Type): what a caller adds to it is not sent.</summary>
+		public Dictionary<string, string> headers
+		{
+			get { return new Dictionary<string, string> { { "Content-Type", ToContent().Headers.ContentType.ToString() } }; }
+		}
+		/// <summary>The encoded body, to send with headers through WWW(url, postData, headers).</summary>
+		public byte[] data { get { return ToContent().ReadAsByteArrayAsync().GetAwaiter().GetResult(); } }
 
 		public void AddField(string fieldName, string value) { parts.Add((fieldName, System.Text.Encoding.UTF8.GetBytes(value ?? ""), null, null)); }
 		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
@@ -29,7 +35,7 @@ namespace UnityEngine
 		{
 			if (!parts.Any(p => p.fileName != null))
 				return new FormUrlEncodedContent(parts.Select(p => new KeyValuePair<string, string>(p.name, System.Text.Encoding.UTF8.GetString(p.data))));
-			var content = new MultipartFormDataContent();
+			var content = new MultipartFormDataContent(boundary);
 			foreach (var p in parts)
 			{
 				var c = new ByteArrayContent(p.data);
@@ -62,16 +68,17 @@ namespace UnityEngine
 		/// <summary>No bundle format here: the bundle has no main asset.</summary>
 		public AssetBundle assetBundle { get { return isDone && error == null ? new AssetBundle() : null; } }
 
-		public WWW(string url) : this(url, (WWWForm)null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form, form?.headers) { }
+		public WWW(string url) : this(url, (HttpContent)null, null) { }
+		public WWW(string url, WWWForm form) : this(url, form?.ToContent(), form?.headers) { }
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, new ByteArrayContent(postData), headers) { }
 
-		WWW(string url, WWWForm form, Dictionary<string, string> headers)
+		WWW(string url, HttpContent content, Dictionary<string, string> headers)
 		{
 			this.url = url;
 			try
 			{
 				if (url.StartsWith("file://")) bytes = File.ReadAllBytes(new Uri(url).LocalPath);
-				else Send(form, headers);
+				else Send(content, headers);
 			}
 			catch (Exception ex)
 			{
@@ -80,7 +87,7 @@ namespace UnityEngine
 			isDone = true;
 		}
 
-		void Send(WWWForm form, Dictionary<string, string> headers)
+		void Send(HttpContent content, Dictionary<string, string> headers)
 		{
 			var uri = new Uri(url);
 			var redirect = Redirect(uri.Scheme);
@@ -89,11 +96,11 @@ namespace UnityEngine
 				var hostPort = redirect.Split(':');
 				uri = new UriBuilder(uri) { Host = hostPort[0], Port = hostPort.Length > 1 ? int.Parse(hostPort[1]) : uri.Port }.Uri;
 			}
-			var request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, uri);
-			if (form != null) request.Content = form.ToContent();
+			var request = new HttpRequestMessage(content == null ? HttpMethod.Get : HttpMethod.Post, uri) { Content = content };
 			if (headers != null)
 				foreach (var h in headers)
 					if (h.Key != "Content-Type") request.Headers.TryAddWithoutValidation(h.Key, h.Value);
+					else content.Headers.ContentType = MediaTypeHeaderValue.Parse(h.Value);
 			using (var response = client.Send(request))
 			{
 				bytes = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
