@@ -200,13 +200,13 @@ public class DebugDisplay : MonoBehaviour
 
 	private void Start(){
 
+		// Requires an object named "SystemScene" in the scene, or this line throws.
+		systemScene = GameObject.Find ("SystemScene").GetComponent<SystemScene>();
 		// Works only on an Android device; these Java class calls fail in the editor and on other
 		// platforms.
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 		PrintMessage (jo.Call<string>("toString"));
-		// Requires an object named "SystemScene" in the scene, or this line throws.
-		systemScene = GameObject.Find ("SystemScene").GetComponent<SystemScene>();
 	}
 
     private void OnApplicationQuit()
