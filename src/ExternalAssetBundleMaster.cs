@@ -43,7 +43,7 @@ public class ExternalAssetBundleMaster
 		}
 
 		// Only removes the entry so a later request starts a fresh download; the request itself is
-		// not stopped, and a waiter on this URL will then throw on the missing key.
+		// not stopped, and a waiter on this URL will then receive null.
 		dict.Remove (path);
 	}
 	
@@ -160,8 +160,9 @@ public class ExternalAssetBundleMaster
 	/// </summary>
 	/// <param name="url">URL.</param>
 	public void ReleaseAssetBundle(string url) {
-		// Unload(true) also destroys objects loaded from the bundle; the entry stays in dict.
+		// Unload(true) also destroys objects loaded from the bundle; the entry is removed from dict.
 		dict[url].assetBundle.Unload(true);
+		dict.Remove(url);
 	}
 
 	/// <summary>
@@ -210,7 +211,8 @@ public class WaitManager {
 
 		//ロード完了を確認
 		int count = 0;
-		while( SystemScene.ExtAssetBundleMaster.dict [url].isDone == false) {
+		WWW www;
+		while( SystemScene.ExtAssetBundleMaster.dict.TryGetValue (url, out www) && www.isDone == false) {
 			Debug.Log ("131118_Count = " + count);
 			count++;
 
@@ -234,7 +236,12 @@ public class WaitManager {
 
 		Debug.Log ("131118_*+*+*+*+*+*+*+*+*+*+*+*+*+* WaitingEnd *+*+*+*+*+*+*+*+*+*+*+*+*+* url = " + url + " instId = " + instId);
 		
-		T resource = SystemScene.ExtAssetBundleMaster.dict [url].assetBundle.mainAsset as T;
+		if (www == null) {
+			onFinish(null);
+			yield break;
+		}
+
+		T resource = (www.error == null && www.assetBundle != null) ? www.assetBundle.mainAsset as T : null;
 		
 		onFinish(resource);
 		yield break;
