@@ -229,6 +229,10 @@ public class ExternalDataLoader{
 						//141203_アプリのバージョンチェックここまで
 						return;
 					}
+					Directory.CreateDirectory (externalDataPath + "temp");
+					state = LocalState.StartLoadingLostData;
+					MesWin06Component.OpenProgressWindow(SystemScene.ForCoroutineObj,
+					                                     systemScene.DialogMsgDataListProp.getData("gamen09_103").Msg);
 
 				} else {
 					// Temp holds downloads until all of them succeed.
@@ -373,9 +377,7 @@ public class ExternalDataLoader{
 		ForTimeout = DateTime.Now;
 		Debug.Log("platFormName = " + platFormName);
 
-		// Yielding a WWW object resumes only after the request has finished. So the timeout loop
-		// below normally never runs. If it did run, it would busy-wait without yielding.
-		yield return www;
+		yield return null;
 
 		//タイムアウト処理
 		while(!www.isDone)
@@ -394,6 +396,7 @@ public class ExternalDataLoader{
 				Debug.Log("ExternalDataLoader DownloadError : [" + www.error + "] ErrorCode : [" + ErrorCode + "]");
 				yield break;
 			}
+			yield return null;
 		}
 
 		if(www.error != null)
@@ -910,7 +913,7 @@ public class ExternalDataLoader{
 		
 		Debug.Log(www.url);
 		
-		yield return www;
+		yield return null;
 		
 		//タイムアウト処理
 		while(!www.isDone)
@@ -923,6 +926,7 @@ public class ExternalDataLoader{
 				Debug.Log("141210_ExternalDataLoader DownloadError : [" + www.error + "] ErrorCode : [" + ErrorCode + "]");
 				yield break;
 			}
+			yield return null;
 		}
 		
 		if(www.error != null)
@@ -1008,7 +1012,7 @@ public class ExternalDataLoader{
 		
 		Debug.Log(www.url);
 		
-		yield return www;
+		yield return null;
 		
 		//タイムアウト処理
 		while(!www.isDone)
@@ -1021,6 +1025,7 @@ public class ExternalDataLoader{
 				Debug.Log("ExternalDataLoader DownloadError : [" + www.error + "] ErrorCode : [" + ErrorCode + "]");
 				yield break;
 			}
+			yield return null;
 		}
 
 		if(www.error != null)
@@ -1098,9 +1103,8 @@ public class ExternalDataLoader{
 				sw.Flush ();
 			}
 			ms.Flush ();
-			// GetBuffer returns the whole internal buffer, which can be longer than the written
-			// data. So padding may be stored after the text.
-			bs.Store (ms.GetBuffer ());
+			// ToArray returns only the written data, so no padding is stored after the text.
+			bs.Store (ms.ToArray ());
 		}
 
 		using (FileStream fs = FileIO.CreateInstance("LocalExternalDataList")) {
@@ -1121,7 +1125,7 @@ public class ExternalDataLoader{
 				sw.Flush();
 			}
 			ms.Flush();
-			bs.Store(ms.GetBuffer());
+			bs.Store(ms.ToArray());
 		}
 
 		using (FileStream fs = FileIO.CreateInstance("LocalExternalDataList")) {
