@@ -130,7 +130,9 @@ public class FadingPlainPolygon : PlainPolygon
 			a();
 		}
 		this.onFinisheds.Clear();
-		this.onLateFinished();
+		Action late = this.onLateFinished;
+		this.onLateFinished = () => { };
+		late();
 	}
 
 	/// <summary>
