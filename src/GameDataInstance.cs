@@ -158,9 +158,9 @@ public class GameDataInstance : MonoBehaviour
 				ms.Flush();
 				ms.Close();
 				
-				// GetBuffer returns the whole internal buffer, which can be longer than the
-				// written bytes.
-				return ms.GetBuffer();
+				// ToArray returns only the written bytes, not the whole internal buffer,
+				// which can be longer.
+				return ms.ToArray();
 			}
 		}
 	}
