@@ -153,12 +153,14 @@ public class GameDataLoader
 			});
 		}
 
-        // Queued again after the external or built-in choice above, so the NamekoDataList set last
-        // depends on callback order.
+        // Queued again only when the built-in table is in use, so both callbacks set the same data.
+        if (!ExternalDataLoader.GetIsUseExtData(dir + "NamekoData.unity3d"))
+        {
         loaders.AddLoader<NamekoDataList>(mb, dir + "NamekoData", true, (NamekoDataList res) =>
         {
             setTarget.NamekoDataListProp = res;
         });
+        }
 
 		if (ExternalDataLoader.GetIsUseExtData(prefix + "LevelData.unity3d"))
 		{
