@@ -73,7 +73,7 @@ public class HakenBG : LocalMono
 		}
 	}
 	
-	protected void onStart()
+	protected override void onStart()
 	{
 		base.onStart();
 		int stuffNum = AppHelper.GetUserData().namekoNumMax;
@@ -201,12 +201,10 @@ public class HakenBG : LocalMono
 	
 	public void destroySafetyBg()
 	{
-		// This loops over lane indices but indexes loaders by map file number.
-		for(int j = 0; j < m_raneNum[this.raneTypeId]; j++)
+		// All lanes share the loader of the current map file number.
+		if(this.currentMapFileNum >= 0 && this.materialLoader[this.currentMapFileNum] != null)
 		{
-			if(this.materialLoader[j] == null)
-				continue;
-			this.materialLoader[j].UnLoadAsset();
+			this.materialLoader[this.currentMapFileNum].UnLoadAsset();
 		}
 
 	}
