@@ -128,7 +128,7 @@ namespace LocalExt
                             {
                                 //強制改行なし
                                 ln = i - ct;
-                                if (ln > num)
+                                if (ln > num && msg[cp] == ' ')
                                 {
                                     msg = msg.Remove(cp, 1);
                                     msg = msg.Insert(cp, Environment.NewLine);
@@ -141,7 +141,7 @@ namespace LocalExt
                             }
                         }
                         //次の行にもし1行分の文字数を超える文字列があったら、分かち書きの位置に改行を挿入する
-                        if (msg.Length - ct > num)
+                        if (msg.Length - ct > num && msg[cp] == ' ')
                         {
                             msg = msg.Remove(cp, 1);
                             msg = msg.Insert(cp, Environment.NewLine);
