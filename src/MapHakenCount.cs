@@ -45,10 +45,10 @@ public class MapHakenCount
 
 	public bool GetIsMapTouha(MapScene.MapId mapId, HakensakiDataList tmdl)
 	{
-		// The row used here is mapId minus one, unlike AddMapHakenCount. The result is true only
+		// The row used here is mapId, as in AddMapHakenCount. The result is true only
 		// when every destination listed in tmdl has at least one dispatch, and also when the list
 		// is empty.
-		int i = (int)mapId - 1;
+		int i = (int)mapId;
 		if (i >= (int)1) { return false; }
 
 		bool bTouha = true;
