@@ -1188,7 +1188,7 @@ public class MesWin07Component : LocalMono2
                     {
                         // The press is ignored until the quest is cleared, even if the button is
                         // visible.
-                        if (!AppHelper.GetUserData().QuestSaveDataProp[ProEpiQuestNo].IsClear) return;
+                        if (ProEpiQuestNo < 0 || !AppHelper.GetUserData().QuestSaveDataProp[ProEpiQuestNo].IsClear) return;
                         End(() =>
                         {
                             bool f = AppHelper.GetUserData().EpilogueCheck(ProEpiQuestNo, true);
@@ -1537,9 +1537,11 @@ public class MesWin07Component : LocalMono2
     }
     void nextPageKamishibaiMode()
     {
+        if (state != LocalState.Update) return;
         currentPage++;
         if (currentPage >= pageNum)
         {
+            state = LocalState.None;
             End();
         }
         else
