@@ -58,6 +58,7 @@ public class MiddleDigit3Code : LocalMono {
 		{
 			n1.DirtyFlag = true;
 			n1.visible = true;
+			n2.visible = true;
 			return;
 		}
 
