@@ -485,12 +485,15 @@ public class NamekoList : LocalMono {
 				delegate(MesWin07Component.MesWin07Result obj) {
 					if (obj == MesWin07Component.MesWin07Result.No) {
 					} else {
-						// The same loop index addresses both the user data and the plate list, so
-						// the two must keep the same order and the same length. After the reset
-						// every creature is a reserve member, so the team is empty and the end
+						// Each plate entry resets the creature it names (temp or normal). After the
+						// reset every creature is a reserve member, so the team is empty and the end
 						// button is greyed.
 						for (int data = 0; data < plateParentComponent.NamekoDataList.Count; data++) {
-						userData.GetNameko(data).TeamNo = TeamManager.EnumTeamNo.Hoketu;
+						if (plateParentComponent.NamekoDataList[data].IsTemp) {
+							userData.GetNamekoTemp(plateParentComponent.NamekoDataList[data].usrDataArrNo).TeamNo = TeamManager.EnumTeamNo.Hoketu;
+						} else {
+							userData.GetNameko(plateParentComponent.NamekoDataList[data].usrDataArrNo).TeamNo = TeamManager.EnumTeamNo.Hoketu;
+						}
 						plateParentComponent.NamekoDataList[data].TeamNo = TeamManager.EnumTeamNo.Hoketu;
 						}
 						endButton.SetGrayOut(true);
@@ -772,9 +775,8 @@ public class NamekoList : LocalMono {
 			
 			// Touch flags are cleared before input is processed and checked afterwards, which
 			// cancels a press on any frame the pointer is no longer held on the button.
-			// isOkiniiriTouch and isNigasuStart are not cleared here in the same way as the
-			// others.
 			isNarabekaeTouch = false;
+			isOkiniiriTouch = false;
 			isJougeTouch = false;
 			isNigasuTouch = false;
 			isEndTouch = false;
@@ -782,6 +784,7 @@ public class NamekoList : LocalMono {
 			isHenseiTouch = false;
 			isHETouch = false;
 			isHKTouch = false;
+			isHenseiResetTouch = false;
 	
 			applyOkiniiriButton();
 			applyOdekakeButton();
@@ -801,6 +804,7 @@ public class NamekoList : LocalMono {
 			if (!isHenseiTouch)isHenseiStart = false;
 			if (!isHETouch)isHEStart = false;
 			if (!isHKTouch)isHKStart = false;
+			if (!isHenseiResetTouch)isHenseiResetStart = false;
 			
 			// Detects the frame the touch ended, by comparing against the previous frame's touch
 			// state, and releases the drag.
