@@ -162,7 +162,8 @@ public class NamekoPlateParent : ScrollList {
             if (PlateComponent[index] == null) { continue; }
             PlateComponent[index].SetCursorVisible(false);
             // ApplyOkiniiri and ApplyIsOdekake index namekoDataList by startId plus plate number,
-            // without applying the team filter used further down.
+            // without applying the team filter used further down; drawn plates are set again below
+            // from the entry they show.
             ApplyOkiniiri(index);
             ApplyIsOdekake(index);
             PlateComponent[index].SetOdekakeMarkActive(IsHensei);
@@ -211,6 +212,8 @@ public class NamekoPlateParent : ScrollList {
             if (namekoDataList.Count > itemNo) {
                 plateComponent[j].SetIsTemp(namekoDataList[itemNo].IsTemp);
                 plateComponent[j].SetLevel(namekoDataList[itemNo].level);
+                plateComponent[j].SetIsOkiniiri(GetIsOkiniiri(namekoDataList[itemNo]));
+                plateComponent[j].SetIsOdekake(GetIsOdekake(namekoDataList[itemNo]));
 
                 //名前設定
                 plateComponent[j].setPlateName(namekoDataList[itemNo].name);
@@ -508,9 +511,8 @@ public class NamekoPlateParent : ScrollList {
     /// プレートにお出かけ状態を反映する
     /// </summary>
     public void ApplyIsOdekakeAll() {
-        // Assumes startId is 0. With a scrolled window, startId + i can reach past the end of the
-        // list.
-        int max = Mathf.Min(platesNumMax, namekoDataList.Count);
+        // Stops at the end of the list when the window is scrolled.
+        int max = Mathf.Min(platesNumMax, namekoDataList.Count - startId);
         for (int i = 0; i < max; ++i) {
             bool flag = namekoDataList[startId + i].TeamNo == TeamManager.EnumTeamNo.First;
             plateComponent[i].SetIsOdekake(flag);
@@ -698,12 +700,10 @@ public class NamekoPlateParent : ScrollList {
                 break;
             case NamekoList.EnumSortType.Level:
                 if (r1.IsTemp == r2.IsTemp) {
-                    // Level, Exp and the yield lookups below read userData.GetNameko even for
-                    // IsTemp entries, while GetNamekoUserData uses GetNamekoTemp for them.
-                    r = userData.GetNameko(r1.usrDataArrNo).Level - userData.GetNameko(r2.usrDataArrNo).Level;
+                    r = getNamekoOf(r1).Level - getNamekoOf(r2).Level;
                     if (r == 0) {
-                        int r1Exp = userData.GetNameko(r1.usrDataArrNo).Exp;
-                        int r2Exp = userData.GetNameko(r2.usrDataArrNo).Exp;
+                        int r1Exp = getNamekoOf(r1).Exp;
+                        int r2Exp = getNamekoOf(r2).Exp;
                         r = r1Exp - r2Exp; 
                         if(r == 0) {
                             r = AppHelper.GetNamekoNoFromId(r1.id) - AppHelper.GetNamekoNoFromId(r2.id);
@@ -738,8 +738,8 @@ public class NamekoPlateParent : ScrollList {
                         r = 1;
                     }
                 } else if (r1.IsTemp && r2.IsTemp) {
-                    bool r1Okiniiri = userData.GetNameko(r1.usrDataArrNo).IsOkiniiri;
-                    bool r2Okiniiri = userData.GetNameko(r2.usrDataArrNo).IsOkiniiri;
+                    bool r1Okiniiri = GetIsOkiniiri(r1);
+                    bool r2Okiniiri = GetIsOkiniiri(r2);
                     if (r1Okiniiri == r2Okiniiri) {
                         r = AppHelper.GetNamekoNoFromId(r1.id) - AppHelper.GetNamekoNoFromId(r2.id);
                         if (r == 0) {
@@ -776,8 +776,8 @@ public class NamekoPlateParent : ScrollList {
                         r = 1;
                     }
                 } else if (r1.IsTemp && r2.IsTemp) {
-                    bool r1Odekake = (userData.GetNameko(r1.usrDataArrNo).TeamNo == TeamManager.EnumTeamNo.First);
-                    bool r2Odekake = (userData.GetNameko(r2.usrDataArrNo).TeamNo == TeamManager.EnumTeamNo.First);
+                    bool r1Odekake = (getNamekoOf(r1).TeamNo == TeamManager.EnumTeamNo.First);
+                    bool r2Odekake = (getNamekoOf(r2).TeamNo == TeamManager.EnumTeamNo.First);
                     if (r1Odekake == r2Odekake) {
                         r = AppHelper.GetNamekoNoFromId(r1.id) - AppHelper.GetNamekoNoFromId(r2.id);
                         if (r == 0) {
@@ -801,8 +801,8 @@ public class NamekoPlateParent : ScrollList {
                 break;
             case NamekoList.EnumSortType.Kago:
                 if (r1.IsTemp == r2.IsTemp) {
-                    Nameko r1Nameko = userData.GetNameko(r1.usrDataArrNo);
-                    Nameko r2Nameko = userData.GetNameko(r2.usrDataArrNo);
+                    Nameko r1Nameko = getNamekoOf(r1);
+                    Nameko r2Nameko = getNamekoOf(r2);
 
                     int r1LocalNo = r1Nameko.LocalNo;
                     int r2LocalNo = r2Nameko.LocalNo;
@@ -839,8 +839,8 @@ public class NamekoPlateParent : ScrollList {
                 break;
             case NamekoList.EnumSortType.Bin:
                 if (r1.IsTemp == r2.IsTemp) {
-                    Nameko r1Nameko = userData.GetNameko(r1.usrDataArrNo);
-                    Nameko r2Nameko = userData.GetNameko(r2.usrDataArrNo);
+                    Nameko r1Nameko = getNamekoOf(r1);
+                    Nameko r2Nameko = getNamekoOf(r2);
 
                     int r1LocalNo = r1Nameko.LocalNo;
                     int r2LocalNo = r2Nameko.LocalNo;
@@ -874,8 +874,8 @@ public class NamekoPlateParent : ScrollList {
                 break;
             case NamekoList.EnumSortType.Fukuro:
                 if (r1.IsTemp == r2.IsTemp) {
-                    Nameko r1Nameko = userData.GetNameko(r1.usrDataArrNo);
-                    Nameko r2Nameko = userData.GetNameko(r2.usrDataArrNo);
+                    Nameko r1Nameko = getNamekoOf(r1);
+                    Nameko r2Nameko = getNamekoOf(r2);
 
                     int r1LocalNo = r1Nameko.LocalNo;
                     int r2LocalNo = r2Nameko.LocalNo;
@@ -909,8 +909,8 @@ public class NamekoPlateParent : ScrollList {
                 break;
             case NamekoList.EnumSortType.Baketsu:
                 if (r1.IsTemp == r2.IsTemp) {
-                    Nameko r1Nameko = userData.GetNameko(r1.usrDataArrNo);
-                    Nameko r2Nameko = userData.GetNameko(r2.usrDataArrNo);
+                    Nameko r1Nameko = getNamekoOf(r1);
+                    Nameko r2Nameko = getNamekoOf(r2);
 
                     int r1LocalNo = r1Nameko.LocalNo;
                     int r2LocalNo = r2Nameko.LocalNo;
@@ -974,6 +974,10 @@ public class NamekoPlateParent : ScrollList {
 
 
     public void adjustCellDefault() { adjustCell(0, plateTopY, 0.0f); }
+
+    private Nameko getNamekoOf(CNamekoDispData d) {
+        return d.IsTemp ? userData.GetNamekoTemp(d.usrDataArrNo) : userData.GetNameko(d.usrDataArrNo);
+    }
 
 
     private void initThis() {
@@ -1090,9 +1094,9 @@ public class NamekoPlateParent : ScrollList {
     /// </summary>
     /// <returns></returns>
     public int GetSelectedPlate() {
-        // Checks plate slots against startId + i without a length check, so near the end of the
-        // list it can index past namekoDataList.
+        // Checks plate slots against startId + i, stopping at the end of namekoDataList.
         for (int i = 0; i < plateComponent.Length; i++) {
+            if (i + startId >= namekoDataList.Count) { break; }
             if (namekoDataList[i + startId].IsSelected) {
                 return i;
             }
