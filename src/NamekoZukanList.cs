@@ -473,7 +473,10 @@ public class NamekoZukanList : LocalMono
 				var tmp = this.systemScene.LevelDataListProp;
 				var Leveldata = tmp.getData(this.currentNamekoData.Id);
 				
-				if(Leveldata == null) 	return true;
+				if(Leveldata == null) {
+					this.state = backupState;
+					return true;
+				}
 
 				// The entry is marked as opened before the detail is shown.
 				plateParentComponent.SetOpen(count);
