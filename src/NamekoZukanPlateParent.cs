@@ -158,7 +158,7 @@ public class NamekoZukanPlateParent : ScrollList {
                 continue;
             }
 
-            if(this.namekoDataList.Count > i){
+            if(this.namekoDataList.Count > i+i_startId){
                 this.plateComponent[i].setPlateName(this.namekoDataList[i+i_startId].name);
                 // ArrNo maps the shown entry back to its index in the saved catalogue, so the new
                 // mark still follows the right character after removals.
