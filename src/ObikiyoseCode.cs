@@ -264,6 +264,7 @@ public class ObikiyoseCode : LocalMono
                 NamekoData nd = systemScene.NamekoDataListProp.getData(namekoIdList[this.arriveNamekoNo]);
                 if(AppHelper.GetUserData().NamekoZukanList[nd.No].isDispedShousai ==false)
                 {
+                    state = LocalState.None;
                     ResourceLoader<UnityEngine.Object> loader = new ResourceLoader<UnityEngine.Object>();
                     // Loaded through the shared coroutine object rather than this screen, so the
                     // load does not depend on this object.
