@@ -431,9 +431,7 @@ public class QuestList : LocalMono
 							
 							QuestDataList q	= list.GetData( currentQuestData.No );
 							
-							// The k-th quest data entry is paired with the k-th info entry, so
-							// both lists must follow the same phase order.
-							QuestData qd	= q.getData( k );						
+							QuestData qd	= q.getData( info.Phase );
 
 							int conValue = AppHelper.GetClearConditionValue(qd.ClearConditions);
 							
@@ -449,7 +447,7 @@ public class QuestList : LocalMono
 								}
 								else
 								{
-									num	= this.userData.QuestSaveDataProp[ currentQuestData.No ].Phase[ k ].Value;
+									num	= this.userData.QuestSaveDataProp[ currentQuestData.No ].Phase[ info.Phase ].Value;
 									
 									if( num < 0 )
 									{
