@@ -1335,7 +1335,9 @@ public class ReizoukoList : LocalMono
 				if(arg1.CompareTo("ReizoukoPlateSel") != 0){
 					return true;
 				}
-				SelectFood(n);
+				if(SelectFood(n) == false){
+					return true;
+				}
 				print("sel!!! " + CurrentFoodData.Id);
 				Debug.Log("140620_CurrentFoodNum = " + currentFoodNum);
 				return true;
