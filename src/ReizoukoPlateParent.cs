@@ -199,9 +199,8 @@ public class ReizoukoPlateParent : ScrollList
 
     public void SetFoodNum()
     {
-        // Binds plate i to foodList[i + startId], so this can index past the end of foodList when
-        // startId > 0.
-        int len = Mathf.Min(plateComponent.Length, foodList.Count);
+        // Binds plate i to foodList[i + startId], stopping at the end of foodList.
+        int len = Mathf.Min(plateComponent.Length, foodList.Count - startId);
         for (int i = 0; i < len; i++)
         {
             plateComponent[i].setItemNum(userData.Ryouri[ foodList[i + startId].arrId ], 0);
