@@ -247,7 +247,7 @@ public class ResourceLoader<T> : ResourceLoaderBase where T : class
 		Debug.Log( "procLoading:path = " + path );
 		// A bundle whose main asset is not of type T also returns to the title scene, and onFinish
 		// still gets null.
-		resource = www.assetBundle.mainAsset as T ;
+		resource = www.assetBundle != null ? www.assetBundle.mainAsset as T : null ;
 		
 		Debug.Log( "procLoading:::10");
 		IsDone = true;
@@ -276,7 +276,8 @@ public class ResourceLoader<T> : ResourceLoaderBase where T : class
 		}else{
 			if( www != null ){
 				Debug.Log( "www.text = " + www.text);
-				www.assetBundle.Unload (true);
+				if( www.assetBundle != null )
+					www.assetBundle.Unload (true);
 				www = null;
 			}
 		}
