@@ -332,7 +332,7 @@ public abstract class ScrollList : LocalMono
                 }
 
                 // 一番上が次のプレートの位置を超えてしまっているとき
-                else if ((top - i_move) < (plateTopY - plateHeight))
+                else if ((top + i_move) < (plateTopY - plateHeight))
                 {
                     // 超えた分の高さを算出する
                     int pStart = Mathf.Abs((int)((top + i_move - (plateTopY + plateHeight / 2.0f)) / plateHeight));
