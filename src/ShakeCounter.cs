@@ -46,8 +46,8 @@ class ShakeCounter
 	
 	public bool checkMax()
 	{
-		// getSavedData(0) reads history[c], the oldest slot, which is the next one to be
-		// overwritten, not the newest reading.
+		// getSavedData(0) reads history[c-1], the newest reading, not the oldest slot at c
+		// which is the next one to be overwritten.
 		float acc = getSavedData(0);
 		if(acc > -1.5f && acc < -0.5f)
 			return true;
@@ -111,8 +111,8 @@ class ShakeCounter
 	
 	private float getSavedData(int prevFrame)
 	{
-		// Wraps a negative index, e.g. c=2, prevFrame=5 gives 2-5+64=61.
-		int n = c - prevFrame;
+		// Wraps a negative index, e.g. c=2, prevFrame=5 gives 2-1-5+64=60.
+		int n = c - 1 - prevFrame;
 		if(n < 0)
 			n += h;
 		return history[n];
