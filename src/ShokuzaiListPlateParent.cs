@@ -157,10 +157,10 @@ public class ShokuzaiListPlateParent : ScrollList {
             // Plates past the item count are skipped because setup and Restart have already
             // deactivated them.
             if (i >= itemNum) { continue; }
-            if (shokuzaiDataList.Count > i)
+            if (shokuzaiDataList.Count > i + i_startId)
             {
-                plateComponent[i].setItemNum(shokuzaiDataList[i + startId].num);
-                plateComponent[i].SetIcon(shokuzaiDataList[i + startId].id);
+                plateComponent[i].setItemNum(shokuzaiDataList[i + i_startId].num);
+                plateComponent[i].SetIcon(shokuzaiDataList[i + i_startId].id);
                 plateComponent[i].setPlateName(shokuzaiDataList[i + i_startId].name);
             }
 		}
