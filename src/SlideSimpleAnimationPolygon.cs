@@ -22,7 +22,7 @@ public class SlideSimpleAnimationPolygon : SlideSimplePolygon
         TextureSourceLeft += m_velocityX;
         // Wraps once the offset from the start passes one full texture width. This needs a
         // texture; otherwise texture is null here.
-        if (GetTextureWidth() < Math.Abs(m_startPosX + TextureSourceLeft))
+        if (GetTextureWidth() < Math.Abs(TextureSourceLeft - m_startPosX))
         {
             ResetScroll();
         }
