@@ -232,6 +232,7 @@ public class SonotaTsuushinRootComponent : LocalMono2
 					//ここで交信されているか確認
 					if (AppHelper.GetUserData().IsKoushin)
 					{
+						state = LocalState.None;
 						MesWin05Component.OpenOKDialog(this, () =>
 						                              {
 							state = LocalState.Playing;
