@@ -282,16 +282,16 @@ public class TitleScene : LocalMono {
 			/* リトライがかかってしまうので、仕方なくここで取り扱う */
 			if(SystemScene.ExtDataLoader.IsLostDataExist == false) {
 				TimeSpan ts = DateTime.Now - this.loadStartDate;
-				if(ts.TotalSeconds > 3.0f) {
+				if(ts.TotalSeconds > 3.0f && SystemScene.ExtDataLoader.IsLoaded == false) {
 					SystemScene.ExtDataLoader.ErrorCode = 10007;
 					SystemScene.ExtDataLoader.IsError = true;
 					Debug.Log("ExternalDataLoader DownloadError ErrorCode : [" + SystemScene.ExtDataLoader.ErrorCode + "]");
 				}
 			}
 
-			// An outdated app shows a message and quits on OK; this branch never leaves
-			// LoadingExtData.
+			// An outdated app shows a message and quits on OK; this branch parks in None.
 			if(SystemScene.ExtDataLoader.IsAppOldError == true) {
+				this.state = LocalState.None;
 				DialogMsgDataList dmdl = this.systemScene.DialogMsgDataListProp;
 				MesWin05Component.OpenOKDialog(SystemScene.ForCoroutineObj, () => {
 					Application.Quit();
@@ -306,6 +306,7 @@ public class TitleScene : LocalMono {
 				// quit. Any other error records its code in the user data and loads the game data
 				// anyway.
 				if(SystemScene.ExtDataLoader.IsLostDataExist == true || (AppHelper.GetUserData().IsUseDLC == true && SystemScene.ExtDataLoader.IsLocalExtDataExist == false)) {
+					this.state = LocalState.None;
 					MesWin05Component.OpenOKDialog(SystemScene.ForCoroutineObj, () => {
 						MesWin05Component.OpenOKDialog(SystemScene.ForCoroutineObj, () => {
 							Application.Quit();
