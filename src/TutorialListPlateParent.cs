@@ -138,9 +138,7 @@ public class TutorialListPlateParent : ScrollList
 
 			if (i < itemNum)
 			{
-				// This checks i against Count without adding i_startId, so the topic list must
-				// cover i + i_startId.
-				if (tutorialDataList.Count > i)
+				if (tutorialDataList.Count > i + i_startId)
 				{
 					plateComponent[i].setPlateName(tutorialDataList[i + i_startId].Subject);
 				}
@@ -169,6 +167,9 @@ public class TutorialListPlateParent : ScrollList
 		{
 			if (plateComponent[i].gameObject.active == false) { continue; }
 			plateComponent[i].FadeIn();
+		}
+		if (isDispScrollBar)
+		{
 			scrollBarMoverComponent.FadeIn();
 			scrollBarBgComponent.FadeIn();
 		}
