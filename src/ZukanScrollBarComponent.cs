@@ -29,7 +29,10 @@ public class ZukanScrollBarComponent : LocalMono2
 
     // E.g. BGSize 200, TotalAmount 1000, MoverAmount 250, MoverOffset 0: thumb height 50, centred
     // at y 75.
-    MvPart.transform.SetLocalPosY(-(MoverOffset / TotalAmount) * BGSize + (BGSize / 2.0f) - (MoverAmount / TotalAmount) * BGSize / 2.0f);
+    if (TotalAmount != 0.0f)
+    {
+      MvPart.transform.SetLocalPosY(-(MoverOffset / TotalAmount) * BGSize + (BGSize / 2.0f) - (MoverAmount / TotalAmount) * BGSize / 2.0f);
+    }
 
     BGPart.SetDirtyFlag();
     MvPart.SetDirtyFlag();
