@@ -154,10 +154,8 @@ public class FoodZukanPlateParent : ScrollList
 			if(i >= itemNum)
 				continue;
 			
-			if(foodDataList.Count >  i)
+			if(foodDataList.Count > i + i_startId)
 			{
-				// This index assumes i + i_startId stays below foodDataList.Count; the check above
-				// compares only i.
 				plateComponent[i].setPlateName( foodDataList[i + i_startId].name );
 				plateComponent[i].SetIsNew( 
 					userData.FoodZukanListProp[foodDataList[i + i_startId].ArrNo].State,
