@@ -174,9 +174,7 @@ public class QuestListPlateParent : ScrollList
 			// Plates past the number of quests stay inactive and get no content.
 			if( i >= this.itemNum ) continue;
 			
-			// This check is against i only, not i + i_startId, so the index used below is not
-			// checked against the list size.
-			if( questDataList.Count > i )
+			if( questDataList.Count > i + i_startId )
 			{
 				plateComponent[i].setPlateName( questDataList[ i + i_startId ].name );
 				if ( this.userData.QuestSaveDataProp[questDataList[ i + i_startId ].No].GetIsAllClear(
