@@ -45,6 +45,7 @@ public class ParamDigit3Code : LocalMono
 		if (n1v != 0) {
 			n1.DirtyFlag = true;
 			n1.visible = true;
+			n2.visible = true;
 		} else {
 			n1.addBeforeLateUpdateAction (() => {
 				n1.DirtyFlag = false;
