@@ -227,6 +227,17 @@ public class QuestAndListJobsTests : IDisposable
 	}
 
 	[Fact]
+	public void AQuestOfTwentyPhasesIsClearedWhenItsLastPhaseClears()
+	{
+		var user = Boot();
+		var phases = Enumerable.Range(0, UserData.QuestPhaseNumMax).Select(p => Phase(p, "init", "init")).ToArray();
+		GiveQuests(Quest(0, phases));
+		OpenRound(user);
+		Assert.Equal(UserData.QuestPhaseNumMax, ClearRound(user).Count);
+		Assert.True(user.QuestSaveDataProp[0].IsClear);
+	}
+
+	[Fact]
 	public void EventOpenCheckOpensEachConditionKindAndGrantsNewRecipesOnly()
 	{
 		var user = Boot();
@@ -383,6 +394,19 @@ public class QuestAndListJobsTests : IDisposable
 		Assert.Equal(new[] { 4, 0, 1, 2, 3 }, list.NamekoDataList.Select(d => d.usrDataArrNo));
 		list.Sort(NamekoList.EnumSortType.Shurui, true);
 		Assert.Equal(new[] { 3, 4, 2, 1, 0 }, list.NamekoDataList.Select(d => d.usrDataArrNo));
+	}
+
+	[Fact]
+	public void CharacterListSortsTemporaryCharactersByTheirOwnFavouriteFlag()
+	{
+		var user = Boot(); // three characters of kind 0 at the start
+		GiveCharacters(0, 1, 2);
+		for (int i = 0; i < 5; i++) user.AppearNamekoTemp("nmk_00001", TeamManager.EnumTeamNo.Hoketu);
+		user.OkiniiriKirikae(1); // a favourite among the owned ones, none among the waiting ones
+		var list = AddPlateParent<NamekoPlateParent>("NamekoList(Clone)", "IkuseiSceneRoot(Clone)");
+
+		list.Sort(NamekoList.EnumSortType.Okiniiri, false);
+		Assert.Equal(new[] { 0, 1, 2, 3, 4 }, list.NamekoDataList.Where(d => d.IsTemp).Select(d => d.usrDataArrNo));
 	}
 
 	// ---- 21 Ingredient list ----
