@@ -191,6 +191,24 @@ public class ServerJobsTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
+	public void ALostFileIsDownloadedAgainWhenUpdating()
+	{
+		GameHost.Boot();
+		var bytes = System.Text.Encoding.UTF8.GetBytes("external data " + Guid.NewGuid());
+		WriteManifest(("/ja/Extra.unity3d", bytes, Md5(bytes)));
+		var loader = LoadExternalData();
+		string file = ExternalDataLoader.GetExtDataRootPath() + "/ja/Extra.unity3d";
+		File.Delete(file);
+		foreach (var id in new[] { "gamen09_103", "gamen09_206" })
+			GameHost.Sys.DialogMsgDataListProp.Data.Add(new DialogMsgData { Id = id, Msg = id });
+
+		loader.LoadExternaiData(SystemScene.ForCoroutineObj, true);
+		Assert.True(Player.RunUntil(() => { loader.UpdateLoading(SystemScene.ForCoroutineObj); return loader.IsError || File.Exists(file); }, 300));
+		Assert.False(loader.IsError, "error " + loader.ErrorCode);
+		Assert.Equal(bytes, File.ReadAllBytes(file));
+	}
+
+	[Fact]
 	public void AFileWhoseMd5DoesNotMatchGives10006()
 	{
 		GameHost.Boot();
@@ -244,5 +262,23 @@ public class ServerJobsTests : IClassFixture<ServerFixture>
 		Input.touches = new[] { new Touch { position = new Vector2(320, 480), phase = TouchPhase.Began } };
 		Assert.True(Player.RunUntil(() => GameHost.Sys.CurrentScene != screen, 60));
 		Assert.StartsWith("common/Prefabs/Scenes/IkuseiSceneRoot", GameHost.Sys.CurrentScene.name);
+	}
+
+	[Fact]
+	public void ASlowAccountCreationDoesNotTurnALoadedManifestInto10007()
+	{
+		WriteManifest();
+		GameHost.Boot(assets: () => PlaceTitle(new Material((Shader)null) { mainTexture = new Texture2D(640, 960, TextureFormat.RGBA32, false) }));
+		var screen = GameHost.Sys.CurrentScene;
+		var title = screen.GetComponent<TitleScene>();
+		var start = typeof(TitleScene).GetField("loadStartDate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		// The manifest request stamps the timer; the account is created on the following frames, here
+		// more than 3 s later.
+		Assert.True(Player.RunUntil(() => (DateTime)start.GetValue(title) != DateTime.MinValue, 300));
+		System.Threading.Thread.Sleep(3200);
+		var touchToStart = screen.transform.Find("TouchToStart").GetComponent<SimplePolygon>();
+		Assert.True(Player.RunUntil(() => touchToStart.visible, 300));
+		Assert.True(SystemScene.ExtDataLoader.IsLoaded);
+		Assert.False(SystemScene.ExtDataLoader.IsError, "error " + SystemScene.ExtDataLoader.ErrorCode);
 	}
 }
