@@ -87,6 +87,20 @@ public class SystemJobsTests : IDisposable
 		Assert.StartsWith("common/Prefabs/Scenes/TitleSceneRoot", GameHost.Sys.CurrentScene.name);
 	}
 
+	[Fact]
+	public void AnExternalLoadThatFailsCanStillBeUnloaded()
+	{
+		GameHost.Boot();
+		GameHost.Sys.DialogMsgDataListProp = Messages();
+		GameHost.MessageWindowPrefabs();
+		SystemScene.ExtDataLoader.SetPath();
+		var loaders = new ResourceLoaders();
+		var loader = loaders.AddLoader<TextAsset>(GameHost.Sys, "ja/XML/QuestData_0100.unity3d", false, r => { });
+		Player.RunFrames(3);
+		Assert.True(loader.HasError);
+		loaders.UnloadAll();
+	}
+
 	static TutorialDataList Tutorials(params TutorialData[] rows)
 	{
 		var tdl = new TutorialDataList();
@@ -177,6 +191,30 @@ public class SystemJobsTests : IDisposable
 		GameHost.Boot(dir);
 		Assert.True(GameHost.User.IsOpeningDone);
 		Assert.True(GameHost.User.IsEndingDone);
+	}
+
+	[Fact]
+	public void TheStoryEndsOnceWhenATapAndTheBackKeyMeetOnItsLastPage()
+	{
+		GameHost.Boot();
+		MesWin07();
+		for (int page = 0; page < 2; page++)
+		{
+			Resources.PlaceAsset("story/op" + page, new Material((Shader)null));
+			MesWin07Component.AddImg("story/op" + page, 0, 1, 0, 0, 640, 960, page, -1, true);
+		}
+		int done = 0;
+		MesWin07Component.OpenKamishibaiDialog(SystemScene.ForCoroutineObj, () => done++);
+		Player.RunFrames(3);
+		BackKey(); // to the last page
+		var centre = new Vector2(320, 480);
+		Input.touches = new[] { new Touch { position = centre, phase = TouchPhase.Began } };
+		Input.keysDown.Add(KeyCode.Escape);
+		Player.RunFrame();
+		Input.keysDown.Remove(KeyCode.Escape);
+		Input.touches = new[] { new Touch { position = centre, phase = TouchPhase.Ended } };
+		Player.RunFrames(30);
+		Assert.Equal(1, done);
 	}
 
 	// Job 5 (the in-game notices): the main screen's Oshirase state.
@@ -371,6 +409,10 @@ public class SystemJobsTests : IDisposable
 		audio.RestoreBGM();
 		Assert.False(audio.IsPlayingMapBGM());
 		Assert.False(Channel("AudioBGM01").isPlaying);
+		GameHost.User.ConfigSaveDataProp.Bgm = ConfigSaveData.EnumBgm.Bgm3; // a choice past the two channels plays the first
+		audio.ChangeMapBGM(GameHost.User);
+		Assert.True(Channel("AudioBGM00").isPlaying);
+		audio.RestoreBGM();
 
 		// The jump sound overlaps as many times as there are characters, up to 4 (3 at the first start).
 		var jump = Channel("AudioSE01");
