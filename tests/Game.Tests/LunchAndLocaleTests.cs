@@ -35,7 +35,7 @@ public class LunchAndLocaleTests : IDisposable
 	}
 
 	[Fact]
-	public void KaigyouWrapsJapaneseByCountAndLeavesShortTextAlone()
+	public void KaigyouWrapsJapaneseByCountEnglishAtSpacesAndLeavesShortTextAlone()
 	{
 		Assert.Equal("あいう", "あいう".Kaigyou(3, 10));
 		string wrapped = "あいうえおかきくけこ".Kaigyou(4, 10);
@@ -43,6 +43,9 @@ public class LunchAndLocaleTests : IDisposable
 		Assert.Contains(Environment.NewLine, wrapped);
 		Assert.All(wrapped.Split(Environment.NewLine), line => Assert.True(line.Length <= 4));
 		Assert.Equal("あいうえおかきくけこ", "あいうえおかきくけこ".Kaigyou(-1, 10));
+		Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", "English");
+		Assert.Equal(string.Join(Environment.NewLine, "Supercalifragilistic", "is a long", "word here"), "Supercalifragilistic is a long word here".Kaigyou(19, 10));
+		Assert.Equal("abcdefghijklmnopqrstuvwxyz0123456789", "abcdefghijklmnopqrstuvwxyz0123456789".Kaigyou(19, 10));
 	}
 
 	[Fact]
