@@ -126,6 +126,31 @@ public class FoodJobsTests
 	}
 
 	[Fact]
+	public void AFirstTimeArrivalOpensItsDetailOnce()
+	{
+		BootWithLure();
+		Type[] poly = { typeof(SimplePolygon) }, sprite = { typeof(SsSprite) };
+		GameHost.Prefab("common/Prefabs/Obikiyose", new[] { typeof(ObikiyoseCode) },
+			("ObikiyoseBg", poly), ("Kaishuu", poly), ("FoodToridasu", sprite), ("NamekoAppear01", sprite), ("NamekoAppear02", sprite),
+			("NamekoAppear03", sprite), ("NamekoAppear04", sprite), ("NamekoAppear05", sprite));
+		GameHost.Prefab("common/Prefabs/NamekoZukanDetail", new[] { typeof(NamekoZukanDetail) });
+		Resources.PlaceAsset("common/Food/large/large_food_00000", new Texture2D(1, 1, TextureFormat.RGBA32, false));
+		Resources.PlaceAsset("common/SpriteStudio/Chara/Anime/Materials/gen_nmk_00001", new Material((Shader)null));
+
+		// As ReizoukoList.startLoadingObikiyose opens it.
+		var obj = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("common/Prefabs/Obikiyose"));
+		var root = SystemScene.InstantiateObjects.transform;
+		obj.transform.parent = root;
+		var code = obj.GetComponent<ObikiyoseCode>();
+		code.CurrentFoodData = GameHost.Sys.FoodDataListProp.getData("food_00000");
+		code.ReizoukoListProp = new GameObject("ReizoukoList(Clone)").AddComponent<ReizoukoList>();
+		Func<int> details = () => Enumerable.Range(0, root.childCount).Count(i => root.GetChild(i).name.StartsWith("NamekoZukanDetail"));
+		Assert.True(Player.RunUntil(() => details() > 0, 90));
+		Player.RunFrame(); // a second arrival, when one is drawn, lands 0.1 s (3 frames) or more later
+		Assert.Equal(1, details());
+	}
+
+	[Fact]
 	public void ObikiyoseIsRefusedWithNoStockAndAwayFromHome()
 	{
 		var u = BootWithLure();
