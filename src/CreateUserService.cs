@@ -73,8 +73,7 @@ public class CreateUserService
 		{
 			key = "Release_BgsToken";
 		}
-		string @string = PlayerPrefs.GetString(key, string.Empty);
-		return @string;
+		return PlayerPrefs.GetString(key, string.Empty);
 	}
 
 	public static string ReadUserId()
@@ -88,9 +87,9 @@ public class CreateUserService
 		{
 			key = "Release_UserId";
 		}
-		string @string = PlayerPrefs.GetString(key, string.Empty);
-		Debug.Log("140310_ReadUserId_userId = " + @string);
-		return @string;
+		string userId = PlayerPrefs.GetString(key, string.Empty);
+		Debug.Log("140310_ReadUserId_userId = " + userId);
+		return userId;
 	}
 
 	public static string ReadPassWord()
@@ -104,8 +103,7 @@ public class CreateUserService
 		{
 			key = "Release_Password";
 		}
-		string @string = PlayerPrefs.GetString(key, string.Empty);
-		return @string;
+		return PlayerPrefs.GetString(key, string.Empty);
 	}
 
 	public IEnumerator CreateUserBgs(string gameId, string userId, Action<string> messageCallback, Action<string> resultCallback)

@@ -237,10 +237,10 @@ public class FoodZukanPlateParent : ScrollList
 			FoodData tmp = fdList.getData(i);
 			if(tmp == null)
 				break;
-			foodData.name = (string)tmp.Name;
-			foodData.id = (string)tmp.Id;
-			foodData.haramochi = (int)tmp.Haramochi;
-			foodData.exp = (int)tmp.Exp;
+			foodData.name = tmp.Name;
+			foodData.id = tmp.Id;
+			foodData.haramochi = tmp.Haramochi;
+			foodData.exp = tmp.Exp;
 			foodData.isNew = (userData.FoodZukanListProp[i].State == FoodZukanData.OpenState.New);
 			foodData.ArrNo = i;
 			foodDataList.Add(foodData);

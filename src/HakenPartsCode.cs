@@ -64,7 +64,7 @@ public class HakenPartsCode : LocalMono
     {
         // Destination graphics are stacked 50 texels apart starting at 281, so destination 2 reads
         // from 381.
-        this.ikisaki.TextureSourceTop = (int)(281) + (int)(ikisakiNo * 50);
+        this.ikisaki.TextureSourceTop = 281 + ikisakiNo * 50;
         this.ikisaki.DirtyFlag = true;
     }
 

@@ -61,19 +61,18 @@ public class KamishibaiDataEntry : MySerializable
 
     public void ReadFromXmlNode(XmlNode ent)
     {
-        var kamishibaiDataEntry = this;
         NodeListReader nodeListReader = new NodeListReader(ent);
-        nodeListReader.AddParseCallbackString("kamishibaiId", (Action<string>) (obj => kamishibaiDataEntry.KamishibaiId = obj));
-        nodeListReader.AddParseCallbackString("id", (Action<string>) (obj => kamishibaiDataEntry.Id = obj));
-        nodeListReader.AddParseCallbackInt("page", (Action<int>) (obj => kamishibaiDataEntry.Page = obj));
-        nodeListReader.AddParseCallbackInt("type", (Action<int>) (obj => kamishibaiDataEntry.Type = obj));
-        nodeListReader.AddParseCallbackString("val1", (Action<string>) (obj => kamishibaiDataEntry.Val1 = obj));
-        nodeListReader.AddParseCallbackInt("left", (Action<int>) (obj => kamishibaiDataEntry.Left = obj));
-        nodeListReader.AddParseCallbackInt("top", (Action<int>) (obj => kamishibaiDataEntry.Top = obj));
-        nodeListReader.AddParseCallbackInt("w", (Action<int>) (obj => kamishibaiDataEntry.W = obj));
-        nodeListReader.AddParseCallbackInt("h", (Action<int>) (obj => kamishibaiDataEntry.H = obj));
-        nodeListReader.AddParseCallbackInt("startLine", (Action<int>) (obj => kamishibaiDataEntry.StartLine = obj));
-        nodeListReader.AddParseCallbackInt("lineNum", (Action<int>) (obj => kamishibaiDataEntry.LineNum = obj));
+        nodeListReader.AddParseCallbackString("kamishibaiId", obj => KamishibaiId = obj);
+        nodeListReader.AddParseCallbackString("id", obj => Id = obj);
+        nodeListReader.AddParseCallbackInt("page", obj => Page = obj);
+        nodeListReader.AddParseCallbackInt("type", obj => Type = obj);
+        nodeListReader.AddParseCallbackString("val1", obj => Val1 = obj);
+        nodeListReader.AddParseCallbackInt("left", obj => Left = obj);
+        nodeListReader.AddParseCallbackInt("top", obj => Top = obj);
+        nodeListReader.AddParseCallbackInt("w", obj => W = obj);
+        nodeListReader.AddParseCallbackInt("h", obj => H = obj);
+        nodeListReader.AddParseCallbackInt("startLine", obj => StartLine = obj);
+        nodeListReader.AddParseCallbackInt("lineNum", obj => LineNum = obj);
         // Fields are assigned only when this runs, after all the callbacks above have been
         // registered.
         nodeListReader.ReadProcess();

@@ -290,11 +290,10 @@ public class MapScene : LocalMono
 				// stuff_mat_02.
 				int matNum = matIndex+1;
 				string sp = "common/SpriteStudio/StuffIcon/Materials/stuff_mat_" + string.Format("{0:00}", matNum);
-				int ii2 = ii;
 				int j2 = j;
 				stuffMatLoader[ii, j].StartLoading(this, sp, (Material arg) => {
 					
-					stuffMats[ii2, j2] = arg;
+					stuffMats[ii, j2] = arg;
 					
 				}, false);
 				matIndex++;
@@ -1079,7 +1078,7 @@ public class MapScene : LocalMono
 	private void resetHakenSecond()
 	{
 		// Default stay of 900 s (15 minutes) before any lunch is added.
-		hakenSecond = 900;
+		hakenSecond = UserData.HakenDefaultSecond;
 	}
 	
 	/// <summary>

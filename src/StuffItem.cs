@@ -129,8 +129,7 @@ public class StuffItem : MoveSprite
 
 	private bool setTextureFromId(string id)
 	{
-		string text = "common/SpriteStudio/StuffIcon/" + id;
-		this.setTexture(text);
+		this.setTexture("common/SpriteStudio/StuffIcon/" + id);
 		return true;
 	}
 

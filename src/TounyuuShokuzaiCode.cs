@@ -77,10 +77,9 @@ public class TounyuuShokuzaiCode : LocalMono
 
 	public void SetShokuzaiInfo(string id, int curShokuzaiNum, int haveNum, bool isPreview)
 	{
-		string id2 = id;
 		// Long ingredient names are shortened for the row through Shouryaku with the limits 9 and
 		// 15.
-		this.shokuzaiName.text = LocalExt.StringExt.Shouryaku(this.systemScene.ShokuzaiDataListProp.getData(id2).Name, 9, 15);
+		this.shokuzaiName.text = LocalExt.StringExt.Shouryaku(this.systemScene.ShokuzaiDataListProp.getData(id).Name, 9, 15);
 		this.setIcon(id);
 		// The needed amount is the per-portion count already multiplied by the portion number.
 		this.nabeBunshi.ThisValue = curShokuzaiNum;

@@ -20,7 +20,7 @@ public abstract class XMLPreLoadDataBase
 	{
 		// The version int comes before the body. LoadLayout reads it first and passes it to
 		// LoadFrom, so the two must be used as a pair.
-		bw.Write((int)this.LayoutVersion);
+		bw.Write(this.LayoutVersion);
 		this.StoreTo(bw);
 	}
 

@@ -43,11 +43,11 @@ public class ZukanFontComponent : LocalMono
       for (int j = 0; j < nums.Length; ++j)
       {
         Rect r = new Rect(0, 0, 0, 0);
-        r.x = 0 + ((int)j * 16);
+        r.x = 0 + (j * 16);
         r.y = 136;
         r.width = 16;
         r.height = 16;
-        dic[nums[(int)j]] = r;
+        dic[nums[j]] = r;
       }
 
       fontData[ZukanFontType.TekuFont] = dic;
@@ -58,11 +58,11 @@ public class ZukanFontComponent : LocalMono
       for (int j = 0; j < nums.Length; ++j)
       {
         Rect r = new Rect(0, 0, 0, 0);
-        r.x = 0 + ((int)j * 16);
+        r.x = 0 + (j * 16);
         r.y = 184;
         r.width = 16;
         r.height = 16;
-        dic[nums[(int)j]] = r;
+        dic[nums[j]] = r;
       }
 
       fontData[ZukanFontType.ParamFont] = dic;
