@@ -110,8 +110,8 @@ public class Tounyuu : LocalMono
 	{
 		base.onAwake();
 		this.state = Tounyuu.State.Update;
-		this.shokuzaiData = new TounyuuShokuzaiCode[6];
-		for (int i = 0; i < 6; i++)
+		this.shokuzaiData = new TounyuuShokuzaiCode[ShokuzaiNum];
+		for (int i = 0; i < ShokuzaiNum; i++)
 		{
 			int num = i + 1;
 			string str = string.Format("{0:0}", num);
@@ -168,7 +168,7 @@ public class Tounyuu : LocalMono
 		{
 			this.tsukuru.SetGrayOut(true);
 		}
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < ShokuzaiNum; i++)
 		{
 			this.shokuzaiData[i].setVisible(false);
 		}
@@ -177,16 +177,16 @@ public class Tounyuu : LocalMono
 		{
 			this.gensan.SetGrayOut(true);
 		}
-		bool flag = this.userData.GetIsCanCreateFood(this.CurrentFoodData.Id, this.systemScene.FoodDataListProp, this.systemScene.ShokuzaiDataListProp, this.kosuu);
-		if (!flag)
+		bool canCreate = this.userData.GetIsCanCreateFood(this.CurrentFoodData.Id, this.systemScene.FoodDataListProp, this.systemScene.ShokuzaiDataListProp, this.kosuu);
+		if (!canCreate)
 		{
 			this.tsukuru.SetGrayOut(true);
 			this.kasan.SetGrayOut(true);
 		}
 		// Plus stays enabled only if a further portion is affordable and stays under both the
 		// per-batch and stock limits.
-		flag = (this.userData.GetIsCanCreateFood(this.CurrentFoodData.Id, this.systemScene.FoodDataListProp, this.systemScene.ShokuzaiDataListProp, this.kosuu + 1) && this.kosuu + 1 < UserData.shokuzaiItemMax && this.userData.Ryouri[this.CurrentFoodData.No] + this.kosuu + 1 < UserData.foodMax);
-		if (!flag)
+		canCreate = (this.userData.GetIsCanCreateFood(this.CurrentFoodData.Id, this.systemScene.FoodDataListProp, this.systemScene.ShokuzaiDataListProp, this.kosuu + 1) && this.kosuu + 1 < UserData.shokuzaiItemMax && this.userData.Ryouri[this.CurrentFoodData.No] + this.kosuu + 1 < UserData.foodMax);
+		if (!canCreate)
 		{
 			this.kasan.SetGrayOut(true);
 		}
@@ -277,11 +277,11 @@ public class Tounyuu : LocalMono
 		// Pauses input while the tutorial dialog is open and restores the earlier state when it
 		// closes.
 		Tounyuu.State backupState = this.state;
-		bool flag = this.systemScene.TutorialCodeProp.OpenTutorialDialog(this.userData, "tuto_00002", delegate
+		bool isTutorialOpen = this.systemScene.TutorialCodeProp.OpenTutorialDialog(this.userData, "tuto_00002", delegate
 		{
 			this.state = backupState;
 		}, false);
-		if (flag)
+		if (isTutorialOpen)
 		{
 			this.state = Tounyuu.State.None;
 		}
@@ -407,8 +407,8 @@ public class Tounyuu : LocalMono
 			}
 			// Checks that the next portion is affordable before incrementing. For example, with
 			// the count at 2, this asks whether 3 portions can be made.
-			bool flag = this.userData.GetIsCanCreateFood(this.CurrentFoodData.Id, this.systemScene.FoodDataListProp, this.systemScene.ShokuzaiDataListProp, this.kosuu + 1);
-			if (!flag)
+			bool canCreate = this.userData.GetIsCanCreateFood(this.CurrentFoodData.Id, this.systemScene.FoodDataListProp, this.systemScene.ShokuzaiDataListProp, this.kosuu + 1);
+			if (!canCreate)
 			{
 				return true;
 			}
@@ -416,8 +416,8 @@ public class Tounyuu : LocalMono
 			{
 				this.kosuu++;
 				// After the increment, looks one more step ahead to gray out plus in advance.
-				flag = this.userData.GetIsCanCreateFood(this.CurrentFoodData.Id, this.systemScene.FoodDataListProp, this.systemScene.ShokuzaiDataListProp, this.kosuu + 1);
-				if (!flag)
+				canCreate = this.userData.GetIsCanCreateFood(this.CurrentFoodData.Id, this.systemScene.FoodDataListProp, this.systemScene.ShokuzaiDataListProp, this.kosuu + 1);
+				if (!canCreate)
 				{
 					this.kasan.SetGrayOut(true);
 				}
@@ -503,9 +503,9 @@ public class Tounyuu : LocalMono
 	/// </summary>
 	private void setCurrentNum(int n)
 	{
-		string text = this.systemScene.DialogMsgDataListProp.getData("gamen01_004").Msg;
-		text = text.Replace("{num}", n.ToString());
-		this.currentNumText.text = text;
+		string msg = this.systemScene.DialogMsgDataListProp.getData("gamen01_004").Msg;
+		msg = msg.Replace("{num}", n.ToString());
+		this.currentNumText.text = msg;
 	}
 
 	private void setIcon(string id)
@@ -521,20 +521,20 @@ public class Tounyuu : LocalMono
 	private void localize()
 	{
 		this.gamen0306MatLoader = new ResourceLoader<Material>();
-		string text = string.Empty;
+		string matPath = string.Empty;
 		if (LanguageChecker.IsJapanese)
-			text = "ja/Images/gamen/Materials/gamen_02_03_ja";
+			matPath = "ja/Images/gamen/Materials/gamen_02_03_ja";
 		else
-			text = "en/Images/gamen/Materials/gamen_02_03_en";
-		gamen0306MatLoader.StartLoading(this, text, delegate(Material arg)
+			matPath = "en/Images/gamen/Materials/gamen_02_03_en";
+		gamen0306MatLoader.StartLoading(this, matPath, delegate(Material arg)
 		{
 			Material resource = gamen0306MatLoader.Resource;
 			this.bg.SetMaterial(resource);
 			this.modoru.SetMaterial(resource);
 			this.tsukuru.SetMaterial(resource);
-			for (int num = 0; num < 6; num++)
+			for (int i = 0; i < ShokuzaiNum; i++)
 			{
-				this.shokuzaiData[num].SetMaterial(resource);
+				this.shokuzaiData[i].SetMaterial(resource);
 			}
 		}, false);
 	}
@@ -550,9 +550,9 @@ public class Tounyuu : LocalMono
 		QuestDataParentList questDataParentListProp = systemScene.QuestDataParentListProp;
 		// Scans every quest slot (512 quests, 20 phases each) and advances only in-progress phases
 		// whose condition is Recipe:<food id>.
-		for (int i = 0; i < 512; i++)
+		for (int i = 0; i < UserData.QuestNumMax; i++)
 		{
-			for (int j = 0; j < 20; j++)
+			for (int j = 0; j < UserData.QuestPhaseNumMax; j++)
 			{
 				if (userData.QuestSaveDataProp[i].Phase[j].State == CQuestPhase.OpenState.Doing)
 				{
@@ -568,35 +568,35 @@ public class Tounyuu : LocalMono
 					}
 					// The condition string is "type:id[:cap]"; the optional third field is the
 					// target count.
-					string[] array = questData.ClearConditions.Split(':');
-					AppHelper.EventClearConditionType eventClearConditionType = AppHelper.GetEventClearConditionType(array[0]);
+					string[] clearCondition = questData.ClearConditions.Split(':');
+					AppHelper.EventClearConditionType eventClearConditionType = AppHelper.GetEventClearConditionType(clearCondition[0]);
 					if (eventClearConditionType == AppHelper.EventClearConditionType.Recipe)
 					{
-						string a = array[1];
-						if (CurrentFoodData.Id.CompareTo(a) == 0)
+						string foodId = clearCondition[1];
+						if (CurrentFoodData.Id.CompareTo(foodId) == 0)
 						{
-							int num2 = userData.QuestSaveDataProp[i].Phase[j].Value;
+							int value = userData.QuestSaveDataProp[i].Phase[j].Value;
 							// A negative saved value means not started, so progress begins at the
 							// cooked count instead of adding to it.
-							if (num2 < 0)
+							if (value < 0)
 							{
-								num2 = kosuu;
+								value = kosuu;
 							}
 							else
 							{
-								num2 += kosuu;
+								value += kosuu;
 							}
-							if (array.Length >= 3)
+							if (clearCondition.Length >= 3)
 							{
-								int num3 = int.Parse(array[2]);
+								int max = int.Parse(clearCondition[2]);
 								// Progress is capped at the target. For example, with a target of
 								// 5, a value of 4 and 3 cooked, it becomes 5, not 7.
-								if (num2 > num3)
+								if (value > max)
 								{
-									num2 = num3;
+									value = max;
 								}
 							}
-							userData.QuestSaveDataProp[i].Phase[j].Value = num2;
+							userData.QuestSaveDataProp[i].Phase[j].Value = value;
 						}
 					}
 				}
@@ -610,7 +610,7 @@ public class Tounyuu : LocalMono
 	/// </summary>
 	private void setShokuzaiDigit()
 	{
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < ShokuzaiNum; i++)
 		{
 			RecipeShokuzaiData recipeShokuzaiData = this.fd.ShokuzaiData[i];
 			if (recipeShokuzaiData.num <= 0)
