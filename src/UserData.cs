@@ -4036,7 +4036,6 @@ private void load_0x00000004( ByteStorage bs, bool isParamSet )
 				return false;
 			}
 			
-			// [#34759]
 			// インデックス払い出し不正
 			if( no >= nameko.Count ){
 				return false;
@@ -4056,7 +4055,6 @@ private void load_0x00000004( ByteStorage bs, bool isParamSet )
 				return false;
 			}
 			
-			// [#34759]
 			// インデックス払い出し不正
 			if( no >= tempNameko.Count ){
 				return false;
@@ -4082,7 +4080,6 @@ private void load_0x00000004( ByteStorage bs, bool isParamSet )
 				return false;
 			}
 			
-			// [#34759]
 			// インデックス払い出し不正
 			if( no >= nameko.Count ){
 				return false;
@@ -4097,7 +4094,6 @@ private void load_0x00000004( ByteStorage bs, bool isParamSet )
 				return false;
 			}
 			
-			// [#34759]
 			// インデックス払い出し不正
 			if( no >= tempNameko.Count ){
 				return false;
@@ -4118,7 +4114,6 @@ private void load_0x00000004( ByteStorage bs, bool isParamSet )
 				return false;
 			}
 
-			// [#34759]
 			// インデックス払い出し不正
 			if( no >= nameko.Count ){
 				return false;
@@ -4132,7 +4127,6 @@ private void load_0x00000004( ByteStorage bs, bool isParamSet )
 			return false;
 		}
 		
-		// [#34759]
 		// インデックス払い出し不正
 		if( no >= tempNameko.Count ){
 			return false;
