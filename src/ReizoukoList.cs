@@ -348,7 +348,7 @@ public class ReizoukoList : LocalMono
 			}
 
 			//時間が36000以上の時は無効
-			if(36000 <= ReizoukoList.CalcHakenSecond(this.plateParentComponent.FoodList)){
+			if(MapScene.hakenSecondMax <= ReizoukoList.CalcHakenSecond(this.plateParentComponent.FoodList)){
 				return true;
 			}
 			isObentouKasanStart = true;
@@ -367,7 +367,7 @@ public class ReizoukoList : LocalMono
 			if(!isCanObentouKasan()){
 				return true;
 			}
-			if(36000 <= ReizoukoList.CalcHakenSecond(this.plateParentComponent.FoodList)){
+			if(MapScene.hakenSecondMax <= ReizoukoList.CalcHakenSecond(this.plateParentComponent.FoodList)){
 				return true;
 			}
 			isObentouKasanTouch = true;
@@ -385,7 +385,7 @@ public class ReizoukoList : LocalMono
 			if(!isCanObentouKasan()){
 				return true;
 			}
-			if(36000 <= ReizoukoList.CalcHakenSecond(this.plateParentComponent.FoodList)){
+			if(MapScene.hakenSecondMax <= ReizoukoList.CalcHakenSecond(this.plateParentComponent.FoodList)){
 				return true;
 			}
 
@@ -405,7 +405,7 @@ public class ReizoukoList : LocalMono
 				if(foodNum >= foodOriginNum){
 					obentouKasan.SetGrayOut(true);
 				}
-				if(36000 <= ReizoukoList.CalcHakenSecond(this.plateParentComponent.FoodList)){
+				if(MapScene.hakenSecondMax <= ReizoukoList.CalcHakenSecond(this.plateParentComponent.FoodList)){
 					obentouKasan.SetGrayOut(true);
 				}
 				if(systemScene.IsReizoukoFromObentou){
@@ -485,7 +485,7 @@ public class ReizoukoList : LocalMono
 			}
 			// Removing a portion may bring the total back under the cap, so the add button is
 			// re-enabled here.
-			if(36000 > ReizoukoList.CalcHakenSecond(this.plateParentComponent.FoodList)){
+			if(MapScene.hakenSecondMax > ReizoukoList.CalcHakenSecond(this.plateParentComponent.FoodList)){
 				obentouKasan.SetGrayOut(false);
 			}
 			return true;
@@ -1586,26 +1586,26 @@ public class ReizoukoList : LocalMono
 			State backupState = state;
 			// At most one tutorial is opened: tuto_00000 first, then tuto_00003 if quest 0 phase 1
 			// is open, then tuto_00001 if phase 3 is open.
-			bool flag = systemScene.TutorialCodeProp.OpenTutorialDialog(this.userData, "tuto_00000", delegate() {
+			bool isTutorialOpen = systemScene.TutorialCodeProp.OpenTutorialDialog(this.userData, "tuto_00000", delegate() {
 				state = backupState;
 			}, false);
-			if (!flag) {
+			if (!isTutorialOpen) {
 				var opened = userData.QuestSaveDataProp[0].Phase[1].IsOpened();
 				if(opened){
-					flag = systemScene.TutorialCodeProp.OpenTutorialDialog(this.userData, "tuto_00003", delegate() {
+					isTutorialOpen = systemScene.TutorialCodeProp.OpenTutorialDialog(this.userData, "tuto_00003", delegate() {
 						state = backupState;
 					}, false);
 				}
 			}
-			if (!flag) {
+			if (!isTutorialOpen) {
 				var opened = userData.QuestSaveDataProp[0].Phase[3].IsOpened();
 				if(opened){
-					flag = systemScene.TutorialCodeProp.OpenTutorialDialog(this.userData, "tuto_00001", delegate() {
+					isTutorialOpen = systemScene.TutorialCodeProp.OpenTutorialDialog(this.userData, "tuto_00001", delegate() {
 						state = backupState;
 					}, false);
 				}
 			}
-			if(flag){
+			if(isTutorialOpen){
 				this.state = State.None;
 			}
 			paramCover.visible = false;
@@ -2017,17 +2017,17 @@ public class ReizoukoList : LocalMono
 	/// </summary>
 	public static int CalcHakenSecond(List<RyouriDispData> list)
 	{
-		int sec = 900;
+		int sec = UserData.HakenDefaultSecond;
 		for(int i = 0;i < list.Count;i ++)
 		{
-			int absoluteNum = list[i].ObentouNum;
+			int obentouNum = list[i].ObentouNum;
 			int haramochi = list[i].haramochi;
-			sec += haramochi * 15 * 60 * absoluteNum;
+			sec += haramochi * UserData.HakenPerHaramochi * 60 * obentouNum;
 			// The cap is checked after each entry, so the total never exceeds 36000 even when a
 			// single entry alone would push it far past.
-			if(sec > 36000)
+			if(sec > MapScene.hakenSecondMax)
 			{
-				sec = 36000;
+				sec = MapScene.hakenSecondMax;
 				break;
 			}
 		}
