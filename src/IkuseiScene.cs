@@ -265,7 +265,7 @@ public class IkuseiScene : LocalMono
             }
             // 50 is the upper limit on characters here, and setNamekoNum uses the same value to
             // show NoMoreFlag.
-            if (userData.GetOdekakeNamekoNum() > 50)
+            if (userData.GetOdekakeNamekoNum() > UserData.NamekoOdekakeMaxDef)
             {
                 namekoWhole.SetActiveFalse();
                 state = LocalState.None;
@@ -599,7 +599,7 @@ public class IkuseiScene : LocalMono
     {
         namekoNum.ThisValue = num;
         // Counts above 50 show the no-more indicator, which matches the limit used in onStart.
-        if (num > 50)
+        if (num > UserData.NamekoOdekakeMaxDef)
         {
             namekoNum.NoMoreFlag = true;
         }
@@ -941,7 +941,7 @@ public class IkuseiScene : LocalMono
                     state = LocalState.Oshirase;
                     mesWin07.Clear();
                     userData.IsOpeningDone = true;
-                    AchievementCode.AchievementCheck(userData, 111, () => { return true; });
+                    AchievementCode.AchievementCheck(userData, AchId.Opening, () => { return true; });
                     phaseClearFlag = true;
                 });
 
@@ -1819,9 +1819,9 @@ public class IkuseiScene : LocalMono
         var qpl = systemScene.QuestDataParentListProp;
         // Every Doing phase in 512 quests × 20 phases is scanned. A condition of the form
         // "type:foodId[:max]" with the Ageru type counts a feeding of that food.
-        for (int i = 0; i < 512; ++i)
+        for (int i = 0; i < UserData.QuestNumMax; ++i)
         {
-            for (int j = 0; j < 20; ++j)
+            for (int j = 0; j < UserData.QuestPhaseNumMax; ++j)
             {
                 if (userData.QuestSaveDataProp[i].Phase[j].State == CQuestPhase.OpenState.Doing)
                 {

@@ -6,22 +6,22 @@ public class MapHakenCount
 	/// The table is one map row by ten destinations. The getter returns -1 outside it, and the
 	/// setter does nothing.
 	/// </summary>
-	private int[,] mapHakenCount = new int [1, 10];
+	private int[,] mapHakenCount = new int [UserData.MapNum, UserData.MokutekichiNumMax];
 
 	public int GetMapHakenCountSaveData(int i, int j)
 	{
-		if (i >= (int)1 || i < 0) { return -1; }
+		if (i >= UserData.MapNum || i < 0) { return -1; }
 
-		if (j >= (int)10 || j < 0) { return -1; }
+		if (j >= UserData.MokutekichiNumMax || j < 0) { return -1; }
 
 		return mapHakenCount[i, j];
 	}
 
 	public void SetMapHakenCountSaveData(int i, int j, int count)
 	{
-		if (i >= (int)1 || i < 0) { return; }
+		if (i >= UserData.MapNum || i < 0) { return; }
 
-		if (j >= (int)10 || j < 0) { return; }
+		if (j >= UserData.MokutekichiNumMax || j < 0) { return; }
 
 		mapHakenCount[i, j] = count;
 	}
@@ -32,9 +32,9 @@ public class MapHakenCount
 		int j = mokutekichiId;
 
 		// Only the upper bounds are checked here.
-		if (i >= (int)1) { return; }
+		if (i >= UserData.MapNum) { return; }
 
-		if (j >= (int)10) { return; }
+		if (j >= UserData.MokutekichiNumMax) { return; }
 
 		// The count stops at Int32.MaxValue instead of wrapping.
 		if (this.mapHakenCount[i, j] < System.Int32.MaxValue)
@@ -49,7 +49,7 @@ public class MapHakenCount
 		// when every destination listed in tmdl has at least one dispatch, and also when the list
 		// is empty.
 		int i = (int)mapId;
-		if (i >= (int)1) { return false; }
+		if (i >= UserData.MapNum) { return false; }
 
 		bool bTouha = true;
 		for (int j = 0; j < tmdl.Data.Count; j++)

@@ -435,7 +435,7 @@ public class NamekoList : LocalMono {
 						// everywhere else: the team must have 1 to 50 members and the lure limit
 						// must not be exceeded.
 						plateParentComponent.Restart();
-						if (userData.GetOdekakeNamekoNum() < 1 || userData.IsObikiyoseOver() || userData.GetOdekakeNamekoNum() > 50) {
+						if (userData.GetOdekakeNamekoNum() < 1 || userData.IsObikiyoseOver() || userData.GetOdekakeNamekoNum() > UserData.NamekoOdekakeMaxDef) {
 							endButton.SetGrayOut(true);
 						} else {
 							endButton.SetGrayOut(false);
@@ -682,7 +682,7 @@ public class NamekoList : LocalMono {
 		// The end button is usable only when the outing team has 1 to 50 members and the lure
 		// limit is not exceeded. When the lure limit is exceeded the favourite button is hidden
 		// altogether.
-		if (userData.GetOdekakeNamekoNum() < 1 || userData.IsObikiyoseOver() || userData.GetOdekakeNamekoNum() > 50) {
+		if (userData.GetOdekakeNamekoNum() < 1 || userData.IsObikiyoseOver() || userData.GetOdekakeNamekoNum() > UserData.NamekoOdekakeMaxDef) {
 			endButton.SetGrayOut(true);
 			if (userData.IsObikiyoseOver()) {
 				okiniiriButton.gameObject.SetActive(false);
@@ -715,7 +715,7 @@ public class NamekoList : LocalMono {
 		teamNamekoNum.ThisValue = num;
 		
 		// The team counter is flagged above 50, the same cap enforced when the screen closes.
-		if (num > 50) {
+		if (num > UserData.NamekoOdekakeMaxDef) {
 			teamNamekoNum.NoMoreFlag = true;
 		} else {
 			teamNamekoNum.NoMoreFlag = false;
@@ -761,7 +761,7 @@ public class NamekoList : LocalMono {
 			LocalMono.onBackKeyUp(delegate() {
 				// If leaving is not allowed, the back key goes to the title scene instead of
 				// closing this list.
-				if (userData.GetOdekakeNamekoNum() < 1 || userData.IsObikiyoseOver() || userData.GetOdekakeNamekoNum() > 50) {
+				if (userData.GetOdekakeNamekoNum() < 1 || userData.IsObikiyoseOver() || userData.GetOdekakeNamekoNum() > UserData.NamekoOdekakeMaxDef) {
 					SystemScene.sys.changeScene("common/Prefabs/Scenes/TitleSceneRoot");
 					SystemScene.aamc.StopBgmAll();
 					SystemScene.aamc.StopAmbAll();
@@ -1174,7 +1174,7 @@ ikuseiScene.CloseNamekoList();
 		}
 
 
-		if (userData.GetOdekakeNamekoNum() > 50) {
+		if (userData.GetOdekakeNamekoNum() > UserData.NamekoOdekakeMaxDef) {
 			this.state = NamekoList.State.None;
 			string msg = systemScene.DialogMsgDataListProp.getData("gamen01_013").Msg;
 			msg = msg.Replace("{num}", 50.ToString());
@@ -1287,7 +1287,7 @@ ikuseiScene.CloseNamekoList();
 		applyTeamYoukiNum();
 		applyTeamNamekoNum();
 		applyOdekakeButton();
-		if (userData.GetOdekakeNamekoNum() < 1 || userData.IsObikiyoseOver() || userData.GetOdekakeNamekoNum() > 50) {
+		if (userData.GetOdekakeNamekoNum() < 1 || userData.IsObikiyoseOver() || userData.GetOdekakeNamekoNum() > UserData.NamekoOdekakeMaxDef) {
 			endButton.SetGrayOut(true);
 		} else {
 			endButton.SetGrayOut(false);

@@ -71,7 +71,7 @@ public class ShukakuListPlateParent : ScrollList
 		
 		print("sum = " + userData.HirottaShokuzai);
 
-		BCUtility.PostLeaderboardScore( 5 , userData.HirottaShokuzai );
+		BCUtility.PostLeaderboardScore( LdbId.ShokuzaiHirottekita , userData.HirottaShokuzai );
 
 		// This runs after addHakensakiItem, so that method still sees the returned state when it
 		// clears energy and raises the flag.

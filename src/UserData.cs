@@ -190,10 +190,10 @@ public class UserData: AppSerializable
 
 	public CScrollParam	ScrollParam = new CScrollParam();
 
-	public float[]		DbgAmb = new float[ 0 ];
-	public float[]		DbgBgm = new float[ 2 ];
-	public float[]		DbgJng = new float[ 1 ];
-	public float[]		DbgSe = new float[ 7 ];
+	public float[]		DbgAmb = new float[ AppAudioMasterComponent.ambNum ];
+	public float[]		DbgBgm = new float[ AppAudioMasterComponent.bgmNum ];
+	public float[]		DbgJng = new float[ AppAudioMasterComponent.jngNum ];
+	public float[]		DbgSe = new float[ AppAudioMasterComponent.seNum ];
 
 	public bool[]		TutorialSaveData = new bool[ TutorialMaxNum ];
 // --------------------------------------------------
@@ -496,10 +496,10 @@ public class UserData: AppSerializable
 		if( ret ){
 			// Achievement 112 needs more than 86400 total seconds, which is one day, on
 			// expeditions.
-			AchievementCode.AchievementCheck( this, 112, () => {
+			AchievementCode.AchievementCheck( this, AchId.Haken24H, () => {
 				return 86400 < HakenSeconds ? true : false;
 			});
-			BCUtility.PostLeaderboardTimeScore( 4, HakenSeconds );
+			BCUtility.PostLeaderboardTimeScore( LdbId.Hakenjikan, HakenSeconds );
 		}
 		// IsHakenEnd is overwritten on every call, so it only reflects the latest check.
 		IsHakenEnd = ret;
@@ -821,10 +821,10 @@ public class UserData: AppSerializable
 		}
 
 		//実績解除判定用
-		AchievementCode.AchievementCheck( this, 124, () => RenjituPlayCount >= 2 );
-		AchievementCode.AchievementCheck( this, 125, () => RenjituPlayCount >= 3 );
-		AchievementCode.AchievementCheck( this, 126, () => RenjituPlayCount >= 4 );
-		AchievementCode.AchievementCheck( this, 127, () => RenjituPlayCount >= 5 );
+		AchievementCode.AchievementCheck( this, AchId.Renjitu2, () => RenjituPlayCount >= 2 );
+		AchievementCode.AchievementCheck( this, AchId.Renjitu3, () => RenjituPlayCount >= 3 );
+		AchievementCode.AchievementCheck( this, AchId.Renjitu4, () => RenjituPlayCount >= 4 );
+		AchievementCode.AchievementCheck( this, AchId.Renjitu5, () => RenjituPlayCount >= 5 );
 	}
 
 	private void load( ByteStorage bs, bool isParamSet )
@@ -1827,16 +1827,16 @@ public class UserData: AppSerializable
 
 		CurrentRecipe = -1;
 
-		for(int i = 0; i < 0; i++){
+		for(int i = 0; i < AppAudioMasterComponent.ambNum; i++){
 			DbgAmb[ i ] = 1.0F;
 		}
-		for(int i = 0; i < 2; i++){
+		for(int i = 0; i < AppAudioMasterComponent.bgmNum; i++){
 			DbgBgm[ i ] = 1.0F;
 		}
-		for(int i = 0; i < 1; i++){
+		for(int i = 0; i < AppAudioMasterComponent.jngNum; i++){
 			DbgJng[ i ] = 1.0F;
 		}
-		for(int i = 0; i < 7; i++){
+		for(int i = 0; i < AppAudioMasterComponent.seNum; i++){
 			DbgSe[ i ] = 1.0F;
 		}
 
