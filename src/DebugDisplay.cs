@@ -23,9 +23,6 @@ public class DebugDisplay : MonoBehaviour
     #region 添付表示位置用変数のうち、よく使用する値はここで定義
     private const int h = 50;
     private const int w = 150;
-    /// <summary>
-    /// Besides spacing, this also sets how many phases per quest QuestClear marks as cleared.
-    /// </summary>
     private const int sukimaTate = 20;
     private const int sukimaYoko = 50;
     #endregion
@@ -368,14 +365,14 @@ public class DebugDisplay : MonoBehaviour
             {
                 // Marks quests 0..511 and phases 0..19 of each; the save data must hold at least
                 // that many of both.
-                for (int ato = 0; ato < 512; ato++)
+                for (int questNo = 0; questNo < UserData.QuestNumMax; questNo++)
                 {
-                    for (int j = 0; j < sukimaTate; j++)
+                    for (int j = 0; j < UserData.QuestPhaseNumMax; j++)
                     {
                         // Set once per phase, which has the same effect as setting it once per
                         // quest.
-                        userData.QuestSaveDataProp[ato].IsClear = true;
-                        userData.QuestSaveDataProp[ato].Phase[j].SetClear();
+                        userData.QuestSaveDataProp[questNo].IsClear = true;
+                        userData.QuestSaveDataProp[questNo].Phase[j].SetClear();
                     }
                 }
 

@@ -5,8 +5,8 @@ public class HelpUtility
 	public static void Show(string path)
 	{
 		// The native side takes 0 for Japanese and 1 for any other language.
-		int isJp = LanguageChecker.IsJapanese ? 0 : 1;
-		PankiaUtility.CreateInterfaceForMainActivity().CallStatic("callHTMLHelpActivity", new object[]{isJp, path});
+		int languageNo = LanguageChecker.IsJapanese ? 0 : 1;
+		PankiaUtility.CreateInterfaceForMainActivity().CallStatic("callHTMLHelpActivity", new object[]{languageNo, path});
 	}
 	
 	public static string GetVersion()

@@ -20,8 +20,8 @@ public class NedanDigitCode : LocalMono {
         this.numb = new SimplePolygon[this.DigitNum];
 		for (cnt = 0; cnt < this.DigitNum; cnt++)
 		{
-            int homogeneous_pos = cnt + 1;
-            names = string.Format("Num{0:0}", homogeneous_pos);
+            int digitNo = cnt + 1;
+            names = string.Format("Num{0:0}", digitNo);
             this.numb[cnt] = this.GetComponentFromChildren<SimplePolygon>(names);
         }
         SetVisible(true);

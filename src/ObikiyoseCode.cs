@@ -125,25 +125,25 @@ public class ObikiyoseCode : LocalMono
         // QuestDataの更新
         UserData userData = AppHelper.GetUserData();
         QuestDataParentList questDataParentList = systemScene.QuestDataParentListProp;
-        // Goes through every chapter and phase slot: 512 chapters by 20 phases. Only phases in
+        // Goes through every quest and phase slot: 512 quests by 20 phases. Only phases in
         // progress whose clear condition is a lure of a matching id are updated.
-        for (int chapterNo = 0; chapterNo < 512; chapterNo++)
+        for (int questNo = 0; questNo < UserData.QuestNumMax; questNo++)
         {
-            for (int graphicNo = 0; graphicNo < 20; graphicNo++)
+            for (int phaseNo = 0; phaseNo < UserData.QuestPhaseNumMax; phaseNo++)
             {
-                if (userData.QuestSaveDataProp[chapterNo].Phase[graphicNo].State != CQuestPhase.OpenState.Doing)
+                if (userData.QuestSaveDataProp[questNo].Phase[phaseNo].State != CQuestPhase.OpenState.Doing)
                 {
                     continue;
                 }
 
-                QuestDataList ql = questDataParentList.GetData(chapterNo);
+                QuestDataList ql = questDataParentList.GetData(questNo);
 
                 if (ql == null)
                 {
                     continue;
                 }
 
-                QuestData questData = ql.getData(graphicNo);
+                QuestData questData = ql.getData(phaseNo);
                 if (questData == null)
                 {
                     continue;
@@ -162,7 +162,7 @@ public class ObikiyoseCode : LocalMono
                     {
                         if (namekoIdList[namekoIdCount].CompareTo(clearConditionKeyNamekoID) == 0)
                         {
-                            int value = userData.QuestSaveDataProp[chapterNo].Phase[graphicNo].Value;
+                            int value = userData.QuestSaveDataProp[questNo].Phase[phaseNo].Value;
                             // A negative stored value means no progress yet, so the first match
                             // sets it to 1.
                             if (value < 0)
@@ -183,7 +183,7 @@ public class ObikiyoseCode : LocalMono
                                 }
                             }
 
-                            userData.QuestSaveDataProp[chapterNo].Phase[graphicNo].Value = value;
+                            userData.QuestSaveDataProp[questNo].Phase[phaseNo].Value = value;
                         }
                     }
                 }
@@ -378,7 +378,7 @@ public class ObikiyoseCode : LocalMono
         }
 
         // Above 50 characters out in total, a second message appears before leaving.
-        if (AppHelper.GetUserData().GetOdekakeNamekoNum() + namekoIdList.Count > 50)
+        if (AppHelper.GetUserData().GetOdekakeNamekoNum() + namekoIdList.Count > UserData.NamekoOdekakeMaxDef)
         {
             // 送る人数が50をこえると
             string msg = systemScene.DialogMsgDataListProp.getData("gamen02_005").Msg;

@@ -53,7 +53,7 @@ public class TitleScene : LocalMono {
 	private ResourceLoaders allLoaders = new ResourceLoaders();
 	private CreateUserService createUserService = new CreateUserService();
 
-	private static WaitForSeconds wait(float frame) { return new WaitForSeconds(frame); }
+	private static WaitForSeconds wait(float seconds) { return new WaitForSeconds(seconds); }
 
 	private SimplePolygon moreGames = null;
 	private SimplePolygon review = null;
