@@ -45,7 +45,6 @@ namespace UnityEngine
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 	}
 
-	/// <summary>Only handed to GUI.matrix, and GUI draws nothing: a matrix holds no values here.</summary>
 	/// <summary>Only scales are made (GUI.matrix takes one), so a matrix holds the scale of x and y.</summary>
 	public struct Matrix4x4
 	{
