@@ -37,7 +37,7 @@ public static class GameHost
 	public static void Save() { GameDataInstance.TryLoad().SaveInstanceData(); }
 
 	/// <summary>
-	/// A prefab that a job loads by path (prefabs are engine content and not written): the root's components
+	/// A prefab that a flow loads by path (prefabs are engine content and not written): the root's components
 	/// and the named children that the code looks up, with theirs. Children are parented before their
 	/// components are added, so nothing wakes until the game instantiates the prefab.
 	/// </summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using LocalExt;
 using Xunit;
 
-// Job 13 (packed lunch time) and job 34 (localisation).
+// Packed lunch time and localisation.
 public class LunchAndLocaleTests : IDisposable
 {
 	public LunchAndLocaleTests() { Environment.SetEnvironmentVariable("UNITY_SYSTEM_LANGUAGE", null); }

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Xunit;
 
-// Job 1: boot and save, through the host; the save file's ByteStorage (XOR, CRC) and its fallbacks.
+// Boot and save, through the host; the save file's ByteStorage (XOR, CRC) and its fallbacks.
 public class SaveTests
 {
 	static ByteStorage ReadFile(string path)

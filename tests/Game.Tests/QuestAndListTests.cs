@@ -4,9 +4,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 18 (quest engine), 19 (quest list), 20 (character list), 21 (ingredient list),
-// 22 (character encyclopedia), 23 (food encyclopedia).
-public class QuestAndListJobsTests : IDisposable
+// The quest engine, quest list, character list, ingredient list, character encyclopedia and food
+// encyclopedia.
+public class QuestAndListTests : IDisposable
 {
 	// MesWin07Component's pages are static: leave none queued for the next test.
 	public void Dispose() { ClearDialogPages(); }
@@ -124,7 +124,7 @@ public class QuestAndListJobsTests : IDisposable
 		return parent;
 	}
 
-	// ---- 18 Quest engine: the main screen's quest checks, then the engine's rules ----
+	// ---- Quest engine: the main screen's quest checks, then the engine's rules ----
 
 	static QuestInfoData Info(int quest, string text, string reward = "", int phase = 0)
 	{
@@ -306,7 +306,7 @@ public class QuestAndListJobsTests : IDisposable
 		Assert.False(user.OpenCurrentQuestWindow(null, () => { }));
 	}
 
-	// ---- 19 Quest list ----
+	// ---- Quest list ----
 
 	[Fact]
 	public void QuestListListsQuestsWithAnOpenPhase()
@@ -326,7 +326,7 @@ public class QuestAndListJobsTests : IDisposable
 		Assert.Equal(new[] { 2, 0 }, list.QuestDataList.Select(q => q.No));
 	}
 
-	// ---- 20 Character list ----
+	// ---- Character list ----
 
 	[Fact]
 	public void CharacterListTogglesFavouriteAndOutingAndReleases()
@@ -409,7 +409,7 @@ public class QuestAndListJobsTests : IDisposable
 		Assert.Equal(new[] { 0, 1, 2, 3, 4 }, list.NamekoDataList.Where(d => d.IsTemp).Select(d => d.usrDataArrNo));
 	}
 
-	// ---- 21 Ingredient list ----
+	// ---- Ingredient list ----
 
 	[Fact]
 	public void IngredientListListsHeldIngredients()
@@ -427,7 +427,7 @@ public class QuestAndListJobsTests : IDisposable
 		Assert.Equal(new[] { 2, 4 }, list.QuestDataList.Select(d => d.num));
 	}
 
-	// ---- 22 Character encyclopedia ----
+	// ---- Character encyclopedia ----
 
 	[Fact]
 	public void CharacterEncyclopediaListsByLocalNoAndOpensOnView()
@@ -451,7 +451,7 @@ public class QuestAndListJobsTests : IDisposable
 		Assert.Equal(2, user.GetNamekoZukanNum());
 	}
 
-	// ---- 23 Food encyclopedia ----
+	// ---- Food encyclopedia ----
 
 	[Fact]
 	public void FoodEncyclopediaListsFoodsAndOpensOnView()

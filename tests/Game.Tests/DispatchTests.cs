@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Jobs 14-17: dispatch start, item grants, floating items, return and harvest list; and their rules.
-public class DispatchJobsTests
+// Dispatch start, item grants, floating items, return and harvest list; and their rules.
+public class DispatchTests
 {
 	/// <summary>The destination table as the loader hands it over: destination 0 with its cycle and rates.</summary>
 	static void GiveDestination(int hindo, string kakuritsu)
@@ -44,7 +44,7 @@ public class DispatchJobsTests
 		return u.GetNameko(u.NamekoNum - 1);
 	}
 
-	// Job 14
+	// Dispatch start
 	[Fact]
 	public void StartingADispatchSetsItsTimeAndCountersEmptiesTheContainersAndIsSaved()
 	{
@@ -65,7 +65,7 @@ public class DispatchJobsTests
 		Assert.False(u.IsHakenEnd);
 	}
 
-	// Job 15
+	// Item grants
 	[Fact]
 	public void EachPastCycleGrantsAnItemToAnOutingCharacterAndTheEndMovesToKikan()
 	{
@@ -93,7 +93,7 @@ public class DispatchJobsTests
 		Assert.Equal(UserData.EnumHakenState.Kikan, u.HakenState);
 	}
 
-	// Job 16
+	// Floating items
 	[Fact]
 	public void TappingAFloatingItemAddsOneToTheStockAndCountsIt()
 	{
@@ -108,7 +108,7 @@ public class DispatchJobsTests
 		Assert.Equal(1, u.StuffItemGetCount);
 	}
 
-	// Job 17
+	// Return and harvest list
 	[Fact]
 	public void ReturnMovesTheContainersIntoTheStockAndTheListShowsWhatIsLeft()
 	{

@@ -55,11 +55,11 @@ public sealed class ServerFixture : IDisposable
 	}
 }
 
-// Jobs 2, 3, 5, 27, 28 and 29: the title screen and the game's own services against the server stand-in.
-public class ServerJobsTests : IClassFixture<ServerFixture>
+// The title screen and the game's own services against the server stand-in.
+public class ServerTests : IClassFixture<ServerFixture>
 {
 	readonly ServerFixture server;
-	public ServerJobsTests(ServerFixture server) { this.server = server; }
+	public ServerTests(ServerFixture server) { this.server = server; }
 
 	static void Run(IEnumerator routine)
 	{
@@ -246,7 +246,7 @@ public class ServerJobsTests : IClassFixture<ServerFixture>
 			("ExtDataVersion", new[] { typeof(TextMesh) }));
 	}
 
-	// Job 2
+	// Title screen
 	[Fact]
 	public void TheTitleMakesTheAccountLoadsTheDataAndATouchStartsTheMainScreen()
 	{

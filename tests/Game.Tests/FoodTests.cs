@@ -3,9 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 9 (fridge list), 10 (feeding), 11 (attracting with food), 12 (cooking) and the packed lunches
-// taken on departure (job 13).
-public class FoodJobsTests
+// The fridge list, feeding, attracting with food, cooking, and the packed lunches taken on departure.
+public class FoodTests
 {
 	/// <summary>A dish as the food loader builds it: all six recipe rows and five character slots filled.</summary>
 	static FoodData Food(int no, int haramochi, int exp, params (string id, int num)[] recipe)

@@ -6,9 +6,9 @@ using UnityEngine;
 using Xunit;
 using static Screens;
 
-// Jobs 4-8, 24-26, 30-33 and 35: master data loading, notices, story, tutorials, the main screen's
+// Master data loading, notices, story, tutorials, the main screen's
 // gates, the other menu, sound, sharing, achievements, the Android bridge, the audio master, debug.
-public class SystemJobsTests : IDisposable
+public class SystemTests : IDisposable
 {
 	public void Dispose()
 	{
@@ -30,7 +30,7 @@ public class SystemJobsTests : IDisposable
 		return asset;
 	}
 
-	// Job 4
+	// Master data loading
 	[Fact]
 	public void StartLoadingHandsEachLoadedListToSystemSceneOnce()
 	{
@@ -111,7 +111,7 @@ public class SystemJobsTests : IDisposable
 
 	static TutorialData TutoText(string id, string text, int page) { return new TutorialData { TutorialId = id, Type = 0, Val1 = text, Phase = page, StartLine = 0, LineNum = 1 }; }
 
-	// Job 7
+	// First-time tutorials
 	[Fact]
 	public void AFirstTimeTutorialShowsItsPagesOnceAndIsMarkedSeenOnClose()
 	{
@@ -145,7 +145,7 @@ public class SystemJobsTests : IDisposable
 
 	static Material ShownImage(MesWin07Component dialog) { return dialog.imgList[0].GetComponent<MeshRenderer>().material; }
 
-	// Job 6: the main screen's opening at the first start (IkuseiScene's Opening state), then its ending
+	// The main screen's opening at the first start (IkuseiScene's Opening state), then its ending
 	// once every quest is cleared (CheckED; there are none here).
 	[Fact]
 	public void TheOpeningPagesThroughKami00000AndTheEndingShowsQuest14sPrologueEachMarkedDoneAtItsEnd()
@@ -217,7 +217,7 @@ public class SystemJobsTests : IDisposable
 		Assert.Equal(1, done);
 	}
 
-	// Job 5 (the in-game notices): the main screen's Oshirase state.
+	// The in-game notices: the main screen's Oshirase state.
 	[Fact]
 	public void NoticesDatedAfterTheStoredVersionShowOnceAndCloseOnlyAfterEveryPage()
 	{
@@ -251,7 +251,7 @@ public class SystemJobsTests : IDisposable
 		Assert.Null(Dialog());
 	}
 
-	// Job 8: IkuseiScene.onStart's gates; the OK of each message opens the character list.
+	// IkuseiScene.onStart's gates; the OK of each message opens the character list.
 	[Fact]
 	public void TheMainScreenSendsThePlayerToTheCharacterListWithNoneOutMoreThan50OutOrOver100Owned()
 	{
@@ -311,7 +311,7 @@ public class SystemJobsTests : IDisposable
 		sound.SEVolume = Child(root, "SonotaSoundSEVol", typeof(SimplePolygon3)).GetComponent<SimplePolygon3>();
 	}
 
-	// Job 24
+	// Other menu and contact
 	[Fact]
 	public void TheOtherMenuOpensTheSoundScreenReturnsFromItAndContactOpensTheSupportPage()
 	{
@@ -349,7 +349,7 @@ public class SystemJobsTests : IDisposable
 
 	static AudioSource Channel(string name) { return SystemScene.aamc.transform.Find(name).GetComponent<AudioSource>(); }
 
-	// Job 25
+	// Sound volume
 	[Fact]
 	public void VolumeStepsFrom0To5ReachTheChannelsAndAreKeptInTheSave()
 	{
@@ -385,7 +385,7 @@ public class SystemJobsTests : IDisposable
 		Assert.Equal(0.2f, Channel("AudioSE01").volume, 4);
 	}
 
-	// Job 33
+	// Audio master
 	[Fact]
 	public void TheAudioMasterFindsItsChannelsByNameStacksBgmAndPoolsTheJumpSound()
 	{
@@ -427,7 +427,7 @@ public class SystemJobsTests : IDisposable
 		Assert.Equal(4, jump.OneShotsPlayed);
 	}
 
-	// Job 30
+	// Social share
 	[Fact]
 	public void TheShareButtonsHandTheMessageTheStoreLinkAndAScreenshotToTheShareSheet()
 	{
@@ -461,7 +461,7 @@ public class SystemJobsTests : IDisposable
 		Assert.Null(SocialFrameworkPlugin.LastText);
 	}
 
-	// Job 31: the achievement check runs its condition only while the achievement is not cleared;
+	// Achievements: the achievement check runs its condition only while the achievement is not cleared;
 	// the unlock (BCUtility) is empty in the game's code.
 	[Fact]
 	public void TheAchievementCheckAsksItsConditionOnlyWhileNotCleared()
@@ -476,7 +476,7 @@ public class SystemJobsTests : IDisposable
 		Assert.Equal(1, asked);
 	}
 
-	// Job 32
+	// Ads and the Android bridge
 	[Fact]
 	public void AdsGoThroughTheMainActivityAndNativeMessagesReachTheGame()
 	{
@@ -514,7 +514,7 @@ public class SystemJobsTests : IDisposable
 		Player.RunFrame();
 	}
 
-	// Job 35: the other menu's debug button shows the debug display; its own buttons, touched, switch its
+	// Debug screens: the other menu's debug button shows the debug display; its own buttons, touched, switch its
 	// pages, and the second page's UnlockMap button toggles the map unlock in the user data.
 	[Fact]
 	public void OnlyADebugBuildHasTheDebugDisplayWhosePagesAndButtonsAnswerTouches()
@@ -560,7 +560,7 @@ public class SystemJobsTests : IDisposable
 		plate.AddComponent<TutorialListPlateComponent>();
 	}
 
-	// Job 26
+	// Tutorial list
 	[Fact]
 	public void TheHelpListNamesItsSubjectsAndAPlateShowsThatTutorialEvenWhenSeen()
 	{
