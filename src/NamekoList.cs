@@ -489,11 +489,7 @@ public class NamekoList : LocalMono {
 						// reset every creature is a reserve member, so the team is empty and the end
 						// button is greyed.
 						for (int data = 0; data < plateParentComponent.NamekoDataList.Count; data++) {
-						if (plateParentComponent.NamekoDataList[data].IsTemp) {
-							userData.GetNamekoTemp(plateParentComponent.NamekoDataList[data].usrDataArrNo).TeamNo = TeamManager.EnumTeamNo.Hoketu;
-						} else {
-							userData.GetNameko(plateParentComponent.NamekoDataList[data].usrDataArrNo).TeamNo = TeamManager.EnumTeamNo.Hoketu;
-						}
+						plateParentComponent.GetNamekoOf(plateParentComponent.NamekoDataList[data]).TeamNo = TeamManager.EnumTeamNo.Hoketu;
 						plateParentComponent.NamekoDataList[data].TeamNo = TeamManager.EnumTeamNo.Hoketu;
 						}
 						endButton.SetGrayOut(true);

@@ -617,11 +617,7 @@ public class NamekoPlateParent : ScrollList {
     }
 
     public Nameko GetNamekoUserData(int plateNumber) {
-        if (!namekoDataList[plateNumber + StartId].IsTemp) {
-            return userData.GetNameko(namekoDataList[plateNumber + StartId].usrDataArrNo);
-        } else {
-            return userData.GetNamekoTemp(namekoDataList[plateNumber + StartId].usrDataArrNo);
-        }
+        return GetNamekoOf(namekoDataList[plateNumber + StartId]);
     }
 
     /// <summary>
@@ -700,10 +696,10 @@ public class NamekoPlateParent : ScrollList {
                 break;
             case NamekoList.EnumSortType.Level:
                 if (r1.IsTemp == r2.IsTemp) {
-                    r = getNamekoOf(r1).Level - getNamekoOf(r2).Level;
+                    r = GetNamekoOf(r1).Level - GetNamekoOf(r2).Level;
                     if (r == 0) {
-                        int r1Exp = getNamekoOf(r1).Exp;
-                        int r2Exp = getNamekoOf(r2).Exp;
+                        int r1Exp = GetNamekoOf(r1).Exp;
+                        int r2Exp = GetNamekoOf(r2).Exp;
                         r = r1Exp - r2Exp; 
                         if(r == 0) {
                             r = AppHelper.GetNamekoNoFromId(r1.id) - AppHelper.GetNamekoNoFromId(r2.id);
@@ -776,8 +772,8 @@ public class NamekoPlateParent : ScrollList {
                         r = 1;
                     }
                 } else if (r1.IsTemp && r2.IsTemp) {
-                    bool r1Odekake = (getNamekoOf(r1).TeamNo == TeamManager.EnumTeamNo.First);
-                    bool r2Odekake = (getNamekoOf(r2).TeamNo == TeamManager.EnumTeamNo.First);
+                    bool r1Odekake = (GetNamekoOf(r1).TeamNo == TeamManager.EnumTeamNo.First);
+                    bool r2Odekake = (GetNamekoOf(r2).TeamNo == TeamManager.EnumTeamNo.First);
                     if (r1Odekake == r2Odekake) {
                         r = AppHelper.GetNamekoNoFromId(r1.id) - AppHelper.GetNamekoNoFromId(r2.id);
                         if (r == 0) {
@@ -801,8 +797,8 @@ public class NamekoPlateParent : ScrollList {
                 break;
             case NamekoList.EnumSortType.Kago:
                 if (r1.IsTemp == r2.IsTemp) {
-                    Nameko r1Nameko = getNamekoOf(r1);
-                    Nameko r2Nameko = getNamekoOf(r2);
+                    Nameko r1Nameko = GetNamekoOf(r1);
+                    Nameko r2Nameko = GetNamekoOf(r2);
 
                     int r1LocalNo = r1Nameko.LocalNo;
                     int r2LocalNo = r2Nameko.LocalNo;
@@ -839,8 +835,8 @@ public class NamekoPlateParent : ScrollList {
                 break;
             case NamekoList.EnumSortType.Bin:
                 if (r1.IsTemp == r2.IsTemp) {
-                    Nameko r1Nameko = getNamekoOf(r1);
-                    Nameko r2Nameko = getNamekoOf(r2);
+                    Nameko r1Nameko = GetNamekoOf(r1);
+                    Nameko r2Nameko = GetNamekoOf(r2);
 
                     int r1LocalNo = r1Nameko.LocalNo;
                     int r2LocalNo = r2Nameko.LocalNo;
@@ -874,8 +870,8 @@ public class NamekoPlateParent : ScrollList {
                 break;
             case NamekoList.EnumSortType.Fukuro:
                 if (r1.IsTemp == r2.IsTemp) {
-                    Nameko r1Nameko = getNamekoOf(r1);
-                    Nameko r2Nameko = getNamekoOf(r2);
+                    Nameko r1Nameko = GetNamekoOf(r1);
+                    Nameko r2Nameko = GetNamekoOf(r2);
 
                     int r1LocalNo = r1Nameko.LocalNo;
                     int r2LocalNo = r2Nameko.LocalNo;
@@ -909,8 +905,8 @@ public class NamekoPlateParent : ScrollList {
                 break;
             case NamekoList.EnumSortType.Baketsu:
                 if (r1.IsTemp == r2.IsTemp) {
-                    Nameko r1Nameko = getNamekoOf(r1);
-                    Nameko r2Nameko = getNamekoOf(r2);
+                    Nameko r1Nameko = GetNamekoOf(r1);
+                    Nameko r2Nameko = GetNamekoOf(r2);
 
                     int r1LocalNo = r1Nameko.LocalNo;
                     int r2LocalNo = r2Nameko.LocalNo;
@@ -975,7 +971,7 @@ public class NamekoPlateParent : ScrollList {
 
     public void adjustCellDefault() { adjustCell(0, plateTopY, 0.0f); }
 
-    private Nameko getNamekoOf(CNamekoDispData d) {
+    public Nameko GetNamekoOf(CNamekoDispData d) {
         return d.IsTemp ? userData.GetNamekoTemp(d.usrDataArrNo) : userData.GetNameko(d.usrDataArrNo);
     }
 
