@@ -134,7 +134,7 @@ public class UserData: AppSerializable
 	public int			ServerId = ExternalDataLoader.ServerPath.Length - 1;
 	public DateTime		LastServerBackUp = DateTime.MinValue;
 	public string		ExtDataVersion = string.Empty;
-	private int			version = 9;
+	private int			version = 10;
 
 	private SystemScene	systemScene;
 	private List<Nameko> nameko;
@@ -711,9 +711,10 @@ public class UserData: AppSerializable
 	private void load( int ver, ByteStorage bs, bool isParamSet )
 	{
 		SaveDataVersion = ver;
-		// Only the current version uses load(bs). An unknown version is not read and falls back to
-		// fresh data. Every loader must read fields in exactly the order its version was written.
-		if( ver == version ){
+		// The current version and version 9, which differs only in its encyclopedia records, use
+		// load(bs). An unknown version is not read and falls back to fresh data. Every loader must
+		// read fields in exactly the order its version was written.
+		if( ver == version || ver == 9 ){
 			load( bs, isParamSet );
 		}else if( ver == 1 ){
 			UnityEngine.Debug.Log( "SaveData version is 0x00000001" );
@@ -869,9 +870,11 @@ public class UserData: AppSerializable
 
 		for(int i = 0; i < EggNumMax; i++){
 			for(int j = 0; j < EggMoguNumMax; j++){
-				NamekoZukanList[ i ].State = (NamekoZukanData.OpenState)bs.LoadInt();
-				NamekoZukanList[ i ].OpenLevel = bs.LoadInt();
-				NamekoZukanList[ i ].isDispedShousai = bs.LoadBool();
+				// Version 9 wrote kind i into every record of row i.
+				int k = ( SaveDataVersion == 9 ) ? i : ( i + j * EggNumMax ) % NamekoKindMax;
+				NamekoZukanList[ k ].State = (NamekoZukanData.OpenState)bs.LoadInt();
+				NamekoZukanList[ k ].OpenLevel = bs.LoadInt();
+				NamekoZukanList[ k ].isDispedShousai = bs.LoadBool();
 			}
 		}
 		moguUpdateVersion = bs.LoadInt();
@@ -1944,9 +1947,12 @@ public class UserData: AppSerializable
 
 		for( int i = 0; i < EggNumMax; i++ ){
 			for( int j = 0; j < EggMoguNumMax; j++ ){
-				bs.Store( (int)NamekoZukanList[ i ].State );
-				bs.Store( NamekoZukanList[ i ].OpenLevel );
-				bs.Store( NamekoZukanList[ i ].isDispedShousai );
+				// Record (i, j) holds kind i + j * EggNumMax; the records past the last kind hold the
+				// first kinds again.
+				int k = ( i + j * EggNumMax ) % NamekoKindMax;
+				bs.Store( (int)NamekoZukanList[ k ].State );
+				bs.Store( NamekoZukanList[ k ].OpenLevel );
+				bs.Store( NamekoZukanList[ k ].isDispedShousai );
 			}
 		}
 		bs.Store( moguUpdateVersion );

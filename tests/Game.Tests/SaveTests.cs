@@ -39,6 +39,8 @@ public class SaveTests
 		user.AppearNameko("nmk_00001", TeamManager.EnumTeamNo.Hoketu);
 		user.GetNameko(start + 1).IsOkiniiri = true;
 		Assert.True(user.GetNameko(start + 1).TryPickUp("sozai_000"));
+		user.NamekoZukanList[UserData.EggNumMax + 1].State = NamekoZukanData.OpenState.New; // a kind past the first row of records
+		user.NamekoZukanList[UserData.EggNumMax + 1].OpenLevel = 2;
 
 		var bs = new ByteStorage();
 		user.SaveData(bs);
@@ -57,6 +59,8 @@ public class SaveTests
 		Assert.True(loaded.GetNameko(start + 1).IsOkiniiri);
 		Assert.False(loaded.GetNameko(start).IsOkiniiri);
 		Assert.Equal(1, loaded.GetNameko(start + 1).GetUsingYoukiNum(0));
+		Assert.Equal((NamekoZukanData.OpenState.New, 2), (loaded.NamekoZukanList[UserData.EggNumMax + 1].State, loaded.NamekoZukanList[UserData.EggNumMax + 1].OpenLevel));
+		Assert.Equal(NamekoZukanData.OpenState.Close, loaded.NamekoZukanList[1].State);
 	}
 
 	[Fact]
