@@ -4813,26 +4813,26 @@ private void load_0x00000004( ByteStorage bs, bool isParamSet )
 				// Each shown phase gets its own window index, starting at 0.
 				windowIndex ++;
 			}	
-			//1個でも表示できたならば
-			if( isCreated ){
-				MesWin07Component.OpenOkDialog(
-					SystemScene.ForCoroutineObj,
-					delegate{
-						onFinish();
-						mesWin07.Clear();
-						// Confirming marks every in-progress phase as shown, including any that
-						// were skipped above.
-						for( int fqi = 0; fqi < doingQuestPhaseNoStr.Count; fqi++ ){
-							String[] dqpns2 = doingQuestPhaseNoStr[ fqi ].Split( ':' );
-							int dqpn21 = int.Parse( dqpns2[ 0 ] );
-							int dqpn22 = int.Parse( dqpns2[ 1 ] );
-							questSaveData[ dqpn21 ].Phase[ dqpn22 ].IsDispedInfo = true;
-						}
-					},
-					false,
-					MesWin07Component.DialogType.QuestOpen
-				);
-			}
+		}
+		//1個でも表示できたならば
+		if( isCreated ){
+			MesWin07Component.OpenOkDialog(
+				SystemScene.ForCoroutineObj,
+				delegate{
+					onFinish();
+					mesWin07.Clear();
+					// Confirming marks every in-progress phase as shown, including any that
+					// were skipped above.
+					for( int fqi = 0; fqi < doingQuestPhaseNoStr.Count; fqi++ ){
+						String[] dqpns2 = doingQuestPhaseNoStr[ fqi ].Split( ':' );
+						int dqpn21 = int.Parse( dqpns2[ 0 ] );
+						int dqpn22 = int.Parse( dqpns2[ 1 ] );
+						questSaveData[ dqpn21 ].Phase[ dqpn22 ].IsDispedInfo = true;
+					}
+				},
+				false,
+				MesWin07Component.DialogType.QuestOpen
+			);
 		}
 		return isCreated;
 	}

@@ -174,13 +174,15 @@ public class QuestAndListTests : IDisposable
 	{
 		var user = Boot();
 		user.IsOpeningDone = true;
-		GiveQuests(Quest(0, Phase(0, "init", "sto")), Quest(1, Phase(0, "init", "sto")));
-		GiveQuestInfo(Info(0, "quest 0"), Info(1, "quest 1, later", phase: 1)); // quest 1's text is for a later phase
+		GiveQuests(Quest(0, Phase(0, "init", "sto")), Quest(1, Phase(0, "init", "sto")), Quest(2, Phase(0, "init", "sto")));
+		GiveQuestInfo(Info(0, "quest 0"), Info(1, "quest 1, later", phase: 1), Info(2, "quest 2")); // quest 1's text is for a later phase
 
 		Screens.ToMainScreen();
 		Assert.True(user.QuestSaveDataProp[0].Phase[0].IsOpened());
 		Assert.True(user.QuestSaveDataProp[1].Phase[0].IsOpened());
 		Assert.Equal("quest 0", Shown());
+		Screens.Ok();
+		Assert.Equal("quest 2", Shown()); // the next page of the same window
 		Screens.Ok();
 		Screens.BackKey();
 		Assert.StartsWith("common/Prefabs/Scenes/TitleSceneRoot", Sys.CurrentScene.name);
