@@ -617,13 +617,12 @@ public class NamekoPlateParent : ScrollList {
     }
 
     public Nameko GetNamekoUserData(int plateNumber) {
-        return GetNamekoOf(namekoDataList[plateNumber + StartId]);
+        return GetNamekoOf(getNamekoDispData(plateNumber));
     }
 
     /// <summary>
-    /// The split lists are rebuilt on every call so that TeamNo changes are picked up. The bounds
-    /// check is against the full list, so the FirstOnly and HoketuOnly lists can still be indexed
-    /// past their own length.
+    /// The split lists are rebuilt on every call so that TeamNo changes are picked up. A plate past
+    /// the end of the list that the team filter shows has no data.
     /// </summary>
     public CNamekoDispData getNamekoDispData(int plateNumber) {
         applyTeamSortList();
@@ -637,10 +636,10 @@ public class NamekoPlateParent : ScrollList {
             data = namekoDataList[plateNumber + StartId];
             break;
         case NamekoList.EnumHenseiState.FirstOnly:
-            data = namekoFirstDataList[plateNumber + StartId];
+            if ((plateNumber + StartId) < namekoFirstDataList.Count) { data = namekoFirstDataList[plateNumber + StartId]; }
             break;
         case NamekoList.EnumHenseiState.HoketuOnly:
-            data = namekoHoketuDataList[plateNumber + StartId];
+            if ((plateNumber + StartId) < namekoHoketuDataList.Count) { data = namekoHoketuDataList[plateNumber + StartId]; }
             break;
         }
         return data;
@@ -651,7 +650,7 @@ public class NamekoPlateParent : ScrollList {
         Debug.Log("plateNumber = " + plateNumber);
         Debug.Log("StartId = " + StartId);
         Debug.Log("namekoDataList.Count = " + namekoDataList.Count);
-        if ((plateNumber + StartId) >= namekoDataList.Count) {
+        if (getNamekoDispData(plateNumber) == null) {
             return null;
         }
         NamekoData data = null;

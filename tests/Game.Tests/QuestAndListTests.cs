@@ -394,6 +394,14 @@ public class QuestAndListTests : IDisposable
 
 		list.Sort(NamekoList.EnumSortType.Okiniiri, false);
 		Assert.Equal(new[] { 4, 0, 1, 2, 3 }, list.NamekoDataList.Select(d => d.usrDataArrNo));
+		// The list's outing-team view (NamekoList.HenseiState) holds 4 and 3: its plates show them, and none past them.
+		var view = new GameObject("NamekoListView");
+		view.SetActive(false);
+		list.NamekoListConponent = view.AddComponent<NamekoList>();
+		list.NamekoListConponent.HenseiState = NamekoList.EnumHenseiState.FirstOnly;
+		Assert.Same(user.GetNameko(3), list.GetNamekoUserData(1));
+		Assert.Null(list.getNamekoDispData(2));
+		Assert.Null(list.getNamekoData(2));
 		list.Sort(NamekoList.EnumSortType.Shurui, true);
 		Assert.Equal(new[] { 3, 4, 2, 1, 0 }, list.NamekoDataList.Select(d => d.usrDataArrNo));
 	}
