@@ -1640,11 +1640,11 @@ public class IkuseiScene : LocalMono
                         }
                         if (levelList[i] != userData.GetNameko(i).Level)
                         {
-                            // cnt picks the sprite slot in namekoWhole and moves forward only for
-                            // first-team characters that are at level 5 or have changed level.
+                            // cnt picks the sprite slot in namekoWhole, which holds the first-team
+                            // characters in order, so it moves forward for each of them.
                             namekoWhole.NamekoSpriteSetListProp[cnt].StartLoadingLevelUpEffect();
-                            cnt++;
                         }
+                        cnt++;
                     }
                 }
 
