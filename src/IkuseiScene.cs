@@ -1091,6 +1091,7 @@ public class IkuseiScene : LocalMono
             }
             if (isAdded2)
             {
+                state = LocalState.None;
                 MesWin07Component.OpenOkDialog(SystemScene.ForCoroutineObj, () =>
                     {
                         // Same end rule as the clear loop: the last index is Count - 1, after
