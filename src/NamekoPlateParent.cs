@@ -650,13 +650,14 @@ public class NamekoPlateParent : ScrollList {
         Debug.Log("plateNumber = " + plateNumber);
         Debug.Log("StartId = " + StartId);
         Debug.Log("namekoDataList.Count = " + namekoDataList.Count);
-        if (getNamekoDispData(plateNumber) == null) {
+        CNamekoDispData dispData = getNamekoDispData(plateNumber);
+        if (dispData == null) {
             return null;
         }
         NamekoData data = null;
 
         // Looks up by the display id, while addNameko looks up by LocalNo.
-        data = systemScene.NamekoDataListProp.getData(getNamekoDispData(plateNumber).id);
+        data = systemScene.NamekoDataListProp.getData(dispData.id);
         return data;
     }
 
