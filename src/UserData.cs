@@ -871,7 +871,7 @@ public class UserData: AppSerializable
 		for(int i = 0; i < EggNumMax; i++){
 			for(int j = 0; j < EggMoguNumMax; j++){
 				// Version 9 wrote kind i into every record of row i.
-				int k = ( SaveDataVersion == 9 ) ? i : ( i + j * EggNumMax ) % NamekoKindMax;
+				int k = ( SaveDataVersion == 9 ) ? i : zukanRecordKind( i, j );
 				NamekoZukanList[ k ].State = (NamekoZukanData.OpenState)bs.LoadInt();
 				NamekoZukanList[ k ].OpenLevel = bs.LoadInt();
 				NamekoZukanList[ k ].isDispedShousai = bs.LoadBool();
@@ -1904,6 +1904,15 @@ public class UserData: AppSerializable
 	}//InitData
 
 	/// <summary>
+	/// The encyclopedia kind that save record (i, j) holds: i + j * EggNumMax. The records past the
+	/// last kind hold the first kinds again.
+	/// </summary>
+	private static int zukanRecordKind( int i, int j )
+	{
+		return ( i + j * EggNumMax ) % NamekoKindMax;
+	}
+
+	/// <summary>
 	/// データ書き込み
 	/// ファイル管理はGameDataInstanceで行う
 	/// </summary>
@@ -1947,9 +1956,7 @@ public class UserData: AppSerializable
 
 		for( int i = 0; i < EggNumMax; i++ ){
 			for( int j = 0; j < EggMoguNumMax; j++ ){
-				// Record (i, j) holds kind i + j * EggNumMax; the records past the last kind hold the
-				// first kinds again.
-				int k = ( i + j * EggNumMax ) % NamekoKindMax;
+				int k = zukanRecordKind( i, j );
 				bs.Store( (int)NamekoZukanList[ k ].State );
 				bs.Store( NamekoZukanList[ k ].OpenLevel );
 				bs.Store( NamekoZukanList[ k ].isDispedShousai );
